@@ -1,0 +1,17 @@
+using UnityEngine;
+namespace SydaNex.Props
+{
+public class Craftable : MonoBehaviour
+{
+    // Start is called once before the first execution of Update after the MonoBehaviour is created
+    void Start()
+    {
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+}
+}

@@ -1,0 +1,39 @@
+using GameCreator.Runtime.Environment;
+using SydaNex.Managers;
+using SydaNex.Save;
+using SydaNex.DialogueSystem;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace SydaNex.UI
+{
+	[RequireComponent(typeof(MenuScreen))]
+	public class ControllerLearningJournal : MonoBehaviour
+	{
+		[SerializeField]
+		private Button _buttonStoryMode;
+
+		[SerializeField]
+		private Button _buttonQuizMode;
+
+		private MenuScreen _menuScreen;
+
+		void Start()
+		{
+			_menuScreen = GetComponent<MenuScreen>();
+
+			_buttonStoryMode?.onClick.AddListener(() => {
+				_menuScreen.OpenOtherScreen(MenuScreen.MenuType.JournalActions, true);
+			});
+
+			_buttonQuizMode.onClick.AddListener(() => {
+				_menuScreen.OpenOtherScreen(MenuScreen.MenuType.QuizJournalActions, true);
+			});
+		}
+
+		void Update()
+		{
+		}
+	}
+}

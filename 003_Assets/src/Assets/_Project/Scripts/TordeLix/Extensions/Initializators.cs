@@ -1,0 +1,80 @@
+using GameCreator.Runtime.Quests;
+using GameCreator.Runtime.Common;
+using GameCreator.Runtime.VisualScripting;
+using UnityEngine;
+using TordeLix.Util;
+using SydaNex.Util;
+
+namespace TordeLix.Extensions
+{
+    public static class Initializators
+    {
+        public static SpotQuestsTaskPoi Initialize(this SpotQuestsTaskPoi spot, Quest quest, int taskId)
+        {
+            (Reflector.Start(spot, null).Field("m_Task") as PickTask).Initialize(quest, taskId);
+            return spot;
+        }
+
+        public static InstructionQuestTaskValue Initialize(this InstructionQuestTaskValue instruction, PickTask p, float value, string operation = "Add")
+        {
+            Reflector.Start(instruction, null).Field("m_Task", (object)p);
+            (Reflector.Start(instruction, null).Field("m_Value") as ChangeDecimal).Initialize(value, operation);
+            return instruction;
+        }
+
+        public static PickTask Initialize(this PickTask p, Quest quest, int taskId)
+        {
+            Reflector.Start(p, null).Field("m_Quest", (object)quest);
+            Reflector.Start(p, null).Field("m_TaskId", (object)taskId);
+            return p;
+        }
+
+        public static ChangeDecimal Initialize(this ChangeDecimal changeDecimal, float value, string operation = "Add")
+        {
+            Reflector.Start(changeDecimal, null).Field("m_Value", (object)GetDecimalDecimal.Create(value));
+            Reflector.Start(changeDecimal, null).FieldPrivateEnum("m_Operation", "Operation", operation);
+            return changeDecimal;
+        }
+
+        public static InstructionGameObjectSetActive Initialize(this InstructionGameObjectSetActive i, GameObject go, bool active)
+        {
+            Reflector.Start(i, null).Field("m_Active", (object)GetBoolValue.Create(active));
+            Reflector.Start(i, null).Field("m_GameObject", (object)GetGameObjectInstance.Create(go));
+            return i;
+        }
+
+        public static TEventOnTask Initialize(this TEventOnTask e, PickTask pickTask)
+        {
+            Reflector.Start(e, null).Field("m_Task", (object)pickTask);
+            return e;
+        }
+
+        public static Branch Initialize(this Branch branch, ConditionList conditionList, InstructionList instructionList)
+        {
+            Reflector.Start(branch, null).Field("m_ConditionList", (object)conditionList);
+            Reflector.Start(branch, null).Field("m_InstructionList", (object)instructionList);
+            return branch;
+        }
+
+        public static ConditionQuestsGroupAllCompleted Initialize(this ConditionQuestsGroupAllCompleted condition, GameObject predecessorsGO, bool value)
+        {
+            var groupGame = GetGameObjectInstance.Create(predecessorsGO);
+            condition.Field("m_Sign", value);
+            condition.Field("m_Quests").Field("m_LocalList", groupGame);
+            return condition;
+        }
+
+        public static ConditionQuestsIsQuestActive Initialize(this ConditionQuestsIsQuestActive condition, Quest quest, bool value)
+        {
+            condition.Field("m_Quest", GetQuestInstance.Create(quest));
+            condition.Field("m_Sign", value);
+            return condition;
+        }
+        
+        public static ConditionVisualScriptingConditionsOR Initialize(this ConditionVisualScriptingConditionsOR conditionOR, ConditionList conditionList)
+        {
+            conditionOR.Field("m_Conditions", conditionList);
+            return conditionOR;
+        }
+    }
+}

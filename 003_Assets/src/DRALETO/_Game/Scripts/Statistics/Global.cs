@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace SydaNex.Statistics
+{
+    public class Global : MonoBehaviour
+    {
+        void Start()
+        {
+           
+        }
+
+        void Update()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace SydaNex.Statistics
+{
+    public class Local : MonoBehaviour
+    {
+        void Start()
+        {
+        
+        }
+
+        void Update()
+        {
+
+        }
+    }
+}

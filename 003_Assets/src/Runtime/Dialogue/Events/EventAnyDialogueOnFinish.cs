@@ -1,0 +1,64 @@
+using System;
+using GameCreator.Runtime.Common;
+using GameCreator.Runtime.VisualScripting;
+
+namespace GameCreator.Runtime.Dialogue
+{
+	[Title("On Finish Any Dialogue")]
+	[Category("Dialogue/On Finish Any Dialogue")]
+	
+	[Description("Executed when any Dialogue component finishes to play")]
+	[Image(typeof(IconDialogue), ColorTheme.Type.Purple, typeof(OverlayArrowRight))]
+	
+    [Keywords("Node", "Conversation", "Speech", "Text")]
+    [Keywords("Begin", "Play")]
+
+	[Serializable]
+	public class EventAnyDialogueOnFinish : Event
+	{
+		private Dialogue currentDialogue;
+		private Args Args { get; set; }
+
+		protected override void OnEnable(Trigger trigger)
+		{
+			base.OnEnable(trigger);
+			this.Args = new Args(this.Self);
+            Dialogue.EventStartLine += OnDialogueLineStart;
+
+            if(currentDialogue != null)
+            {
+                currentDialogue.EventFinish += OnDialogueFinish;
+            }
+        }
+
+        protected override void OnDisable(Trigger trigger)
+		{
+			base.OnDisable(trigger);
+            Dialogue.EventStartLine -= OnDialogueLineStart;
+
+            if (currentDialogue != null)
+            {
+                currentDialogue.EventFinish -= OnDialogueFinish;
+            }
+        }
+
+        private void OnDialogueLineStart(Dialogue dialogue)
+        {
+            if(currentDialogue != dialogue)
+            {
+                if (currentDialogue != null)
+                {
+                    currentDialogue.EventFinish -= OnDialogueFinish;
+                }
+
+                currentDialogue = dialogue;
+                currentDialogue.EventFinish += OnDialogueFinish;
+            }
+        }
+
+        private void OnDialogueFinish()
+        {
+            m_Trigger.Execute(this.Args);
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+
+#nullable disable
+
+namespace WelbeNor.Database
+{
+    public partial class DialogueLineType
+    {
+        public DialogueLineType()
+        {
+            DialogueLines = new HashSet<DialogueLine>();
+        }
+
+        public string Name { get; set; }
+
+        public virtual ICollection<DialogueLine> DialogueLines { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+
+#nullable disable
+
+namespace WelbeNor.Database
+{
+    public partial class DialogueType
+    {
+        public DialogueType()
+        {
+            Dialogues = new HashSet<Dialogue>();
+        }
+
+        public string Name { get; set; }
+
+        public virtual ICollection<Dialogue> Dialogues { get; set; }
+    }
+}
