@@ -44,6 +44,8 @@ namespace SydaNex.Managers
 
         public void StartSpawning()
         {
+            _busy = true;
+            StartCoroutine(SpawnPrefabsWithDelay());
         }
 
         private IEnumerator SpawnPrefabsWithDelay()

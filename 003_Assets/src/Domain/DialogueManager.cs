@@ -11,7 +11,6 @@ using GameCreator.Runtime.VisualScripting;
 using SydaNex.Audio;
 using SydaNex.Behavior;
 using SydaNex.Dialogues;
-using SydaNex.Inventory;
 using SydaNex.Managers;
 using SydaNex.POI;
 using SydaNex.Runtime.Common;

@@ -30,7 +30,7 @@ namespace GameCreator.Runtime.VisualScripting
 
 		protected override bool Run(Args args)
 		{
-            InputAction umm = this.m_Input.InputMap;
+            InputActionMap umm = this.m_Input.InputMap;
 			return umm.enabled;
         }
 	}

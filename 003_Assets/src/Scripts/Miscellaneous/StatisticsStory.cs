@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using GameCreator.Runtime.Common;
 using GameCreator.Runtime.Quests;
 using GameCreator.Runtime.Stats;
-using SydaNex.Base;
 using SydaNex.Funfact;
 using SydaNex.Managers;
 using SydaNex.Props;

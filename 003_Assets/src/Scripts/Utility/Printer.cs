@@ -29,7 +29,7 @@ public static class Printer
         Debug.LogWarning(thing);
     }
 
-    public static void Error(object thing)
+    public static void Error(this object thing)
     {
         Debug.LogError(thing);
     }

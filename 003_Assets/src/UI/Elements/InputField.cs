@@ -17,7 +17,7 @@ namespace SydaNex.UI
         public Action<bool> EventOnValidation;
 
         
-        public void Initialize(Func<string, bool> validationLogic, string playerName)
+        public void Initialize(Func<string, bool> validationLogic, string playerName = "")
         {
             _validationLogic = validationLogic;
 

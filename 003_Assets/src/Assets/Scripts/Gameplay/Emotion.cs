@@ -62,7 +62,7 @@ namespace SydaNex.Behavior
             
             foreach (var state in _moods)
             {
-                var key = state.name.TryParseOrReturnMe(EmotionType.Neutral);
+                var key = EmotionType.Neutral.TryParseOrReturnMe(state.name);
                 _dict.TryAdd(key, state);
             }
 

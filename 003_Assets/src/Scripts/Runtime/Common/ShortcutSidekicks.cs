@@ -3,7 +3,7 @@ using TordeLix.Characters;
 using SydaNex.Funfact;
 using SydaNex.Managers;
 using SydaNex.POI;
-using TordeLix.ScriptableObjects.Callouts;
+using static TordeLix.ScriptableObjects.Callouts;
 using SydaNex.Util;
 using UnityEngine;
 

@@ -4,11 +4,10 @@ using GameCreator.Runtime.Stats;
 using SydaNex.Managers;
 using TordeLix.ScriptableObjects;
 using System.Collections;
-using SydaNex.Creatures;
-using SydaNex.Events;
 using SydaNex.Scene;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using SceneManager = UnityEngine.SceneManagement.SceneManager;
 using GameObject = UnityEngine.GameObject;
 
 namespace SydaNex.UI

@@ -172,7 +172,7 @@ namespace SydaNex.Analytics {
         }
 
         private static bool ShouldIgnoreEvent(string eventName) {
-            GlobalDataContainer data = GameManager.Instance.GlobalData;
+            GlobalData data = GameManager.Instance.GlobalData;
             SettingsData settings = data.SettingsData;
 
             bool attBans = true;

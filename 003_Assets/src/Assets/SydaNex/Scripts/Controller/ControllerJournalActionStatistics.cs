@@ -12,8 +12,6 @@ using TriviaQuizGame.ScriptableObjects;
 using UnityEngine;
 using TriviaQuizGame;
 using TMPro;
-using TordeLix.ScriptableObjects.Stats;
-using SydaNex.Mission.Task.MultiChoice;
 using UnityEngine.UI;
 
 namespace SydaNex.UI

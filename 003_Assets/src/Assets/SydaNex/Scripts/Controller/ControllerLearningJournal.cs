@@ -1,7 +1,6 @@
 using GameCreator.Runtime.Environment;
 using SydaNex.Managers;
 using SydaNex.Save;
-using SydaNex.DialogueSystem;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -12,7 +12,6 @@ using TriviaQuizGame.ScriptableObjects;
 using UnityEngine;
 using TriviaQuizGame;
 using TMPro;
-using TordeLix.ScriptableObjects.Stats;
 
 namespace SydaNex.UI
 {

@@ -207,7 +207,7 @@ namespace SydaNex.Util
         public static T TryParseOrReturnMe<T>(this T type, string text) where T : struct
         {
             T t = type;
-            Enum.TryParse<T>(text, out t);
+            if (!Enum.TryParse<T>(text, out t)) t = type;
             return t;
         }
 

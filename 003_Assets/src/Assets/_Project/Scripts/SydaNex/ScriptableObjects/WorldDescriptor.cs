@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.Localization;
 using UnityEngine.Localization.Settings;
 using GameCreator.Runtime.Quests;
-using SydaNex.Global;
-using SydaNex.LeaderBoard;
 using SydaNex.Quiz;
 
 namespace TordeLix.ScriptableObjects

@@ -3,7 +3,6 @@ using Castle.Core.Internal;
 using Febucci.UI.Core;
 using GameCreator.Runtime.Common;
 using SydaNex.Audio;
-using SydaNex.Misc;
 using UnityEngine;
 using UnityEngine.Localization.Components;
 

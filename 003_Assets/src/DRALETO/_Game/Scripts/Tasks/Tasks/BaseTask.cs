@@ -2,7 +2,6 @@ using GameCreator.Runtime.Quests;
 using System;
 using UnityEngine;
 using SydaNex.Util;
-using TordeLix.Utils;
 using TordeLix.Tasks;
 
 

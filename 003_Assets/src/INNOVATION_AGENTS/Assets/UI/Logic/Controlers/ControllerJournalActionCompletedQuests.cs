@@ -2,7 +2,6 @@ using Castle.Core.Internal;
 using GameCreator.Runtime.Common;
 using GameCreator.Runtime.Quests;
 using GameCreator.Runtime.VisualScripting;
-using SydaNex.Houston;
 using SydaNex.Managers;
 using SydaNex.Networking;
 using SydaNex.Util;
@@ -104,7 +103,7 @@ namespace SydaNex.UI
 
         private HashSet<Quest> ObtainCompletedQuests(Journal journal)
         {
-            QuestsList quests = Settings.From<QuestsRepository>().Quests;
+            QuestsList quests = GameCreator.Runtime.Common.Settings.From<QuestsRepository>().Quests;
 
             return journal.TaskEntries
                 .Select(te => te.Key.TaskId)
@@ -115,7 +114,7 @@ namespace SydaNex.UI
 
         private void IterateCompletedTasks(Journal journal, System.Action<Quest, int> action)
         {
-            QuestsList quests = Settings.From<QuestsRepository>().Quests;
+            QuestsList quests = GameCreator.Runtime.Common.Settings.From<QuestsRepository>().Quests;
             foreach (var taskEntry in journal.TaskEntries)
             {
                 var quest = quests.GetFromTaskId(taskEntry.Key.TaskId);

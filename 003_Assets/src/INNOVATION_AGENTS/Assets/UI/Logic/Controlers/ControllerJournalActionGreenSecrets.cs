@@ -1,6 +1,5 @@
 using GameCreator.Runtime.VisualScripting;
 using SydaNex.Funfact;
-using SydaNex.Houston;
 using SydaNex.Managers;
 using SydaNex.Networking;
 using SydaNex.Util;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using SceneManager = UnityEngine.SceneManagement.SceneManager;
 using UnityEngine.UI;
 using SydaNex.Managers;
 using SydaNex.Scene;

@@ -1,0 +1,12 @@
+namespace SydaNex.Quiz
+{
+    /// <summary>
+    /// What a quiz (or a question) is about: the fun facts, the story, or both
+    /// </summary>
+    public enum QuizType
+    {
+        FunFact,
+        Story,
+        All
+    }
+}

@@ -1,0 +1,185 @@
+// QuizScene: the quiz scene (the ScenePath of a published quiz): the trivia game on the quiz's descriptor, QuizManager, the quiz pause menu
+// (continue, quiz journal with statistics and unlocked questions, restart and exit confirmations); commands `answer <index>` and `press pause`.
+using System;
+using System.Globalization;
+using System.Linq;
+using GameCreator.Runtime.Common;
+using GameCreator.Runtime.Melee;
+using GameCreator.Runtime.VisualScripting;
+using SydaNex.Input;
+using SydaNex.Managers;
+using SydaNex.UI;
+using TordeLix.ScriptableObjects;
+using TriviaQuizGame;
+using TriviaQuizGame.Types;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.InputSystem;
+using UnityEngine.UI;
+using MenuType = SydaNex.UI.MenuScreen.MenuType;
+
+public static class QuizScene
+{
+    public const string Path = "Assets/Scenes/Quizzes/Quiz1.unity";
+    // The quiz asset this scene's trivia game is set up with (its descriptor's ScenePath is Path).
+    public const string QuizAsset = "Addressables/Quizzes/Quiz1";
+
+    public static void Register()
+    {
+        EngineHost.RegisterScene(Path, Build);
+        Commands.Add("answer", Answer, "answer <index or answer text>: choose an answer of the quiz question on screen (no argument: show the question)");
+    }
+
+    static void Build()
+    {
+        QuizDescriptor quiz = (QuizDescriptor)StandInSerializer.LoadAsset(QuizAsset, typeof(QuizDescriptor));
+
+        Transform prefabs = Menus.PrefabHolder();
+        Transform canvas = Menus.Canvas();
+
+        // The trivia game and the project's listener of its events.
+        GameObject game = Layout.Object("Quiz");
+        Layout.Add<TQGGameController>(game, ("quizDescriptor", quiz));
+        Layout.Add<QuizManager>(game, ("_quizDescriptor", quiz));
+
+        // The pause menu: its own menu manager with the quiz pause screen, the quiz journal screens and the confirmations.
+        GameObject pause = Layout.Object("PauseMenu", canvas);
+        pause.SetActive(false);
+        Layout.Add<MenuManager>(pause);
+        InputActionAsset input = Resources.Load<InputActionAsset>(InputManager.INPUT_PATH);
+        InitUIQuiz init = Layout.Add<InitUIQuiz>(canvas.gameObject, ("_pauseMenu", pause),
+            ("_gameplayMap", Map(input, "Gameplay")), ("_uiMap", Map(input, "UI")));
+
+        MenuScreen main = Menus.Screen(pause.transform, "QuizPauseMenu", MenuType.Main, true, "Pause");
+        main.gameObject.SetActive(true);
+        Button resume = Menus.Button(main.transform, "Continue", "Continue");
+        Button journal = Menus.Button(main.transform, "Journal", "Journal");
+        Button restart = Menus.Button(main.transform, "Restart", "Restart");
+        Button exit = Menus.Button(main.transform, "Exit", "Exit");
+        Menus.First(main, resume);
+        Layout.Add<ControllerQuizPauseMenu>(main.gameObject, ("_buttonContinue", resume), ("_buttonJournal", journal),
+            ("_buttonRestart", restart), ("_buttonExit", exit), ("_initUI", init));
+
+        Menus.QuizJournal(pause.transform, prefabs);
+
+        MenuScreen restartScreen = Menus.Screen(pause.transform, "RestartConfirmation", MenuType.RestartConfirmation, false, "Restart the quiz?");
+        Button restartYes = Menus.Button(restartScreen.transform, "RestartYes", "Yes");
+        Button restartNo = Menus.Back(restartScreen, "RestartNo");
+        Menus.First(restartScreen, restartNo);
+        Layout.Add<ControllerRestartConfirmation>(restartScreen.gameObject, ("_buttonYes", restartYes), ("_buttonNo", restartNo));
+
+        MenuScreen exitScreen = Menus.Screen(pause.transform, "ExitConfirmation", MenuType.ExitConfirmation, false, "Exit to the main menu?");
+        Button exitYes = Menus.Button(exitScreen.transform, "ExitYes", "Yes");
+        Button exitNo = Menus.Back(exitScreen, "ExitNo");
+        Menus.First(exitScreen, exitNo);
+        Layout.Add<ControllerExitConfirmation>(exitScreen.gameObject, ("_buttonYes", exitYes));
+
+        // The pause key: the quiz keeps the UI map on (InitUIQuiz enables it), its Pause action opens and closes the pause menu.
+        GameObject key = Layout.Object("Pause Key");
+        Layout.Add<Trigger>(key, ("m_TriggerEvent", new EventInputAction(input, "UI", "Pause")),
+            ("m_Instructions", new InstructionList(Call(() => init.TogglePauseMenu()))));
+
+        Layout.Activate(game);
+        Layout.Activate(canvas.gameObject);
+        Layout.Activate(key);
+    }
+
+    static InputMapFromAsset Map(InputActionAsset asset, string map)
+    {
+        InputMapFromAsset input = new InputMapFromAsset();
+        Layout.Set(input, "m_InputAsset", asset);
+        Layout.Set(input, "m_ActionMap", map);
+        return input;
+    }
+
+    // A method the trigger calls on a scene object (what the inspector wires into InstructionDoRuntimeStuff).
+    static Instruction Call(Action method)
+    {
+        InstructionDoRuntimeStuff call = new InstructionDoRuntimeStuff();
+        UnityEvent<GameObject> unityEvent = new UnityEvent<GameObject>();
+        unityEvent.AddListener(_ => method());
+        Layout.Set(call, "m_Method", unityEvent);
+        return call;
+    }
+
+    // The key a trigger listens to (what a player-input binding does in the scene): runs the trigger when the action is performed.
+    [Serializable]
+    class EventInputAction : GameCreator.Runtime.VisualScripting.Event
+    {
+        [SerializeField] private InputActionAsset m_InputAsset;
+        [SerializeField] private string m_ActionMap;
+        [SerializeField] private string m_Action;
+        [NonSerialized] private InputAction _action;
+
+        public EventInputAction(InputActionAsset asset, string map, string action)
+        {
+            m_InputAsset = asset;
+            m_ActionMap = map;
+            m_Action = action;
+        }
+
+        protected override void OnEnable(Trigger trigger)
+        {
+            base.OnEnable(trigger);
+            _action = m_InputAsset.FindActionMap(m_ActionMap).actions.First(a => a.name == m_Action);
+            _action.performed += OnPerformed;
+        }
+
+        protected override void OnDisable(Trigger trigger)
+        {
+            base.OnDisable(trigger);
+            if (_action != null)
+            {
+                _action.performed -= OnPerformed;
+            }
+        }
+
+        private void OnPerformed(InputAction.CallbackContext context)
+        {
+            _ = m_Trigger.Execute(new Args(Self));
+        }
+    }
+
+    // A person reads the question and clicks one of the answers shown (by its position or by its text).
+    static void Answer(string[] args)
+    {
+        TQGGameController game = UnityEngine.Object.FindObjectOfType<TQGGameController>();
+        if (game == null)
+        {
+            throw new Commands.CommandException("no quiz in this scene");
+        }
+        if (args.Length > 0)
+        {
+            Answer[] answers = game.CurrentAnswers;
+            string text = string.Join(" ", args);
+            int index = int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out int number)
+                ? number
+                : Array.FindIndex(answers, a => string.Equals(a.answer, text, StringComparison.OrdinalIgnoreCase));
+            if (!game.Answer(index))
+            {
+                throw new Commands.CommandException(!game.IsPlaying ? "the quiz is over"
+                    : Time.timeScale == 0f ? "the game is paused"
+                    : $"no answer '{text}' (answers 0..{answers.Length - 1})");
+            }
+        }
+        ShowQuestion(game);
+    }
+
+    static void ShowQuestion(TQGGameController game)
+    {
+        if (game.IsPlaying)
+        {
+            Console.WriteLine($"question {game.QuestionIndex + 1}/{game.QuestionCount}: {game.CurrentQuestion.queztion}");
+            Answer[] answers = game.CurrentAnswers;
+            for (int i = 0; i < answers.Length; i++)
+            {
+                Console.WriteLine($"  {i}: {answers[i].answer}");
+            }
+            Console.WriteLine($"lives {game.Lives}, points {game.Points}");
+        }
+        else
+        {
+            Console.WriteLine($"quiz {(game.IsVictory ? "won" : game.IsGameOver ? "lost" : "not started")}: lives {game.Lives}, points {game.Points}");
+        }
+    }
+}

@@ -1,0 +1,85 @@
+// Stand-in for Unity's Animator: keeps the controller, parameters, speed and the last state played.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class RuntimeAnimatorController : Object
+    {
+    }
+
+    public enum HumanBodyBones
+    {
+        Hips = 0,
+        Spine = 7,
+        Chest = 8,
+        Neck = 9,
+        Head = 10,
+        LeftEye = 21,
+        RightEye = 22
+    }
+
+    public sealed class Animator : Behaviour
+    {
+        private readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
+        private readonly Dictionary<HumanBodyBones, Transform> _bones = new Dictionary<HumanBodyBones, Transform>();
+
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public float speed { get; set; } = 1f;
+        public bool applyRootMotion { get; set; }
+
+        // The state last started by Play or CrossFade.
+        public string CurrentState { get; private set; }
+
+        public void Play(string stateName)
+        {
+            Play(stateName, -1, 0f);
+        }
+
+        public void Play(string stateName, int layer)
+        {
+            Play(stateName, layer, 0f);
+        }
+
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            CurrentState = stateName;
+        }
+
+        public void CrossFade(string stateName, float normalizedTransitionDuration)
+        {
+            CurrentState = stateName;
+        }
+
+        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer)
+        {
+            CurrentState = stateName;
+        }
+
+        public void SetBool(string name, bool value) => _parameters[name] = value;
+        public void SetInteger(string name, int value) => _parameters[name] = value;
+        public void SetFloat(string name, float value) => _parameters[name] = value;
+        public void SetTrigger(string name) => _parameters[name] = true;
+        public void ResetTrigger(string name) => _parameters.Remove(name);
+        public bool GetBool(string name) => _parameters.TryGetValue(name, out object v) && v is bool b && b;
+        public int GetInteger(string name) => _parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
+        public float GetFloat(string name) => _parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
+
+        // A bone is the child transform named after it (the host lays out bones that way), or null.
+        public Transform GetBoneTransform(HumanBodyBones humanBoneId)
+        {
+            if (_bones.TryGetValue(humanBoneId, out Transform bone) && bone != null)
+            {
+                return bone;
+            }
+            foreach (Transform t in GetComponentsInChildren<Transform>(true))
+            {
+                if (t.name == humanBoneId.ToString())
+                {
+                    _bones[humanBoneId] = t;
+                    return t;
+                }
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,94 @@
+// Stand-in for Unity's physics and scene helpers: Physics (no colliders: raycasts hit nothing), RaycastHit, Ray, LayerMask, Gizmos (no-op), Terrain (flat).
+using System.Linq;
+
+namespace UnityEngine
+{
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public Transform transform => null;
+    }
+
+    public struct LayerMask
+    {
+        private int _mask;
+
+        public int value
+        {
+            get { return _mask; }
+            set { _mask = value; }
+        }
+
+        public static implicit operator int(LayerMask mask) => mask._mask;
+        public static implicit operator LayerMask(int mask) => new LayerMask { _mask = mask };
+    }
+
+    public static class Physics
+    {
+        public const int DefaultRaycastLayers = -5;
+        public const int AllLayers = -1;
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = default;
+            return false;
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = default;
+            return false;
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance)
+        {
+            return false;
+        }
+    }
+
+    public static class Gizmos
+    {
+        public static Color color { get; set; } = Color.white;
+
+        public static void DrawSphere(Vector3 center, float radius)
+        {
+        }
+    }
+
+    // Heights (0..1) of a flat terrain unless the host fills them.
+    public sealed class TerrainData : Object
+    {
+        public int heightmapResolution = 33;
+        public Vector3 size = new Vector3(100f, 10f, 100f);
+
+        public float[,] GetHeights(int xBase, int yBase, int width, int height)
+        {
+            return new float[height, width];
+        }
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+    }
+
+    public sealed class TerrainCollider : Collider
+    {
+        public TerrainData terrainData;
+    }
+
+    // A flat terrain at its transform's height.
+    public sealed class Terrain : Behaviour
+    {
+        public TerrainData terrainData;
+
+        public static Terrain activeTerrain => Object.FindObjectsOfType<Terrain>().FirstOrDefault(t => t.enabled);
+
+        public float SampleHeight(Vector3 worldPosition)
+        {
+            return 0f;
+        }
+    }
+}

@@ -1,0 +1,224 @@
+// Stand-in for Unity's UnityEngine.UI (uGUI): Selectable, Button, Toggle, Navigation, Graphic/Image, ScrollRect and the plain layout and canvas components.
+//
+// Host-facing (not Unity API; the example player's input goes through these):
+//   bool Button.HostClick()  - a person's click: only when the button is active in hierarchy and interactable; selects it
+//                              (as the pointer going down does, unless its navigation mode is None), then raises onClick.
+//   bool Toggle.HostClick()  - the same for a toggle: flips isOn (onValueChanged is raised by the change).
+//   Both return false (and do nothing) when the control cannot be clicked.
+// There is no layout or rendering: layout groups, fitters and the canvas scaler are plain components.
+using System.Collections.Generic;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    [RequireComponent(typeof(RectTransform))]
+    public class Graphic : UIBehaviour
+    {
+        [SerializeField] protected Color m_Color = Color.white;
+
+        public virtual Color color
+        {
+            get => m_Color;
+            set => m_Color = value;
+        }
+    }
+
+    public class Image : Graphic
+    {
+    }
+
+    public struct Navigation
+    {
+        public enum Mode
+        {
+            None = 0,
+            Horizontal = 1,
+            Vertical = 2,
+            Automatic = 3,
+            Explicit = 4,
+        }
+
+        [SerializeField] private Mode m_Mode;
+        [SerializeField] private Selectable m_SelectOnUp;
+        [SerializeField] private Selectable m_SelectOnDown;
+
+        public Mode mode
+        {
+            get => m_Mode;
+            set => m_Mode = value;
+        }
+
+        public Selectable selectOnUp
+        {
+            get => m_SelectOnUp;
+            set => m_SelectOnUp = value;
+        }
+
+        public Selectable selectOnDown
+        {
+            get => m_SelectOnDown;
+            set => m_SelectOnDown = value;
+        }
+
+        public static Navigation defaultNavigation => new Navigation { m_Mode = Mode.Automatic };
+    }
+
+    public class Selectable : UIBehaviour
+    {
+        [SerializeField] private Navigation m_Navigation = Navigation.defaultNavigation;
+        [SerializeField] private bool m_Interactable = true;
+
+        public Navigation navigation
+        {
+            get => m_Navigation;
+            set => m_Navigation = value;
+        }
+
+        public bool interactable
+        {
+            get => m_Interactable;
+            set => m_Interactable = value;
+        }
+
+        public virtual bool IsInteractable()
+        {
+            return m_Interactable;
+        }
+
+        public virtual void Select()
+        {
+            EventSystem current = EventSystem.current;
+            if (current == null || current.alreadySelecting)
+            {
+                return;
+            }
+            current.SetSelectedGameObject(gameObject);
+        }
+
+        // What the pointer going down on a control does before the click: it becomes the selection.
+        protected bool HostPointerDown()
+        {
+            if (!IsActive() || !IsInteractable())
+            {
+                return false;
+            }
+            if (m_Navigation.mode != Navigation.Mode.None && EventSystem.current != null)
+            {
+                EventSystem.current.SetSelectedGameObject(gameObject);
+            }
+            return true;
+        }
+    }
+
+    public class Button : Selectable
+    {
+        [SerializeField] private UnityEvent m_OnClick = new UnityEvent();
+
+        public UnityEvent onClick
+        {
+            get => m_OnClick ??= new UnityEvent();
+            set => m_OnClick = value;
+        }
+
+        public bool HostClick()
+        {
+            if (!HostPointerDown())
+            {
+                return false;
+            }
+            onClick.Invoke();
+            return true;
+        }
+    }
+
+    public class Toggle : Selectable
+    {
+        [SerializeField] private bool m_IsOn;
+
+        public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
+
+        public bool isOn
+        {
+            get => m_IsOn;
+            set => Set(value, true);
+        }
+
+        public void SetIsOnWithoutNotify(bool value)
+        {
+            Set(value, false);
+        }
+
+        private void Set(bool value, bool sendCallback)
+        {
+            if (m_IsOn == value)
+            {
+                return;
+            }
+            m_IsOn = value;
+            if (sendCallback)
+            {
+                (onValueChanged ??= new UnityEvent<bool>()).Invoke(m_IsOn);
+            }
+        }
+
+        public bool HostClick()
+        {
+            if (!HostPointerDown())
+            {
+                return false;
+            }
+            isOn = !isOn;
+            return true;
+        }
+    }
+
+    public class ScrollRect : UIBehaviour
+    {
+        [SerializeField] private RectTransform m_Viewport;
+        [SerializeField] private float m_VerticalNormalizedPosition = 1f;
+
+        public RectTransform viewport
+        {
+            get => m_Viewport;
+            set => m_Viewport = value;
+        }
+
+        // 1 is the top of the content, 0 the bottom.
+        public float verticalNormalizedPosition
+        {
+            get => m_VerticalNormalizedPosition;
+            set => m_VerticalNormalizedPosition = Mathf.Clamp01(value);
+        }
+    }
+
+    public class VerticalLayoutGroup : UIBehaviour
+    {
+    }
+
+    public static class LayoutRebuilder
+    {
+        // Nothing to rebuild: the stand-in lays nothing out.
+        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
+        {
+        }
+    }
+
+    public class CanvasScaler : UIBehaviour
+    {
+    }
+
+    // Finds what the pointer is over. The stand-in has no geometry: the pointer is over the object the host hovers
+    // (EventSystem.HostHover), when that object is active and under this raycaster's canvas.
+    public class GraphicRaycaster : UIBehaviour
+    {
+        public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
+        {
+            GameObject hovered = EventSystem.HostHovered;
+            if (hovered != null && hovered.activeInHierarchy && hovered.transform.IsChildOf(transform))
+            {
+                resultAppendList.Add(new RaycastResult { gameObject = hovered });
+            }
+        }
+    }
+}
