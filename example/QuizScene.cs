@@ -1,5 +1,5 @@
 // QuizScene: the quiz scene (the ScenePath of a published quiz): the trivia game on the quiz's descriptor, QuizManager, the quiz pause menu
-// (continue, quiz journal with statistics and unlocked questions, restart and exit confirmations); commands `answer <index>` and `press pause`.
+// (continue, quiz journal with statistics and unlocked questions, restart and exit confirmations) and its pause key (press Pause); command `answer`.
 using System;
 using System.Globalization;
 using System.Linq;

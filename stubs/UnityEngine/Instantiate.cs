@@ -128,7 +128,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (field.IsNotSerialized)
+                    if (field.IsDefined(typeof(NonSerializedAttribute), false))
                     {
                         continue;
                     }
