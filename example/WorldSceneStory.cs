@@ -180,8 +180,7 @@ public static partial class WorldScene
         PropTaskScene taskScene = Layout.Add<PropTaskScene>(scene);
         taskScene.Initialize(task.Id, task.IdOriginal, task, bottlesTask);
         GameObject area = Layout.Object("Spawn Area Bottles", scene.transform);
-        // SpawnArea drops its props on the ground it finds 50 m above itself; the stand-in's raycast finds no ground, so the area sits 50 m under the meadow
-        area.transform.position = new Vector3(0, -50, 24);
+        area.transform.position = new Vector3(0, 0, 24);
         Layout.Add<SpawnArea>(area).Initialize(taskScene, 2, (long)task.MaxValue, bottle);
         Layout.Add<TaskManager>(manager).Initialize(new[] { taskScene });
         Layout.Activate(manager);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics and scene helpers: Physics (no colliders: raycasts hit nothing), RaycastHit, Ray, LayerMask, Gizmos (no-op), Terrain (flat).
+// Stand-in for Unity's physics and scene helpers: Physics (raycasts hit only flat terrains), RaycastHit, Ray, LayerMask, Gizmos (no-op), Terrain (flat).
 using System.Linq;
 
 namespace UnityEngine
@@ -30,21 +30,31 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = -5;
         public const int AllLayers = -1;
 
+        // The only colliders are flat terrains (TerrainCollider at its transform's height): a ray going down hits them.
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default;
-            return false;
+            bool found = false;
+            foreach (TerrainCollider ground in Object.FindObjectsOfType<TerrainCollider>())
+            {
+                float distance = direction.y < 0 ? (origin.y - ground.transform.position.y) / -direction.normalized.y : -1f;
+                if (distance >= 0 && distance <= maxDistance && (!found || distance < hitInfo.distance))
+                {
+                    hitInfo = new RaycastHit { point = origin + direction.normalized * distance, normal = Vector3.up, distance = distance };
+                    found = true;
+                }
+            }
+            return found;
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
-            hitInfo = default;
-            return false;
+            return Raycast(origin, direction, out hitInfo, maxDistance);
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance)
         {
-            return false;
+            return Raycast(origin, direction, out _, maxDistance);
         }
     }
 
