@@ -17,6 +17,7 @@ using UnityEngine.Events;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using MenuType = SydaNex.UI.MenuScreen.MenuType;
+using static SceneParts;
 
 public static class QuizScene
 {
@@ -77,67 +78,11 @@ public static class QuizScene
         // The pause key: the quiz keeps the UI map on (InitUIQuiz enables it), its Pause action opens and closes the pause menu.
         GameObject key = Layout.Object("Pause Key");
         Layout.Add<Trigger>(key, ("m_TriggerEvent", new EventInputAction(input, "UI", "Pause")),
-            ("m_Instructions", new InstructionList(Call(() => init.TogglePauseMenu()))));
+            ("m_Instructions", new InstructionList(Call(_ => init.TogglePauseMenu()))));
 
         Layout.Activate(game);
         Layout.Activate(canvas.gameObject);
         Layout.Activate(key);
-    }
-
-    static InputMapFromAsset Map(InputActionAsset asset, string map)
-    {
-        InputMapFromAsset input = new InputMapFromAsset();
-        Layout.Set(input, "m_InputAsset", asset);
-        Layout.Set(input, "m_ActionMap", map);
-        return input;
-    }
-
-    // A method the trigger calls on a scene object (what the inspector wires into InstructionDoRuntimeStuff).
-    static Instruction Call(Action method)
-    {
-        InstructionDoRuntimeStuff call = new InstructionDoRuntimeStuff();
-        UnityEvent<GameObject> unityEvent = new UnityEvent<GameObject>();
-        unityEvent.AddListener(_ => method());
-        Layout.Set(call, "m_Method", unityEvent);
-        return call;
-    }
-
-    // The key a trigger listens to (what a player-input binding does in the scene): runs the trigger when the action is performed.
-    [Serializable]
-    class EventInputAction : GameCreator.Runtime.VisualScripting.Event
-    {
-        [SerializeField] private InputActionAsset m_InputAsset;
-        [SerializeField] private string m_ActionMap;
-        [SerializeField] private string m_Action;
-        [NonSerialized] private InputAction _action;
-
-        public EventInputAction(InputActionAsset asset, string map, string action)
-        {
-            m_InputAsset = asset;
-            m_ActionMap = map;
-            m_Action = action;
-        }
-
-        protected override void OnEnable(Trigger trigger)
-        {
-            base.OnEnable(trigger);
-            _action = m_InputAsset.FindActionMap(m_ActionMap).actions.First(a => a.name == m_Action);
-            _action.performed += OnPerformed;
-        }
-
-        protected override void OnDisable(Trigger trigger)
-        {
-            base.OnDisable(trigger);
-            if (_action != null)
-            {
-                _action.performed -= OnPerformed;
-            }
-        }
-
-        private void OnPerformed(InputAction.CallbackContext context)
-        {
-            _ = m_Trigger.Execute(new Args(Self));
-        }
     }
 
     // A person reads the question and clicks one of the answers shown (by its position or by its text).

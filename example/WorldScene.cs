@@ -16,6 +16,7 @@ using TordeLix.ScriptableObjects;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Object = UnityEngine.Object;
+using static SceneParts;
 
 public static partial class WorldScene
 {
@@ -199,32 +200,5 @@ public static partial class WorldScene
     static Remember Remember(GameObject go, params Memory[] memories)
     {
         return Layout.Add<Remember>(go, ("m_Memories", new MemoryList(memories)));
-    }
-
-    // A method a trigger calls on a scene object (what the inspector wires into InstructionDoRuntimeStuff).
-    static Instruction Call(Action<GameObject> method, PropertyGetGameObject argument = null)
-    {
-        GameCreator.Runtime.Melee.InstructionDoRuntimeStuff call = new GameCreator.Runtime.Melee.InstructionDoRuntimeStuff();
-        UnityEngine.Events.UnityEvent<GameObject> unityEvent = new UnityEngine.Events.UnityEvent<GameObject>();
-        unityEvent.AddListener(go => method(go));
-        Layout.Set(call, "m_Method", unityEvent);
-        if (argument != null)
-        {
-            Layout.Set(call, "m_InteractingCharacter", argument);
-        }
-        return call;
-    }
-
-    static InputAction Action(string map, string action)
-    {
-        return _input.FindActionMap(map).actions.First(a => a.name == action);
-    }
-
-    static InputMapFromAsset Map(string map)
-    {
-        InputMapFromAsset input = new InputMapFromAsset();
-        Layout.Set(input, "m_InputAsset", _input);
-        Layout.Set(input, "m_ActionMap", map);
-        return input;
     }
 }

@@ -14,6 +14,7 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using MenuType = SydaNex.UI.MenuScreen.MenuType;
+using static SceneParts;
 
 public static partial class WorldScene
 {
@@ -27,7 +28,7 @@ public static partial class WorldScene
         Layout.Add<CompassPro>(compass);
         Transform menu = global::Menus.Manager(canvas);
         InitUI init = Layout.Add<InitUI>(canvas.gameObject, ("_hiddenWhileDialogue", hud), ("_compassPrefab", compass), ("_pauseMenu", menu.gameObject),
-            ("_gameplayMap", Map("Gameplay")), ("_uiMap", Map("UI")));
+            ("_gameplayMap", Map(_input, "Gameplay")), ("_uiMap", Map(_input, "UI")));
         Layout.Add<IngameMenu>(canvas.gameObject);
 
         MenuScreen pause = global::Menus.Screen(menu, "PauseMenu", MenuType.Main, true, "Paused");
@@ -58,9 +59,9 @@ public static partial class WorldScene
         _input.FindActionMap("Gameplay").Enable();
         _input.FindActionMap("UI").Disable();
         GameObject keys = Layout.Object("Keys");
-        Trigger(Layout.Object("Pause Key", keys.transform), new EventInputAction("Gameplay", "Pause"), Call(_ => init.TogglePauseMenu()));
-        Trigger(Layout.Object("Resume Key", keys.transform), new EventInputAction("UI", "Pause"), Call(_ => init.TogglePauseMenu()));
-        Trigger(Layout.Object("Sidekick Help", keys.transform), new EventInputAction("Gameplay", "Help"), new InstructionSidekickhelp());
+        Trigger(Layout.Object("Pause Key", keys.transform), new EventInputAction(_input, "Gameplay", "Pause"), Call(_ => init.TogglePauseMenu()));
+        Trigger(Layout.Object("Resume Key", keys.transform), new EventInputAction(_input, "UI", "Pause"), Call(_ => init.TogglePauseMenu()));
+        Trigger(Layout.Object("Sidekick Help", keys.transform), new EventInputAction(_input, "Gameplay", "Help"), new InstructionSidekickhelp());
         Layout.Set(_player.GetComponent<GameCreator.Runtime.Variables.LocalNameVariables>(), "m_Variables", new[] { Variable("speed", "4"), Variable("acceleration", "10") });
         InstructionCharacterPropertyMoveSpeedInstant run = new InstructionCharacterPropertyMoveSpeedInstant();
         Layout.Set(run, "m_BaselineSpeed", LocalDecimal("speed"));
@@ -70,7 +71,7 @@ public static partial class WorldScene
         Layout.Set(runInput, "m_ActionMap", "Gameplay");
         Layout.Set(runInput, "m_Action", "Run");
         Layout.Set(run, "m_InputDecimal", runInput);
-        Trigger(Layout.Object("Run Key", keys.transform), new EventInputAction("Gameplay", "Run"), run);
+        Trigger(Layout.Object("Run Key", keys.transform), new EventInputAction(_input, "Gameplay", "Run"), run);
 
         // around dialogues: static ones take the gameplay input away, the HUD hides, the camera goes back to its default shot
         Trigger(Layout.Object("Static Dialogue Start", keys.transform), new EventAnyStaticDialogueOnStart(), Call(_ => InputManager.Instance.OnStaticDialogueStarted()));
@@ -172,42 +173,6 @@ public static partial class WorldScene
                 _dialogue = null;
                 _text.text = "";
             }
-        }
-    }
-
-    // The key a trigger listens to (what a player-input binding does in the scene): runs the trigger when the action is performed.
-    [Serializable]
-    class EventInputAction : GameCreator.Runtime.VisualScripting.Event
-    {
-        [SerializeField] private string m_ActionMap;
-        [SerializeField] private string m_Action;
-        [NonSerialized] private InputAction _action;
-
-        public EventInputAction(string map, string action)
-        {
-            m_ActionMap = map;
-            m_Action = action;
-        }
-
-        protected override void OnEnable(Trigger trigger)
-        {
-            base.OnEnable(trigger);
-            _action = Action(m_ActionMap, m_Action);
-            _action.performed += OnPerformed;
-        }
-
-        protected override void OnDisable(Trigger trigger)
-        {
-            base.OnDisable(trigger);
-            if (_action != null)
-            {
-                _action.performed -= OnPerformed;
-            }
-        }
-
-        private void OnPerformed(InputAction.CallbackContext context)
-        {
-            _ = m_Trigger.Execute(new Args(Self, ShortcutPlayer.Instance));
         }
     }
 }

@@ -26,6 +26,7 @@ using UnityEngine;
 using UnityEngine.Localization;
 using Attribute = GameCreator.Runtime.Stats.Attribute;
 using Callout = TordeLix.ScriptableObjects.Callouts.CalloutType;
+using static SceneParts;
 
 public static partial class WorldScene
 {
@@ -285,7 +286,7 @@ public static partial class WorldScene
         Hotspot(home, 2f);
         InstructionCharacterNavigationMoveToNavMesh walk = new InstructionCharacterNavigationMoveToNavMesh();
         ConditionInputIsInputActionEnabled walking = new ConditionInputIsInputActionEnabled();
-        Layout.Set(walking, "m_Input", Map("Gameplay"));
+        Layout.Set(walking, "m_Input", Map(_input, "Gameplay"));
         Layout.Add<Conditions>(home, ("m_Branches", new[]
         {
             new Branch().Initialize(new ConditionList(new ConditionTOCAccepted(), walking), new InstructionList(walk, new InstructionLoadUIScene()))
