@@ -46,7 +46,7 @@ namespace SydaNex.AR.UI
 
             // Calculate angles in degrees
             Yaw = Mathf.Atan2(horizontalVector.z, horizontalVector.x) * Mathf.Rad2Deg;
-            Roll = Mathf.Atan2(horizontalVector.y, horizontalVector.magnitude) * Mathf.Rad2Deg;
+            Roll = Mathf.Atan2(horizontalVector.y, new Vector2(horizontalVector.x, horizontalVector.z).magnitude) * Mathf.Rad2Deg;
 
             // Calculate pitch from the nose relative to the point between the ears
             var pointAfterLookingDown = (_leftEar + _rightEar) / 2;
