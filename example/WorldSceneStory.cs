@@ -95,6 +95,8 @@ public static partial class WorldScene
         ClusterManager cluster = Layout.Add<ClusterManager>(go);
         cluster.ConfigureId(id);
         cluster.ImportEssentialDialogueManagers(essential);
+        // the story director switches on the cluster whose turn it is
+        go.SetActive(false);
     }
 
     // A dialogue manager: the Dialogue of NodeDRALETO lines (key DIALOGUE_<id>_<n>) spoken by the actors, the hotspot and trigger that start it,

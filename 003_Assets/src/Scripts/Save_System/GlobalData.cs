@@ -83,13 +83,13 @@ namespace SydaNex.Save
                 if (_lastCeprkanPlayer != null)
                 {
                     CurrentSaveSlot = _lastCeprkanPlayer.SaveSlot;
+                } else {
+                    CurrentSaveSlot = 1;
                 }
                 
                 if (current != _lastCeprkanPlayer)
                 {
                     Singleton<GameManager>.Instance.ResetSessionId();
-                } else {
-                    CurrentSaveSlot = 1;
                 }
             }
         }

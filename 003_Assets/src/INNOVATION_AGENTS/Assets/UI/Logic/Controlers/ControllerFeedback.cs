@@ -139,6 +139,7 @@ namespace SydaNex.UI
 
                         Printer.Info("Opening feedback " + url);
 
+                        EventFeedbackClicked?.Invoke(element);
                         Application.OpenURL(url);
                     });
                 }

@@ -1,0 +1,285 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using GameCreator.Runtime.Common;
+using SydaNex.Analytics;
+using SydaNex.Audio;
+using SydaNex.Dialogues;
+using SydaNex.Managers;
+using SydaNex.Networking;
+using SydaNex.Quiz;
+using SydaNex.Save;
+using SydaNex.Settings;
+using SydaNex.Util;
+using TMPro;
+using TordeLix.ScriptableObjects;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Localization;
+using UnityEngine.Rendering;
+using Xunit;
+
+public class ServiceTests
+{
+    static readonly string[] ToQuiz = { "click Play", "click QuizMode", "click \"ListButton(Clone)\"", "click QuizStart", "wait 5" };
+
+    static GameManager Game => GameManager.Instance;
+
+    static string Name(JsonElement e) => e.GetProperty("eventName").GetString();
+
+    static JsonElement[] Sent(string session) => !File.Exists(GameServer.EventsPath) ? new JsonElement[0] : File.ReadLines(GameServer.EventsPath)
+        .Select(l => JsonDocument.Parse(l).RootElement.GetProperty("event").Clone())
+        .Where(e => e.GetProperty("sessionId").ValueKind == JsonValueKind.String && e.GetProperty("sessionId").GetString() == session).ToArray();
+
+    static string[] Flushed()
+    {
+        AnaltyicsDRALETO.Flush();
+        EngineHost.RunFrames(3);
+        return Sent(Game.SessionId).Select(Name).ToArray();
+    }
+
+    static void Track(string name) => AnaltyicsDRALETO.TrackEvent(name, SettingsManager.Level.Global);
+
+    [Fact]
+    public void J8_EventsReachTheServerWithSessionEnvironmentAndPlayer()
+    {
+        Play.Server();
+        Play.ToMainMenu();
+        (string session, string install, string player) = (Game.SessionId, Game.GlobalData.SettingsData.Id, Game.GlobalData.LastCeprkanPlayer.ID);
+        Play.Do("quit");
+
+        JsonElement[] sent = Sent(session);
+        Assert.Contains(sent, e => Name(e) == "OnTOCAcceptFull");
+        JsonElement quit = Assert.Single(sent, e => Name(e) == "OnApplicationQuit");
+        Assert.Equal(install, quit.GetProperty("systemProps").GetProperty("installId").GetString());
+        Assert.Equal("1.0.0", quit.GetProperty("systemProps").GetProperty("gameVersion").GetString());
+        Assert.Equal(player, quit.GetProperty("playerInfo").GetProperty("playerId").GetString());
+    }
+
+    [Fact]
+    public void J9_FeedbackListsThePlayersLanguageAndOpensTheUrlWithThePlayerId()
+    {
+        Play.Server();
+        Play.ToMainMenu();
+        Play.Do("click Settings", "click LanguageSettings", "pick PlayerLanguage 1", "click LanguageMenuBack", "click SettingsMenuBack", "click Questionnaires");
+
+        Assert.False(Commands.Run("click \"Player questionnaire\""));
+        Play.Do("hover \"Report a bug / Prijavi napako\"", "click \"Vprašalnik za igralce\"");
+        string id = Uri.EscapeDataString(Game.GlobalData.LastCeprkanPlayer.ID);
+        Assert.Equal("https://feedback.example/forms/player-questionnaire-sl?player=" + id, Application.LastOpenedURL);
+        Assert.Contains("OnFeedbackClick", Flushed());
+    }
+
+    [Fact]
+    public void J16_MusicFollowsSceneKindAndPlayerVolumesAndPauseFreezesAudio()
+    {
+        Play.ToMainMenu();
+        AudioDescriptor audio = Game.GameDeszriptor.AudioDescriptor;
+        AudioSource music = AudioManagerDRALETO.Instance.GetComponents<AudioSource>()[0];
+        Assert.Contains(music.clip, audio.BGMMenu);
+
+        Play.Do("click Settings", "click AudioSettings", "pick MusicVolume 5", "pick EffectsVolume 10", "click AudioMenuBack", "click SettingsMenuBack");
+        Assert.Equal(0.1f, music.volume, 3);
+        Play.Do(ToQuiz);
+        Assert.Contains(music.clip, audio.BGMQuiz);
+
+        Play.Do("press Pause");
+        Assert.Equal((0f, 0f, 0f), (Time.timeScale, AudioManager.Instance.Volume.SoundEffects, AudioManager.Instance.Volume.Speech));
+        Play.Do("press Pause");
+        Assert.Equal((1f, 0.8f), (Time.timeScale, AudioManager.Instance.Volume.SoundEffects));
+    }
+
+    [Fact]
+    public void J22_OptimiserPicksQualityForTheGpuAndManualGraphicsSettingsApply()
+    {
+        SystemInfo.graphicsDeviceName = "Intel(R) UHD Graphics 620";
+        try
+        {
+            Play.ToMainMenu();
+            Assert.Equal(0, QualitySettings.GetQualityLevel());
+
+            Play.Do("click Settings", "click GraphicsSettings", "toggle GraphicsOptimizer off", "pick Quality 3", "pick Resolution 2", "pick Tier 0");
+            Assert.Equal((3, Screen.resolutions[2].width, GraphicsTier.Tier1), (QualitySettings.GetQualityLevel(), Screen.width, Graphics.activeTier));
+        }
+        finally
+        {
+            SystemInfo.graphicsDeviceName = "Stand-in GPU";
+        }
+    }
+
+    [Theory]
+    [InlineData("NVIDIA GeForce GT 1030", true)]
+    [InlineData("NVIDIA GeForce GTX 1080", false)]
+    public void WeakGpuDetectorMatchesTheListedNames(string gpu, bool weak)
+    {
+        SystemInfo.graphicsDeviceName = gpu;
+        try
+        {
+            Assert.Equal(weak, WeakGPUDetector.IsWeakGPU());
+        }
+        finally
+        {
+            SystemInfo.graphicsDeviceName = "Stand-in GPU";
+        }
+    }
+
+    [Fact]
+    public void J23_CreditsShowTheVersionAndHoveringASettingSelectsIt()
+    {
+        Play.ToMainMenu();
+        Play.Do("click Credits");
+        Assert.Equal("v" + Application.version, Play.Find<TextMeshProUGUI>("CreditsVersion").text);
+
+        Play.Do("click CreditsMenuBack", "click Settings", "click AudioSettings", "hover NarrationVolume");
+        Assert.Equal("NarrationVolume", EventSystem.current.currentSelectedGameObject.name);
+    }
+
+    [Fact]
+    public void J24_LegacyRecordsCreateAPlayerInTheFirstFreeSlotAndKeepTheLastOne()
+    {
+        string save = Play.Boot();
+        Assert.True(PlayerDBManagerCopy.CreatePlayer("Ana", new List<PlayerDescriptor> { new PlayerDescriptor("Bo", 1), new PlayerDescriptor("Cy", 3) }));
+
+        Play.Boot(save);
+        PlayerDescriptor last = PlayerDBManagerCopy.GetLastCeprkanPlayer();
+        Assert.Equal(("Ana", 2), (last.Name, last.SaveSlot));
+        Assert.StartsWith("PLAYER_2_", PlayerDBManagerCopy.GetCommaSeparatedPlayerKeys());
+    }
+
+    [Theory]
+    [InlineData("Ana", "", 1)]
+    [InlineData("Ana", "1,2", 3)]
+    [InlineData("", "", 0)]
+    [InlineData("P1", "1", 0)]
+    public void LegacyCreatePlayerTakesTheNextSlotAndRefusesEmptyOrTakenNames(string name, string slots, int slot)
+    {
+        Play.Boot();
+        List<PlayerDescriptor> players = slots.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(s => new PlayerDescriptor("P" + s, int.Parse(s))).ToList();
+
+        Assert.Equal(slot > 0, PlayerDBManagerCopy.CreatePlayer(name, players));
+        Assert.Equal(slot, PlayerDBManagerCopy.GetLastCeprkanPlayer()?.SaveSlot ?? 0);
+    }
+
+    [Fact]
+    public void J25_ImportedContentIsReadFromTheStringTable()
+    {
+        Play.Boot();
+        FunFact fact = ScriptableObject.CreateInstance<FunFact>();
+        fact.Import(901, "Bees dance", "They show the way.", "Insects");
+        QuizQuestionDescriptor question = ScriptableObject.CreateInstance<QuizQuestionDescriptor>();
+        question.Initialize(902, "Who dances?", "Bees", "Ants", "Cats", "Fish", 5, "Insects", QuizType.FunFact, "Bees dance.", "ref");
+        Callouts callouts = ScriptableObject.CreateInstance<Callouts>();
+        callouts.Import(new Dictionary<Callouts.CalloutType, List<LocalizedString>> { [Callouts.CalloutType.FunFact] = new List<LocalizedString> { fact.TextLocalized } });
+
+        Assert.Equal(("Bees dance", "They show the way.", "Insects"), (fact.Title, fact.Text, fact.Topic));
+        Assert.Equal(("Who dances?", "Bees", "Bees dance.", "Fun fact"), (question.Queztion.queztion, question.Queztion.answers.Single(a => a.isCorrect).answer, question.Queztion.followup, question.TypeString));
+        Assert.Equal("They show the way.", callouts.GetRandomCallout(Callouts.CalloutType.FunFact).GetLocalizedString());
+        Assert.Null(callouts.GetRandomCallout(Callouts.CalloutType.HeroHelp));
+    }
+
+    [Theory]
+    [InlineData(false, false, "*", "", "OnApplicationStart", false)]
+    [InlineData(false, true, "*", "", "OnApplicationStart", true)]
+    [InlineData(false, true, "*", "", "OnManualClick", false)]
+    [InlineData(true, false, "OnManualClick, OnProjectClick", "", "OnProjectClick", true)]
+    [InlineData(true, false, "OnManualClick", "", "OnProjectClick", false)]
+    [InlineData(true, false, "*", "OnProjectClick", "OnProjectClick", false)]
+    [InlineData(true, false, "*", "*", "OnManualClick", false)]
+    [InlineData(true, true, "*", "", "OnManualClick", true)]
+    public void AnalyticsConsentAndListsDecideWhatIsSent(bool full, bool limited, string include, string exclude, string name, bool sent)
+    {
+        Play.Server();
+        Play.Boot();
+        Game.GlobalData.SettingsData.CompliantWithTOCFull = full;
+        Game.GlobalData.SettingsData.CompliantWithTOCLimited = limited;
+        AnaltyicsDRALETO.Initialize(new NetworkServiceDRALETO.SettingsElement { include = include, exclude = exclude });
+
+        Track(name);
+        Assert.Equal(sent, Flushed().Contains(name));
+    }
+
+    [Fact]
+    public void RemoteAnalyticsSettingsReplaceTheDefaultsAndKeepPendingEvents()
+    {
+        Play.Server();
+        Play.Boot();
+        Game.GlobalData.SettingsData.CompliantWithTOCFull = true;
+        AnaltyicsDRALETO.Initialize();
+        Track("OnManualClick");
+        Track("OnInputDeviceChange");
+        Singleton<NetworkServiceDRALETO>.Instance.RefreshAnalyticsSettings();
+        EngineHost.RunFrames(3);
+        Track("OnInputDeviceChange");
+
+        string[] sent = Flushed();
+        Assert.Contains("OnManualClick", sent);
+        Assert.DoesNotContain("OnInputDeviceChange", sent);
+    }
+
+    [Theory]
+    [InlineData("http://127.0.0.1:5080", true, 0)]
+    [InlineData("http://127.0.0.1:5080", false, 1)]
+    [InlineData("http://127.0.0.1:1", true, 1)]
+    public void DispatcherKeepsTheEventsWhenThePostFails(string url, bool rightKey, int kept)
+    {
+        Play.Server();
+        Play.Boot();
+        Dispatcher dispatcher = new Dispatcher(rightKey ? Game.GameDeszriptor.ApiKey : "wrong", url, "/analytics", null);
+        dispatcher.Enqueue(new SydaNex.Analytics.Event { eventName = "OnManualClick", sessionId = "dispatcher-test" });
+
+        dispatcher.Flush();
+        Assert.Empty(dispatcher.PendingEvents());
+        EngineHost.RunFrames(2);
+        Assert.Equal(kept, dispatcher.PendingEvents().Count);
+    }
+
+    [Theory]
+    [InlineData("time", 3599, 0, "59 min")]
+    [InlineData("time", 7300, 0, "2 h")]
+    [InlineData("percent", 1, 3, "33% (1/3)")]
+    [InlineData("percent", 0, 0, "0% (0/0)")]
+    [InlineData("double", 2.6, 0, "3")]
+    public void StatisticFormatsItsValue(string kind, double value, double other, string shown)
+    {
+        Play.Boot();
+        Statistic statistic = Menus.Statistic(null, "Stat");
+        if (kind == "time")
+        {
+            statistic.SetTime(value);
+        }
+        else if (kind == "percent")
+        {
+            statistic.SetPercentage(value, other);
+        }
+        else
+        {
+            statistic.SetDouble(value, (int)other);
+        }
+        Assert.Equal(shown, statistic.transform.GetChild(1).GetComponent<TextMeshProUGUI>().text);
+    }
+
+    [Theory]
+    [InlineData("Happy", EmotionType.Happy)]
+    [InlineData("Giggly", EmotionType.Sad)]
+    public void TryParseOrReturnMeFallsBackToTheGivenValue(string text, EmotionType expected)
+    {
+        Assert.Equal(expected, EmotionType.Sad.TryParseOrReturnMe(text));
+    }
+
+    [Fact]
+    public void PriorityQueueGivesLowestFirstInArrivalOrderAndRemovesByEquals()
+    {
+        PriorityQueue<string> queue = new PriorityQueue<string>();
+        queue.Enqueue("c", 2);
+        queue.Enqueue("a", 1);
+        queue.Enqueue("d", 2);
+        queue.Enqueue("b", 1);
+
+        Assert.True(queue.Remove(new string('d', 1)));
+        Assert.False(queue.Remove("x"));
+        Assert.Equal(new[] { "a", "b", "c" }, new[] { queue.Dequeue(), queue.Dequeue(), queue.Dequeue() });
+        Assert.True(queue.IsEmpty());
+    }
+}

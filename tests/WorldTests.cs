@@ -1,0 +1,273 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GameCreator.Runtime.Cameras;
+using GameCreator.Runtime.Characters;
+using GameCreator.Runtime.Common;
+using GameCreator.Runtime.Dialogue;
+using GameCreator.Runtime.Quests;
+using GameCreator.Runtime.VisualScripting;
+using SydaNex.Funfact;
+using SydaNex.Hints;
+using SydaNex.Managers;
+using SydaNex.POI;
+using SydaNex.Props;
+using SydaNex.Statistics;
+using TMPro;
+using TordeLix.Characters;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.UI;
+using Xunit;
+using Help = TordeLix.Characters.CharacterSidekick.SidekickHelpType;
+using Kind = SydaNex.Statistics.StatisticsStory.Type;
+using Object = UnityEngine.Object;
+
+public class WorldTests
+{
+    const string Quest = "interact Farmer;wait 8";
+    const string Bottles = "interact Bottle#0;interact Bottle#1;interact Bottle#2";
+    const string Story = Quest + ";" + Bottles + ";interact Elder;wait 20";
+
+    static string World(string then = "", string save = null, string wait = "wait 19")
+    {
+        save = Play.ToMainMenu(save);
+        Play.Do("click Levels", "click \"ListButton(Clone)\"", wait);
+        Play.Do(then.Split(';', StringSplitOptions.RemoveEmptyEntries));
+        return save;
+    }
+
+    static Quest Meadow => WorldManager.Current.WorldDescriptor.Quests[0];
+    static Journal Journal => Play.Find<Journal>("Player");
+    static StoryDirector Director => Play.Find<StoryDirector>("Story Director");
+    static string Text(string name) => Play.Find<TextMeshProUGUI>(name).text;
+    static string Shot => Play.Find<MainCamera>("Main Camera").Transition.CurrentShotCamera.name;
+    static double Count(Kind kind) => Play.Find<StatisticsStory>("Statistics Story").GetRuntimeAttributeData(kind).Value;
+    static bool Enabled(string map) => Resources.Load<InputActionAsset>(SydaNex.Input.InputManager.INPUT_PATH).FindActionMap(map).enabled;
+    static float Progress => GameManager.Instance.GlobalData.LastCeprkanPlayer.StatisticsData.StoryProgress;
+
+    static string[] Entries(string screen) => Play.Find<Transform>(screen).GetComponentsInChildren<Button>()
+        .Where(b => b.name == "JournalEntry(Clone)").Select(b => b.GetComponentInChildren<TextMeshProUGUI>().text).ToArray();
+
+    [Fact]
+    public void J11_StoryRunsToTheEndOpensWarpZonesAndSavesWorldProgress()
+    {
+        string save = World(Story);
+
+        Assert.True(Director.Completed);
+        Assert.All(Director.ClusterManagers, c => Assert.True(c.Completed));
+        Assert.True(Journal.IsQuestCompleted(Meadow));
+        Assert.NotNull(GameObject.Find("Warp Gate"));
+        Assert.Equal("The Blue Coast", Text("Warp Zone 2 Name"));
+        Assert.Null(GameObject.Find("Warp 1"));
+        Play.Boot(save);
+        // quest 10 + two tasks 5 each + three bottles, of 33 points, in one of two worlds
+        Assert.Equal(23f / 33 / 2, Progress, 4);
+    }
+
+    [Fact]
+    public void J12_JournalScreensShowCountsGreenSecretsAndCompletedTasks()
+    {
+        World(Quest + ";" + Bottles + ";interact \"Old Well\";wait 1;interact Elder;wait 20;press Pause;click Journal;click JournalStatistics");
+
+        Assert.Equal(new[] { "100% (1/1)", "100% (2/2)", "50% (1/2)", "100% (3/3)" },
+            new[] { "QuestsValue", "TasksValue", "FunFactsValue", "CollectedValue" }.Select(Text));
+        Play.Do("click JournalStatisticsMenuBack", "click JournalGreenSecrets");
+        Assert.Equal(new[] { "The old well" }, Entries("GreenSecretsMenu"));
+        Play.Do("click GreenSecretsBack", "click JournalCompletedQuests", "click \"JournalEntry(Clone)\"");
+        Assert.Equal("Clean the meadow", Text("CompletedTasksQuest"));
+        Assert.Equal(new[] { "Collect the bottles", "Report to the Elder" }, Entries("CompletedTasksMenu"));
+    }
+
+    [Fact]
+    public void J13_SidekickTellsTipsThenRevealsBottlesThenPicksOneUp()
+    {
+        World(Quest);
+        List<Help> helps = new List<Help>();
+        Action<Help, long?, string> record = (type, id, poi) => helps.Add(type);
+        CharacterSidekick.EventSidekickHelp += record;
+        try
+        {
+            Play.Do("help", "wait 3", "help");
+            Assert.Equal("Buddy: Bottles glint in the grass. Pick them up!", Text("Barks"));
+            Play.Do("wait 1", "help");
+            Assert.All(Object.FindObjectsOfType<Prop>(), p => Assert.True(p.GetComponent<POIManager>().PoiEnabled));
+            Play.Do("help", "wait 10");
+            Assert.Equal(1, Journal.GetTaskValue(Meadow, 1));
+            Assert.Equal(new[] { Help.Description, Help.Description, Help.TaskRevealPOI, Help.PropTaskPractical }, helps);
+        }
+        finally
+        {
+            CharacterSidekick.EventSidekickHelp -= record;
+        }
+    }
+
+    [Fact]
+    public void J13_WithoutQuestSidekickRevealsThenStartsTheUpcomingEssentialDialogue()
+    {
+        World("help");
+        bool revealed = Play.Find<POIManager>("Meadow Dialogue").PoiEnabled;
+        Play.Do("help");
+
+        Assert.Same(Play.Find<Dialogue>("Meadow Dialogue"), Dialogue.Current);
+        Assert.True(revealed);
+    }
+
+    [Fact]
+    public void J13_AfterTheStorySidekickRevealsGreenSecretsThenFindsOne()
+    {
+        World(Story + ";help");
+
+        Assert.All(Object.FindObjectsOfType<FunFactProp>(), f => Assert.True(f.GetComponent<POIManager>().PoiEnabled));
+        Play.Do("help", "wait 10");
+        Assert.Equal(1, Count(Kind.FunFacts));
+    }
+
+    [Fact]
+    public void J14_TaskSceneSpawnsConfiguredBottlesThatCountTheTaskUp()
+    {
+        World();
+        Assert.Null(GameObject.Find("Task Scene Bottles"));
+        Play.Do(Quest.Split(';'));
+
+        Prop[] bottles = Object.FindObjectsOfType<Prop>();
+        Assert.Equal(3, bottles.Length);
+        Assert.All(bottles, b => Assert.Equal(b.PropTask.Health, b.GetComponent<GameCreator.Runtime.Stats.Traits>().RuntimeStats.Get("max_health").Base));
+        Assert.All(bottles, b => Assert.Same(Meadow, b.Quest));
+        Play.Do(Bottles.Split(';'));
+        Assert.True(Journal.IsTaskCompleted(Meadow, 1));
+        Assert.Null(GameObject.Find("Task Scene Bottles"));
+        Assert.Equal(3, Count(Kind.Collected));
+    }
+
+    [Fact]
+    public void J15_DialogueLinesShowTextTalkingAndShotsThenRevert()
+    {
+        World(wait: "wait 6");
+        Character elder = Play.Find<Character>("Elder");
+
+        Assert.Equal("Elder: Welcome to the Green Valley, traveller!", Text("Subtitles"));
+        Assert.Equal("Talking", elder.States.GetState(3).name);
+        Assert.Equal("DIALOGUE_201_1", elder.GetComponent<AudioSource>().clip.name);
+        Assert.Equal("Elder Shot", Shot);
+        Play.Do("wait 2");
+        Assert.StartsWith("You: ", Text("Subtitles"));
+        Assert.Equal("Player Shot", Shot);
+        Play.Do("wait 11");
+        Assert.Equal("Shot Default", Shot);
+    }
+
+    [Fact]
+    public void J17_PauseFreezesTimeAndSwapsInputMapsUntilContinue()
+    {
+        World("press Pause");
+
+        Assert.NotNull(GameObject.Find("PauseMenu"));
+        Assert.Equal((0f, 0f), (Time.timeScale, AudioManager.Instance.Volume.Speech));
+        Assert.Equal((false, true), (Enabled("Gameplay"), Enabled("UI")));
+        Play.Do("click Continue");
+        Assert.Null(GameObject.Find("PauseMenu"));
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal((true, false), (Enabled("Gameplay"), Enabled("UI")));
+    }
+
+    [Theory]
+    [InlineData("Exit", "ExitYes", "Main")]
+    [InlineData("Restart", "RestartYes", "World1")]
+    public void J17_ConfirmationsLoadTheirScene(string button, string yes, string scene)
+    {
+        World("press Pause;click " + button);
+        StoryDirector before = Director;
+        Play.Do("click " + yes, "wait 8");
+
+        Assert.Equal(scene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.NotSame(before, Object.FindObjectOfType<StoryDirector>());
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void J18_HintAtTheSignpostAndNoGameplayInputDuringStaticDialogue()
+    {
+        World(wait: "wait 6");
+        Assert.False(Enabled("Gameplay"));
+        Play.Do("wait 13", "interact Signpost");
+
+        Assert.True(Enabled("Gameplay"));
+        HintHolder hint = GameManager.Instance.GameDeszriptor.HintsDescriptor.Get(HintInputActionType.Gameplay, HintConstant.INTERACT);
+        Assert.Equal(new[] { hint }, HintPump.Instance.Hints);
+        Play.Do("interact Elder");
+        Assert.Empty(HintPump.Instance.Hints);
+    }
+
+    [Fact]
+    public void J19_MemoriesRestoreCompletionAndRandomChildOnANewBoot()
+    {
+        string save = Play.ToMainMenu();
+        Play.Do("click Levels");
+        UnityEngine.Random.InitState(1);
+        Play.Do("click \"ListButton(Clone)\"", "wait 19", "interact \"Old Well\"", "wait 1");
+        int bed = Play.Find<RandomChildActivator>("Flower Bed").Index;
+        Play.Do("quit");
+        Play.Boot(save);
+        Play.Do("wait 4", "click Continue", "wait 5", "click Levels");
+        // with this seed a fresh choice would take the other flower bed
+        UnityEngine.Random.InitState(2);
+        Play.Do("click \"ListButton(Clone)\"", "wait 19");
+
+        Assert.True(Director.ClusterManagers[0].Completed);
+        Assert.Equal("Cluster Meadow", Director.CurrentStoryCluster.name);
+        Assert.Null(Dialogue.Current);
+        Assert.True(Play.Find<FunFactProp>("Old Well").Completed);
+        Assert.Equal(bed, Play.Find<RandomChildActivator>("Flower Bed").Index);
+        Assert.True(Play.Find<Transform>("Flower Bed").GetChild(bed).gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void StoryDirector_RunsOnlyTheFirstUncompletedCluster()
+    {
+        World(Quest);
+
+        Assert.Equal(new[] { true, false, false }, Director.ClusterManagers.Select(c => c.Completed));
+        Assert.Equal(new[] { false, true, false }, Director.ClusterManagers.Select(c => c.gameObject.activeSelf));
+        Assert.Equal("Cluster Meadow", Director.CurrentStoryCluster.name);
+    }
+
+    [Fact]
+    public void ClusterManager_CompletesAfterItsLastEssentialDialogueThenTheNextAutostarts()
+    {
+        World(Quest + ";" + Bottles);
+        ClusterManager meadow = Play.Find<ClusterManager>("Cluster Meadow");
+
+        Assert.False(meadow.Completed);
+        Assert.False(Play.Find<DialogueManager>("Meadow Dialogue").Completed);
+        Play.Do("interact Elder", "wait 8");
+        Assert.True(meadow.Completed);
+        Assert.Equal("Finale Dialogue", Dialogue.Current.name);
+    }
+
+    [Theory]
+    [InlineData("", "Meadow Dialogue", true)]
+    [InlineData("", "Report Dialogue", false)]
+    [InlineData("interact Farmer;wait 2", "Villager Chat", false)]
+    [InlineData(Quest, "Villager Chat", true)]
+    [InlineData(Quest, "Meadow Dialogue", false)]
+    [InlineData(Quest + ";" + Bottles, "Report Dialogue", true)]
+    public void DialogueManager_Interactability(string play, string dialogue, bool interactable)
+    {
+        World(play);
+
+        Assert.Equal(interactable, Play.Find<Hotspot>(dialogue).enabled);
+    }
+
+    [Theory]
+    [InlineData("interact \"Old Well\";wait 1", 5, 5f / 66)]
+    [InlineData(Quest + ";interact \"Old Well\";wait 1", 5, 0f)]
+    [InlineData(Quest + ";" + Bottles, 8, 0f)]
+    public void StatisticsStory_CountsIntoWorldProgress(string play, double points, float saved)
+    {
+        World(play);
+
+        Assert.Equal(points, Count(Kind.Overall));
+        Assert.Equal(saved, Progress, 4);
+    }
+}
