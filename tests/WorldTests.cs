@@ -200,6 +200,22 @@ public class WorldTests
     }
 
     [Fact]
+    public void J18_DeviceSwitcherReportsTheDeviceInUse()
+    {
+        Play.Boot();
+        List<string> changes = new List<string>();
+        InputDeviceSwitcher.Instance.EventInputDeviceChange += (from, to) => changes.Add($"{from}>{to}");
+        Gamepad gamepad = InputSystem.AddDevice<Gamepad>();
+        gamepad.buttonSouth.HostSetPressed(true);
+        Play.Do("frames 2");
+        gamepad.buttonSouth.HostSetPressed(false);
+        Keyboard.current.anyKey.HostSetPressed(true);
+        Play.Do("frames 2");
+
+        Assert.Equal(new[] { "KeyboardMouse>Gamepad", "Gamepad>KeyboardMouse" }, changes);
+    }
+
+    [Fact]
     public void J19_MemoriesRestoreCompletionAndRandomChildOnANewBoot()
     {
         string save = Play.ToMainMenu();
