@@ -1,4 +1,4 @@
-// Stand-in for GameCreator's cameras: TCamera/MainCamera following the current ShotCamera, transitions between shots, look-at shot types, burst shakes.
+// Stand-in for GameCreator's cameras: TCamera/MainCamera following the current ShotCamera, transitions between shots, look-at shot types, burst shakes (plain).
 using System;
 using GameCreator.Runtime.Common;
 using UnityEngine;
@@ -122,11 +122,8 @@ namespace GameCreator.Runtime.Cameras
 
         public CameraTransition Transition => _transition ??= new CameraTransition(this, m_Shot);
 
-        public int BurstShakes { get; private set; }
-
         public void AddBurstShake(float delay, float duration, ShakeEffect shakeEffect)
         {
-            BurstShakes++;
         }
 
         protected virtual void LateUpdate()

@@ -25,8 +25,6 @@ namespace GameCreator.Runtime.VisualScripting
 
         public bool IsExecuting { get; private set; }
 
-        public int Executions { get; private set; }
-
         protected virtual void OnEnable()
         {
             m_TriggerEvent?.Enable(this);
@@ -44,7 +42,6 @@ namespace GameCreator.Runtime.VisualScripting
                 return;
             }
             IsExecuting = true;
-            Executions++;
             try
             {
                 await m_Instructions.Run(args ?? new Args(gameObject));
