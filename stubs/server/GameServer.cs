@@ -1,9 +1,8 @@
 // Stand-in for the game's own server: on this machine's loopback, checks X-API-Key, serves the analytics settings and feedback list from its data files, records analytics events.
 using System;
-using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
-using System.Runtime.InteropServices;
 using System.Text;
 using System.Text.Json;
 using System.Threading;
@@ -22,7 +21,6 @@ public static class GameServer
 
     private static readonly object _lock = new object();
     private static HttpListener _listener;
-    private static Task _loop;
     private static string _dataDir;
     private static string _apiKey;
 
@@ -43,48 +41,16 @@ public static class GameServer
             {
                 var root = settings.RootElement;
                 _apiKey = root.GetProperty("api_key").GetString();
-                var eventsFile = root.TryGetProperty("events_file", out var events) ? events.GetString() : null;
-                EventsPath = string.IsNullOrEmpty(eventsFile)
-                    ? Path.Combine(Path.GetTempPath(), DEFAULT_EVENTS_FILE)
-                    : Path.GetFullPath(eventsFile);
+                EventsPath = Path.Combine(Path.GetTempPath(), DEFAULT_EVENTS_FILE);
             }
 
             var listener = new HttpListener();
             listener.Prefixes.Add($"http://127.0.0.1:{port}/");
             listener.Start();
             _listener = listener;
-            _loop = Task.Run(() => Listen(listener));
+            Task.Run(() => Listen(listener));
             Console.WriteLine($"[server] listening on http://127.0.0.1:{port}/ (data {_dataDir}, events {EventsPath})");
         }
-    }
-
-    public static void Stop()
-    {
-        HttpListener listener;
-        Task loop;
-        lock (_lock)
-        {
-            listener = _listener;
-            loop = _loop;
-            _listener = null;
-            _loop = null;
-        }
-
-        if (listener == null)
-        {
-            return;
-        }
-
-        listener.Close();
-        try
-        {
-            loop?.Wait(TimeSpan.FromSeconds(5));
-        }
-        catch (AggregateException)
-        {
-        }
-
-        Console.WriteLine("[server] stopped");
     }
 
     private static async Task Listen(HttpListener listener)
@@ -160,10 +126,10 @@ public static class GameServer
                 {
                     count = Record(body);
                 }
-                catch (JsonException e)
+                catch (Exception e) when (e is JsonException || e is InvalidOperationException)
                 {
                     Console.WriteLine($"[server] POST {path}: 400 ({e.Message})");
-                    TryRespond(response, 400, "{\"error\":\"body is not JSON\"}");
+                    TryRespond(response, 400, "{\"error\":\"body is not a JSON array\"}");
                     return;
                 }
 
@@ -189,33 +155,12 @@ public static class GameServer
         TryRespond(response, 200, json);
     }
 
-    /// <summary>
-    /// The body is a JSON array of events, an object holding them under "events", or one event object.
-    /// </summary>
+    /// <summary>The body is the Dispatcher's JSON array of events.</summary>
     private static int Record(string body)
     {
         using (var document = JsonDocument.Parse(body))
         {
-            var root = document.RootElement;
-            var events = new List<JsonElement>();
-            if (root.ValueKind == JsonValueKind.Array)
-            {
-                events.AddRange(root.EnumerateArray());
-            }
-            else if (root.ValueKind == JsonValueKind.Object && root.TryGetProperty("events", out var list) &&
-                     list.ValueKind == JsonValueKind.Array)
-            {
-                events.AddRange(list.EnumerateArray());
-            }
-            else if (root.ValueKind == JsonValueKind.Object)
-            {
-                events.Add(root);
-            }
-            else
-            {
-                throw new JsonException("expected an event object or a list of them");
-            }
-
+            var events = document.RootElement.EnumerateArray().ToList();
             var received = DateTime.UtcNow.ToString("o");
             var lines = new StringBuilder();
             foreach (var e in events)
@@ -263,84 +208,11 @@ public static class GameServer
 
 public static class Program
 {
-    public const int DEFAULT_PORT = 5080;
-
-    /// <summary>
-    /// Server [port] [--data dir]. Port: first argument, else env GAME_SERVER_PORT, else 5080.
-    /// Data: --data, else env GAME_SERVER_DATA, else the first of ./stubs/server/data, ./data, the copy beside the program.
-    /// Runs until Ctrl+C or SIGTERM.
-    /// </summary>
-    public static int Main(string[] args)
+    /// <summary>Server: port from env GAME_SERVER_PORT, else 5080; data from the copy beside the program. Runs until stopped.</summary>
+    public static void Main()
     {
-        int port = DEFAULT_PORT;
-        string dataDir = null;
-        string portText = Environment.GetEnvironmentVariable("GAME_SERVER_PORT");
-
-        for (int i = 0; i < args.Length; i++)
-        {
-            if (args[i] == "--data" && i + 1 < args.Length)
-            {
-                dataDir = args[++i];
-            }
-            else if (args[i] == "--port" && i + 1 < args.Length)
-            {
-                portText = args[++i];
-            }
-            else
-            {
-                portText = args[i];
-            }
-        }
-
-        if (!string.IsNullOrEmpty(portText) && !int.TryParse(portText, out port))
-        {
-            Console.Error.WriteLine($"[server] not a port: {portText}");
-            return 2;
-        }
-
-        dataDir ??= FindDataDir();
-        if (dataDir == null)
-        {
-            Console.Error.WriteLine("[server] no data folder found, pass --data <dir>");
-            return 2;
-        }
-
-        var stopped = new ManualResetEventSlim();
-        Console.CancelKeyPress += (_, e) =>
-        {
-            e.Cancel = true;
-            stopped.Set();
-        };
-        using var terminate = PosixSignalRegistration.Create(PosixSignal.SIGTERM, context =>
-        {
-            context.Cancel = true;
-            stopped.Set();
-        });
-
-        GameServer.Start(port, dataDir);
-        stopped.Wait();
-        GameServer.Stop();
-        return 0;
-    }
-
-    private static string FindDataDir()
-    {
-        var candidates = new[]
-        {
-            Environment.GetEnvironmentVariable("GAME_SERVER_DATA"),
-            Path.Combine("stubs", "server", "data"),
-            "data",
-            Path.Combine(AppContext.BaseDirectory, "data"),
-        };
-
-        foreach (var candidate in candidates)
-        {
-            if (!string.IsNullOrEmpty(candidate) && File.Exists(Path.Combine(candidate, "settings.json")))
-            {
-                return candidate;
-            }
-        }
-
-        return null;
+        string port = Environment.GetEnvironmentVariable("GAME_SERVER_PORT");
+        GameServer.Start(string.IsNullOrEmpty(port) ? 5080 : int.Parse(port), Path.Combine(AppContext.BaseDirectory, "data"));
+        Thread.Sleep(Timeout.Infinite);
     }
 }

@@ -20,8 +20,6 @@ namespace TordeLix.Util
             _type = type ?? target?.GetType();
         }
 
-        public object Target => _target;
-
         /// <param name="type">the type whose fields are searched first, the target's own type when null</param>
         public static Reflector Start(object target, Type type)
         {
