@@ -218,6 +218,7 @@ public static class Commands
         {
             Console.WriteLine($"hearing: {source.clip.name} (volume {source.volume:0.##})");
         }
+        Console.Write(string.Concat(UnityEngine.Object.FindObjectsOfType<GameCreator.Runtime.Characters.Character>().Where(c => c.States.GetState(2) != null).Select(c => $"feeling: {c.name} {c.States.GetState(2).name}\n")));
         GameObject selected = EventSystem.current?.currentSelectedGameObject;
         Console.WriteLine("selected: " + (selected != null ? selected.name : "-"));
     }

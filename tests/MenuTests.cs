@@ -84,8 +84,9 @@ public class MenuTests
         Play.Do("click OpenProfiles", "click Pip", "click DeleteProfile", "click DeleteConfirm");
         Assert.Equal(new[] { "Pip" }, Names());
         Assert.NotEqual(firstId, SaveManagerDRALETO.LoadPlayerSlot<PlayerDescriptor>(1).ID);
+        Assert.Equal(("ProfileMain", "Pip"), (Open(), Play.Find<TextMeshProUGUI>("PlayerName").text));
 
-        Play.Do("click ProfilesBack", "click NewProfile", "type NewName Ana", "click CreateConfirm");
+        Play.Do("click NewProfile", "type NewName Ana", "click CreateConfirm");
         Assert.Equal("Ana", SaveManagerDRALETO.LoadPlayerSlot<PlayerDescriptor>(2).Name);
         Assert.Equal(new[] { "Pip", "Ana" }, Names());
         Play.Do("click Ana", "click RenameProfile", "type RenameName Anja", "click RenameConfirm", "click ProfilesBack");
@@ -135,6 +136,7 @@ public class MenuTests
     [Theory]
     [InlineData("Main", "click Play;click StoryMode;click SelectLevelBack", "PlayMenu")]
     [InlineData("Main", "click Play;click StoryMode;click SelectLevelBack;click PlayMenuBack;click Levels;click SelectLevelBack", "MainMenu")]
+    [InlineData("Profile", "click NewProfile;type NewName Ana;click CreateConfirm;click ProfilesBack", "ProfileMain")]
     public void BackGoesToTheScreenThatOpened(string scene, string commands, string back)
     {
         Start(scene, commands);

@@ -80,13 +80,15 @@ public class QuizArDressTests
         Assert.Equal(1f, Time.timeScale);
         Assert.True(GameObject.Find("PauseMenu") == null);
         Assert.Equal((2, 2), (Game.QuestionIndex, Stats.Quiz(1).CorrectAnswers));
+        Play.Do("press Pause", "click Journal", "press Pause", "press Pause");
+        Assert.NotNull(GameObject.Find("QuizPauseMenu"));
     }
 
     // After a win and then a loss, or a restart in the middle of a quiz (early exit): the sums over plays on the statistics screen.
     [Theory]
-    [InlineData(true, "50% (1/2)", "56% (5/9)", "2", "0% (0/2)")]
-    [InlineData(false, "100% (1/1)", "71% (5/7)", "3", "67% (2/3)")]
-    public void QuizStatisticsScreenSumsPlays(bool lose, string winRatio, string correct, string timesPlayed, string earlyExit)
+    [InlineData(true, "50% (1/2)", "56% (5/9)", "2", "0% (0/2)", "25")]
+    [InlineData(false, "100% (1/1)", "71% (5/7)", "3", "67% (2/3)", "50")]
+    public void QuizStatisticsScreenSumsPlays(bool lose, string winRatio, string correct, string timesPlayed, string earlyExit, string average)
     {
         Play.ToMainMenu();
         Play.Do(ToQuiz);
@@ -99,7 +101,7 @@ public class QuizArDressTests
         }
         Play.Do("press Pause", "click Journal", "click QuizStatistics");
 
-        Assert.Equal((winRatio, correct, timesPlayed, earlyExit), (Value("WinRatio"), Value("CorrectAnswers"), Value("TimesPlayed"), Value("EarlyExit")));
+        Assert.Equal((winRatio, correct, timesPlayed, earlyExit, average), (Value("WinRatio"), Value("CorrectAnswers"), Value("TimesPlayed"), Value("EarlyExit"), Value("AverageScore")));
         Assert.Equal("50", Value("Highscore"));
     }
 

@@ -46,7 +46,7 @@ public class ServiceTests
     public void J8_EventsReachTheServerWithSessionEnvironmentAndPlayer()
     {
         Play.Server();
-        Play.ToMainMenu();
+        string save = Play.ToMainMenu();
         (string session, string install, string player) = (Game.SessionId, Game.GlobalData.SettingsData.Id, Game.GlobalData.LastCeprkanPlayer.ID);
         Play.Do("quit");
 
@@ -56,6 +56,11 @@ public class ServiceTests
         Assert.Equal(install, quit.GetProperty("systemProps").GetProperty("installId").GetString());
         Assert.Equal("1.0.0", quit.GetProperty("systemProps").GetProperty("gameVersion").GetString());
         Assert.Equal(player, quit.GetProperty("playerInfo").GetProperty("playerId").GetString());
+
+        Play.Boot(save);
+        session = Game.SessionId;
+        Play.Do("quit");
+        Assert.Contains(Sent(session), e => Name(e) == "OnNewSession");
     }
 
     [Fact]

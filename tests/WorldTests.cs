@@ -114,6 +114,14 @@ public class WorldTests
     }
 
     [Fact]
+    public void J13_SidekickGivesNoHelpWhenThePlayerTurnedItOff()
+    {
+        World("press Pause;click Settings;toggle SidekickHelp off;click SettingsMenuBack;click Continue;help");
+
+        Assert.False(Play.Find<POIManager>("Meadow Dialogue").PoiEnabled);
+    }
+
+    [Fact]
     public void J13_AfterTheStorySidekickRevealsGreenSecretsThenFindsOne()
     {
         World(Story + ";help");
@@ -148,6 +156,7 @@ public class WorldTests
 
         Assert.Equal("Elder: Welcome to the Green Valley, traveller!", Text("Subtitles"));
         Assert.Equal("Talking", elder.States.GetState(3).name);
+        Assert.Equal("Happy", elder.States.GetState(2).name);
         Assert.Equal("DIALOGUE_201_1", elder.GetComponent<AudioSource>().clip.name);
         Assert.Equal("Elder Shot", Shot);
         Play.Do("wait 2");

@@ -540,6 +540,7 @@ public class DialogueManager : MonoBehaviour, IdProvider
         if (emotion != null)
         {
             emotion.Talk(Emotion.TalkType.DIALOGUE, 0f);
+            emotion.Feel(((NodeDRALETO)_dialogue.Story.Content.Get(nodeId)).Emotion);
         }
     }
 

@@ -3,6 +3,7 @@ using TordeLix.Characters;
 using SydaNex.Funfact;
 using SydaNex.Managers;
 using SydaNex.POI;
+using SydaNex.Settings;
 using static TordeLix.ScriptableObjects.Callouts;
 using SydaNex.Util;
 using UnityEngine;
@@ -69,6 +70,7 @@ namespace SydaNex.Runtime.Common
         /// <returns>true if some sidekick does it something</returns>
         public bool AskForHelp()
         {
+            if (!SettingsManager.GetBool(SettingsManager.SettingTypeToggle.SidekickHelp, SettingsManager.Level.Player)) return false;
             foreach (var sidekick in _sidekicks)
             {
                 if (AskForQuestHelp(sidekick))

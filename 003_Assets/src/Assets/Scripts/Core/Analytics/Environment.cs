@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using SydaNex.Managers;
+using SydaNex.Save;
 using UnityEngine;
 
 namespace SydaNex.Analytics
@@ -46,7 +47,8 @@ namespace SydaNex.Analytics
 
         public static PlayerInfo GetPlayerInfo()
         {
-            PlayerDescriptor player = GameManager.Instance.GlobalData.LastCeprkanPlayer;
+            GlobalData data = GameManager.Instance.GlobalData;
+            PlayerDescriptor player = SaveManagerDRALETO.SlotExists(data.CurrentSaveSlot) ? data.LastCeprkanPlayer : null;
             if (player == null)
             {
                 return new PlayerInfo();

@@ -271,6 +271,7 @@ namespace SydaNex.Analytics {
 
         protected override void OnCreate()
         {
+            GameManager.EventOnNewSession += OnNewSession;
             OnApplicationStart();
 
             // Player Profile Validations (Create and Delete Player)
@@ -278,7 +279,6 @@ namespace SydaNex.Analytics {
             SydaNex.UI.ProfileManager.EventOnPlayerDelete += OnPlayerDelete;
 
             // Game Session Validations
-            GameManager.EventOnNewSession += OnNewSession;
             GameManager.EventOnFinishedSession += OnFinishedSession;
 
             // Scene Validations

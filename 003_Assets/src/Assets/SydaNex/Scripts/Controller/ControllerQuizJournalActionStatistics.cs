@@ -125,11 +125,11 @@ namespace SydaNex.UI
             int startedCount             = statisticsDataQuizes.Select(s => s.Started).Sum();
             double totalTimeSeconds      = statisticsDataQuizes.Select(s => s.DurationSeconds).Sum();
             float highScore              = statisticsDataQuizes.Select(s => s.Highscore).DefaultIfEmpty(0f).Max();
-            float averageScore           = statisticsDataQuizes.Select(s => s.Scores).DefaultIfEmpty(0f).Average();
             int playsCount               = statisticsDataQuizes.Select(s => s.Victories + s.Losses).Sum();
             int correctAnswers           = statisticsDataQuizes.Select(s => s.CorrectAnswers).Sum();
             int totalAnswers             = statisticsDataQuizes.Select(s => s.CorrectAnswers + s.WrongAnswers).Sum();
             double averageTimeSeconds    = playsCount == 0 ? 0.0 : totalTimeSeconds / playsCount;
+            float averageScore           = playsCount == 0 ? 0f : statisticsDataQuizes.Select(s => s.Scores).Sum() / playsCount;
 
 
             _overallProgress.SetPercentage(completedQuiz, completedQuizMax, true);

@@ -11,7 +11,7 @@ namespace SydaNex.UI
         private MenuScreen[] Screens => GetComponentsInChildren<MenuScreen>(true)
             .Where(screen => screen.transform.parent == transform).ToArray();
 
-        private void Start()
+        private void OnEnable()
         {
             MenuScreen mainScreen = Screens.FirstOrDefault(screen => screen.IsMainScreen);
             if (mainScreen == null)
@@ -38,6 +38,7 @@ namespace SydaNex.UI
 
         public bool OpenScreen(MenuScreen screen, MenuScreen opener)
         {
+            screen ??= Screens.FirstOrDefault(s => s.IsMainScreen);
             if (screen == null)
             {
                 Printer.Warning(gameObject, "No screen to open");
