@@ -25,7 +25,6 @@ namespace UnityEngine
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
 
         // The state last started by Play or CrossFade.
         public string CurrentState { get; private set; }
@@ -58,10 +57,7 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => _parameters[name] = value;
         public void SetInteger(string name, int value) => _parameters[name] = value;
         public void SetFloat(string name, float value) => _parameters[name] = value;
-        public void SetTrigger(string name) => _parameters[name] = true;
-        public void ResetTrigger(string name) => _parameters.Remove(name);
         public bool GetBool(string name) => _parameters.TryGetValue(name, out object v) && v is bool b && b;
-        public int GetInteger(string name) => _parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
         public float GetFloat(string name) => _parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
 
         // A bone is the child transform named after it (the host lays out bones that way), or null.

@@ -1,19 +1,7 @@
-// Stand-in for Unity's UnityEngine.Assertions: Assert logs a failed condition as an error.
+// Stand-in for Unity's UnityEngine.Assertions: the game imports the namespace and uses nothing from it.
 namespace UnityEngine.Assertions
 {
-    public static class Assert
+    internal static class AssertionsNamespace
     {
-        public static void IsTrue(bool condition, string message = null)
-        {
-            if (!condition)
-            {
-                Debug.LogError("Assertion failed. " + message);
-            }
-        }
-
-        public static void IsNotNull(object value, string message = null)
-        {
-            IsTrue(value != null && !(value is Object o && o == null), message);
-        }
     }
 }

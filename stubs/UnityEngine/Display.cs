@@ -141,29 +141,13 @@ namespace UnityEngine
         public static int processorFrequency => 0;
         public static int processorCount => Environment.ProcessorCount;
         public static string operatingSystem => System.Runtime.InteropServices.RuntimeInformation.OSDescription;
-        public static string deviceModel => "Stand-in";
-        public static string deviceUniqueIdentifier => "stand-in-device";
-    }
-
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
     }
 
     public sealed class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public float depth;
         public Color backgroundColor = Color.black;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public int cullingMask = -1;
-        public bool orthographic;
-        public float orthographicSize = 5f;
 
         // The first enabled camera tagged MainCamera.
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
@@ -188,11 +172,8 @@ namespace UnityEngine
     public sealed class Canvas : Behaviour
     {
         public RenderMode renderMode;
-        public int sortingOrder;
-        public bool overrideSorting;
         public Camera worldCamera;
         public float scaleFactor = 1f;
-        public float planeDistance = 100f;
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -200,7 +181,6 @@ namespace UnityEngine
         public float alpha = 1f;
         public bool interactable = true;
         public bool blocksRaycasts = true;
-        public bool ignoreParentGroups;
     }
 }
 

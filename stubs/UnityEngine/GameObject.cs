@@ -321,21 +321,6 @@ namespace UnityEngine
             }
             return EngineHost.LiveGameObjects().FirstOrDefault(go => go._name == name && go.activeInHierarchy);
         }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return EngineHost.LiveGameObjects().FirstOrDefault(go => go._tag == tag && go.activeInHierarchy);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return EngineHost.LiveGameObjects().Where(go => go._tag == tag && go.activeInHierarchy).ToArray();
-        }
     }
 
     public class UnityException : Exception

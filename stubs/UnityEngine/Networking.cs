@@ -53,8 +53,6 @@ namespace UnityEngine.Networking
     {
         public const string kHttpVerbGET = "GET";
         public const string kHttpVerbPOST = "POST";
-        public const string kHttpVerbPUT = "PUT";
-        public const string kHttpVerbDELETE = "DELETE";
 
         public enum Result
         {
@@ -248,17 +246,6 @@ namespace UnityEngine.Networking
             }
             result = reply.connectionError ? Result.ConnectionError : reply.error != null ? Result.ProtocolError : Result.Success;
             _operation.Complete();
-        }
-
-        public void Abort()
-        {
-            _pending.Remove(this);
-            if (result == Result.InProgress)
-            {
-                error = "Request aborted";
-                result = Result.ConnectionError;
-                _operation?.Complete();
-            }
         }
 
         public void Dispose()

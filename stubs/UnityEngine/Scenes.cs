@@ -39,17 +39,10 @@ namespace UnityEngine.SceneManagement
         public int buildIndex => _data?.buildIndex ?? -1;
         public bool isLoaded => _data != null && _data.isLoaded;
         public int handle => _data?.handle ?? 0;
-        public int rootCount => GetRootGameObjects().Length;
 
         public bool IsValid()
         {
             return _data != null;
-        }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            SceneData data = _data;
-            return EngineHost.LiveGameObjects().Where(go => go.transform._parent is null && go._scene == data).ToArray();
         }
 
         public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
@@ -81,9 +74,6 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         internal static SceneData DontDestroyScene => _dontDestroy;
-
-        public static int sceneCount => _loaded.Count;
-        public static int sceneCountInBuildSettings => _buildScenes.Count;
 
         internal static IReadOnlyList<string> BuildScenes => _buildScenes;
 
@@ -139,11 +129,6 @@ namespace UnityEngine.SceneManagement
                 activeSceneChanged?.Invoke(old, scene);
             }
             return true;
-        }
-
-        public static Scene GetSceneAt(int index)
-        {
-            return new Scene(_loaded[index]);
         }
 
         public static Scene GetSceneByName(string name)
@@ -378,12 +363,6 @@ namespace UnityEngine.SceneManagement
                 }
             }
             return -1;
-        }
-
-        public static string GetScenePathByBuildIndex(int buildIndex)
-        {
-            IReadOnlyList<string> scenes = SceneManager.BuildScenes;
-            return buildIndex >= 0 && buildIndex < scenes.Count ? scenes[buildIndex] : "";
         }
 
         private static string Normalize(string path)

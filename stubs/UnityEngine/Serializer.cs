@@ -44,11 +44,6 @@ namespace UnityEngine
             return JsonConvert.DeserializeObject(json, type, Settings);
         }
 
-        public static void Overwrite(string json, object target)
-        {
-            JsonConvert.PopulateObject(json, target, Settings);
-        }
-
         public static string Write(object obj, bool pretty)
         {
             return JsonConvert.SerializeObject(obj, typeof(object), pretty ? Formatting.Indented : Formatting.None, Settings);

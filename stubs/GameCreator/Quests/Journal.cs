@@ -75,7 +75,6 @@ namespace GameCreator.Runtime.Quests
         public event Action<Quest> EventQuestUntrack;
         public event Action<Quest, int> EventTaskActivate;
         public event Action<Quest, int> EventTaskComplete;
-        public event Action<Quest, int> EventTaskValueChange;
 
         // ---- quests ----
 
@@ -146,7 +145,6 @@ namespace GameCreator.Runtime.Quests
             }
             TaskEntry entry = TaskOf(quest, taskId);
             entry.Value = value;
-            EventTaskValueChange?.Invoke(quest, taskId);
 
             double max = quest.GetTask(taskId).MaxValue;
             if (max > 0 && value >= max && entry.State == State.Active)

@@ -1,4 +1,4 @@
-// Stand-in for GameCreator's quest nodes that Initializators configures: task POI spot, events on a task, quest conditions, task value instruction.
+// Stand-in for GameCreator's quest nodes: those that Initializators configures (task POI spot, event on a task, quest conditions) and the task value instruction.
 using System;
 using GameCreator.Runtime.Common;
 using GameCreator.Runtime.Variables;
@@ -7,84 +7,17 @@ using UnityEngine;
 
 namespace GameCreator.Runtime.Quests
 {
-    // Shows the hotspot as the task's point of interest while the picked task is active.
+    // The quest nodes that Initializators configures (the fields it writes); no scene here runs them.
     [Serializable]
     public class SpotQuestsTaskPoi : Spot
     {
         [SerializeField] private PickTask m_Task = new PickTask();
-
-        public override string Title => $"Point of interest of task {m_Task}";
-
-        [field: NonSerialized] public bool IsShown { get; private set; }
-
-        public override void OnUpdate(Hotspot hotspot)
-        {
-            base.OnUpdate(hotspot);
-            Journal journal = ShortcutPlayer.Get<Journal>();
-            IsShown = hotspot.isActiveAndEnabled && journal != null && journal.IsTaskActive(m_Task.Quest, m_Task.TaskId);
-        }
-
-        public override void OnDisable(Hotspot hotspot)
-        {
-            base.OnDisable(hotspot);
-            IsShown = false;
-        }
     }
 
-    // Runs its trigger when something happens to the picked task in the player's journal.
     [Serializable]
     public abstract class TEventOnTask : VisualScripting.Event
     {
         [SerializeField] protected PickTask m_Task = new PickTask();
-
-        [NonSerialized] private Journal _journal;
-
-        protected override void OnEnable(Trigger trigger)
-        {
-            base.OnEnable(trigger);
-            _journal = ShortcutPlayer.Get<Journal>();
-            if (_journal != null)
-            {
-                Subscribe(_journal);
-            }
-        }
-
-        protected override void OnDisable(Trigger trigger)
-        {
-            base.OnDisable(trigger);
-            if (_journal != null)
-            {
-                Unsubscribe(_journal);
-            }
-        }
-
-        protected abstract void Subscribe(Journal journal);
-
-        protected abstract void Unsubscribe(Journal journal);
-
-        protected void OnTask(Quest quest, int taskId)
-        {
-            if (m_Trigger != null && quest == m_Task.Quest && taskId == m_Task.TaskId)
-            {
-                _ = m_Trigger.Execute(new Args(Self, ShortcutPlayer.Instance));
-            }
-        }
-    }
-
-    [Serializable]
-    public class EventQuestsOnTaskActivate : TEventOnTask
-    {
-        protected override void Subscribe(Journal journal) => journal.EventTaskActivate += OnTask;
-
-        protected override void Unsubscribe(Journal journal) => journal.EventTaskActivate -= OnTask;
-    }
-
-    [Serializable]
-    public class EventQuestsOnTaskComplete : TEventOnTask
-    {
-        protected override void Subscribe(Journal journal) => journal.EventTaskComplete += OnTask;
-
-        protected override void Unsubscribe(Journal journal) => journal.EventTaskComplete -= OnTask;
     }
 
     [Serializable]
@@ -92,24 +25,13 @@ namespace GameCreator.Runtime.Quests
     {
         [SerializeField] private PropertyGetQuest m_Quest = new PropertyGetQuest();
 
-        protected override string Summary => $"is {m_Quest} active";
-
-        protected override bool Run(Args args)
-        {
-            Journal journal = ShortcutPlayer.Get<Journal>();
-            return journal != null && journal.IsQuestActive(m_Quest.Get(args));
-        }
+        protected override bool Run(Args args) => throw new NotSupportedException();
     }
 
-    // The quests listed in a LocalListVariables component.
     [Serializable]
     public class QuestsListVariable
     {
         [SerializeField] private PropertyGetGameObject m_LocalList = GetGameObjectSelf.Create();
-
-        public LocalListVariables Get(Args args) => m_LocalList != null ? m_LocalList.Get<LocalListVariables>(args) : null;
-
-        public override string ToString() => m_LocalList?.ToString() ?? "(none)";
     }
 
     [Serializable]
@@ -117,25 +39,7 @@ namespace GameCreator.Runtime.Quests
     {
         [SerializeField] private QuestsListVariable m_Quests = new QuestsListVariable();
 
-        protected override string Summary => $"quests of {m_Quests} completed";
-
-        protected override bool Run(Args args)
-        {
-            Journal journal = ShortcutPlayer.Get<Journal>();
-            LocalListVariables list = m_Quests.Get(args);
-            if (journal == null || list == null)
-            {
-                return false;
-            }
-            for (int i = 0; i < list.Count; i++)
-            {
-                if (list.Get(i) is Quest quest && !journal.IsQuestCompleted(quest))
-                {
-                    return false;
-                }
-            }
-            return true;
-        }
+        protected override bool Run(Args args) => throw new NotSupportedException();
     }
 
     [Serializable]

@@ -1,4 +1,4 @@
-// Stand-in for GameCreator's local variables: named values (LocalNameVariables), lists (LocalListVariables) and the getter of a named number.
+// Stand-in for GameCreator's local variables: named values (LocalNameVariables) and the getter of a named number.
 using System;
 using System.Collections.Generic;
 using GameCreator.Runtime.Common;
@@ -49,20 +49,6 @@ namespace GameCreator.Runtime.Variables
         public void Set(string name, object value)
         {
             Values[name] = value;
-        }
-    }
-
-    public class LocalListVariables : MonoBehaviour
-    {
-        [SerializeField] private List<UnityEngine.Object> m_List = new List<UnityEngine.Object>();
-
-        public int Count => m_List?.Count ?? 0;
-
-        public object Get(int index) => m_List[index];
-
-        public void Push(UnityEngine.Object value)
-        {
-            (m_List ??= new List<UnityEngine.Object>()).Add(value);
         }
     }
 
