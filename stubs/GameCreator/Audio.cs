@@ -7,7 +7,6 @@ namespace GameCreator.Runtime.Common
 {
     public class AudioVolume
     {
-        public float Master { get; set; } = 1f;
         public float Music { get; set; } = 1f;
         public float Speech { get; set; } = 1f;
         public float SoundEffects { get; set; } = 1f;

@@ -146,16 +146,6 @@ namespace TMPro
         [SerializeField] private int m_Value;
         [SerializeField] private UnityEvent<int> m_OnValueChanged = new UnityEvent<int>();
 
-        public TMP_Text captionText
-        {
-            get => m_CaptionText;
-            set
-            {
-                m_CaptionText = value;
-                RefreshShownValue();
-            }
-        }
-
         public List<OptionData> options
         {
             get => m_Options ??= new List<OptionData>();
@@ -178,11 +168,6 @@ namespace TMPro
             set => SetValue(value, true);
         }
 
-        public void SetValueWithoutNotify(int input)
-        {
-            SetValue(input, false);
-        }
-
         private void SetValue(int input, bool sendCallback)
         {
             if (input == m_Value || options.Count == 0)
@@ -203,15 +188,6 @@ namespace TMPro
             {
                 m_CaptionText.text = m_Value >= 0 && m_Value < options.Count ? options[m_Value].text : "";
             }
-        }
-
-        public void AddOptions(List<string> optionList)
-        {
-            foreach (string option in optionList)
-            {
-                options.Add(new OptionData(option));
-            }
-            RefreshShownValue();
         }
 
         public void ClearOptions()

@@ -66,10 +66,6 @@ namespace GameCreator.Runtime.Characters
         public float LinearSpeed { get; set; } = 4f;
         public float Acceleration { get; set; } = 10f;
 
-        public bool IsMoving => _destination != null;
-        public bool IsFollowing => _follow != null;
-        public Transform FollowTarget => _follow;
-
         public void MoveToLocation(Location location, float stopDistance, Action<Character, bool> onFinish = null)
         {
             Vector3 position = location.GetPosition(_character.gameObject);

@@ -36,11 +36,6 @@ namespace GameCreator.Runtime.VisualScripting
             }
         }
 
-        protected async Task NextFrame()
-        {
-            await Task.Yield();
-        }
-
         public override string ToString() => Title;
     }
 
