@@ -55,17 +55,6 @@ public static class SplashScene
     }
 }
 
-// Stands in for GameCreator's "On Start" event (which the project itself never names): runs its actions when the scene starts.
-public class OnStart : MonoBehaviour
-{
-    [SerializeField] private BaseActions _actions;
-
-    private void Start()
-    {
-        _actions.Invoke(gameObject);
-    }
-}
-
 public static class TocScene
 {
     public const string Path = "Assets/Scenes/TOC.unity";
@@ -80,7 +69,7 @@ public static class TocScene
         Transform canvas = Menus.Canvas();
         Transform menu = Menus.Manager(canvas);
         MenuScreen toc = Menus.Screen(menu, "TOC", MenuType.TOC, true, "Terms of use");
-        Menus.Localize(Layout.Text("TOCText", toc.transform, "We collect anonymous usage data to improve the game. Full: all events; limited: basic events only."), "MENU_TOC_TEXT");
+        Menus.Narrated(Menus.Localize(Layout.Text("TOCText", toc.transform, "We collect anonymous usage data to improve the game. Full: all events; limited: basic events only."), "MENU_TOC_TEXT"));
         Button full = Menus.Button(toc.transform, "AcceptFull", "Accept all");
         Button limited = Menus.Button(toc.transform, "AcceptLimited", "Accept limited");
         Button quit = Menus.Button(toc.transform, "Quit", "Quit");
@@ -104,7 +93,10 @@ public static class ProfileScene
         Transform prefabs = Menus.PrefabHolder();
         GameObject profileButton = Menus.Prefab("ProfileButton", prefabs);
         Transform canvas = Menus.Canvas();
-        Transform menu = Menus.Manager(canvas);
+        // The screens are EditPanelManager's panels too: it closes them all when it starts, before the menu manager opens the main one.
+        GameObject panels = Layout.Object("Menu", canvas);
+        EditPanelManager edit = Layout.Add<EditPanelManager>(panels);
+        Transform menu = Layout.Add<MenuManager>(panels).transform;
 
         // Main screen: current player, language, profiles / new profile / continue
         MenuScreen main = Menus.Screen(menu, "ProfileMain", MenuType.Main, true, "Profiles");
@@ -141,13 +133,24 @@ public static class ProfileScene
         MenuScreen renameScreen = Menus.Screen(menu, "Rename", MenuType.RenameProfile, false, "Rename profile");
         SydaNex.UI.InputField renameInput = Menus.NameInput(renameScreen.transform, "RenameName");
         Button renameConfirm = Menus.Button(renameScreen.transform, "RenameConfirm", "Confirm");
-        Menus.Back(renameScreen);
+        Button renameBack = Menus.Back(renameScreen);
         Layout.Add<ControllerRenameProfile>(renameScreen.gameObject, ("_inputField", renameInput), ("_buttonConfirm", renameConfirm));
 
         MenuScreen deleteScreen = Menus.Screen(menu, "Delete", MenuType.DeleteConfirm, false, "Delete this profile?");
         Button deleteConfirm = Menus.Button(deleteScreen.transform, "DeleteConfirm", "Yes, delete");
-        Menus.First(deleteScreen, Menus.Back(deleteScreen));
+        Button deleteBack = Menus.Back(deleteScreen);
+        Menus.First(deleteScreen, deleteBack);
         Layout.Add<ControllerDeleteProfile>(deleteScreen.gameObject, ("_buttonConfirm", deleteConfirm));
+
+        // The rename and delete panels open and close through EditPanelManager (its closing selects the button that opened the panel).
+        Layout.Set(edit, "_renamePanel", renameScreen.gameObject);
+        Layout.Set(edit, "_deletePanel", deleteScreen.gameObject);
+        Layout.Set(edit, "_navigationButtonRename", rename);
+        Layout.Set(edit, "_navigationButtonDelete", delete);
+        rename.onClick.AddListener(edit.ShowRenamePanel);
+        delete.onClick.AddListener(edit.ShowDeletePanel);
+        renameBack.onClick.AddListener(() => edit.CloseAll(EditPanelManager.CloseReason.RENAME));
+        deleteBack.onClick.AddListener(() => edit.CloseAll(EditPanelManager.CloseReason.DELETE));
 
         MenuScreen createScreen = Menus.Screen(menu, "Create", MenuType.CreateProfile, false, "New profile");
         SydaNex.UI.InputField createInput = Menus.NameInput(createScreen.transform, "NewName");
@@ -266,7 +269,7 @@ public static class MainScene
         Layout.Add<ControllerFeedback>(questionnaires.gameObject, ("_buttonPrefab", listButton), ("_buttonFeedback", form), ("_contentPanel", entries));
 
         MenuScreen creditsScreen = Menus.Screen(menu, "CreditsMenu", MenuType.Credits, false, "Credits");
-        Menus.Localize(Layout.Text("CreditsText", creditsScreen.transform, "Made by the project team."), "MENU_CREDITS_TEXT");
+        Menus.Narrated(Menus.Localize(Layout.Text("CreditsText", creditsScreen.transform, "Made by the project team."), "MENU_CREDITS_TEXT"));
         GameObject versionShower = Layout.Object("CreditsVersion", creditsScreen.transform);
         Layout.Add<TextMeshProUGUI>(versionShower);
         Layout.Add<ApplicationVersionShower>(versionShower);
@@ -290,7 +293,7 @@ public static class MainScene
     }
 
     // The camera of the scene (GameCreator's MainCamera with a post-process layer) and the scene's Initializer.
-    static void Camera()
+    public static void Camera()
     {
         GameObject camera = Layout.Object("Main Camera");
         Layout.Add<UnityEngine.Camera>(camera);

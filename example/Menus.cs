@@ -1,9 +1,11 @@
 // Menus: the pieces every menu scene holds (camera, event system, canvas, menu manager, screens, menu buttons, prefabs), made of the game's components.
 using System.Linq;
 using System.Text.RegularExpressions;
+using Febucci.UI;
 using SydaNex.Settings;
 using SydaNex.UI;
 using TMPro;
+using TordeLix.Localization;
 using UnityEngine.Localization;
 using UnityEngine.Localization.Components;
 using UnityEngine.Localization.Settings;
@@ -46,6 +48,14 @@ public static class Menus
             LocalizeStringEvent localize = Layout.Add<LocalizeStringEvent>(text.gameObject, ("m_StringReference", new LocalizedString(strings.DefaultTable, key)));
             localize.OnUpdateString.AddListener(text.SetText);
         }
+        return text;
+    }
+
+    // A text that types itself in when it appears (Text Animator's typewriter); DRALETOTranslate has it narrated by its string key then.
+    public static TextMeshProUGUI Narrated(TextMeshProUGUI text)
+    {
+        Layout.Add<TypewriterByCharacter>(text.gameObject);
+        Layout.Add<DRALETOTranslate>(text.gameObject);
         return text;
     }
 

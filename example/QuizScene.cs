@@ -62,6 +62,9 @@ public static class QuizScene
             ("_buttonRestart", restart), ("_buttonExit", exit), ("_initUI", init));
 
         Menus.QuizJournal(pause.transform, prefabs);
+        // the statistics menu is world-space UI that turns to the scene's camera
+        MainScene.Camera();
+        Layout.Add<UILookAtCamera>(pause.transform.Find("QuizStatisticsMenu").gameObject);
 
         MenuScreen restartScreen = Menus.Screen(pause.transform, "RestartConfirmation", MenuType.RestartConfirmation, false, "Restart the quiz?");
         Button restartYes = Menus.Button(restartScreen.transform, "RestartYes", "Yes");

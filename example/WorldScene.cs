@@ -15,6 +15,7 @@ using TordeLix.Characters;
 using TordeLix.ScriptableObjects;
 using UnityEngine;
 using UnityEngine.InputSystem;
+using UnityEngine.Rendering.PostProcessing;
 using Object = UnityEngine.Object;
 using static SceneParts;
 
@@ -92,11 +93,13 @@ public static partial class WorldScene
         use.Invoke(player.gameObject);
     }
 
-    // What the Help key does: the world's sidekick help trigger.
+    // The person presses the Help key: its action runs the world's sidekick help trigger, unless the game has switched it off.
     static void Help()
     {
-        GameObject help = Commands.Find("Sidekick Help");
-        help.GetComponent<BaseActions>().Invoke(ShortcutPlayer.Instance);
+        if (InputSystem.HostPress("Help") == 0)
+        {
+            throw new Commands.CommandException("the Help action is off now");
+        }
     }
 
     // ---- pieces ----
@@ -153,6 +156,7 @@ public static partial class WorldScene
         Layout.Add<Camera>(camera);
         Layout.Add<AudioListener>(camera);
         Layout.Add<MainCamera>(camera, ("m_Shot", main));
+        Layout.Add<PostProcessLayer>(camera);
         Layout.Activate(camera);
     }
 

@@ -1,10 +1,11 @@
 // WorldScene (menus): the world's HUD (InitUI, barks, compass), the in-game pause menu with journal, settings, restart and exit screens,
-// and the scene triggers that keys and dialogues start (pause, help, run, input and camera around dialogues).
+// and the scene triggers that its start, keys and dialogues start (the Initializer; pause, help, run, input and camera around dialogues).
 using System;
 using CompassNavigatorPro;
 using GameCreator.Runtime.Common;
 using GameCreator.Runtime.Dialogue;
 using GameCreator.Runtime.VisualScripting;
+using SydaNex.Initializer;
 using SydaNex.Input;
 using SydaNex.Settings;
 using SydaNex.UI;
@@ -62,6 +63,11 @@ public static partial class WorldScene
         Trigger(Layout.Object("Pause Key", keys.transform), new EventInputAction(_input, "Gameplay", "Pause"), Call(_ => init.TogglePauseMenu()));
         Trigger(Layout.Object("Resume Key", keys.transform), new EventInputAction(_input, "UI", "Pause"), Call(_ => init.TogglePauseMenu()));
         Trigger(Layout.Object("Sidekick Help", keys.transform), new EventInputAction(_input, "Gameplay", "Help"), new InstructionSidekickhelp());
+        // at the start: the scene's Initializer (the camera's post-processing) points the compass at the player and prints the reports
+        GameObject start = Layout.Object("Initializer", keys.transform);
+        Initializer initializer = Layout.Add<Initializer>(start);
+        Layout.Add<OnStart>(start, ("_actions", Trigger(start, null, Call(_ => initializer.InitializeCompass(hud.GetComponentInChildren<CompassPro>(true))),
+            Call(_ => initializer.GraphicsReport()), Call(_ => initializer.RAMReport()), Call(_ => initializer.ProcessorReport()))));
         Layout.Set(_player.GetComponent<GameCreator.Runtime.Variables.LocalNameVariables>(), "m_Variables", new[] { Variable("speed", "4"), Variable("acceleration", "10") });
         InstructionCharacterPropertyMoveSpeedInstant run = new InstructionCharacterPropertyMoveSpeedInstant();
         Layout.Set(run, "m_BaselineSpeed", LocalDecimal("speed"));

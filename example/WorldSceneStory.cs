@@ -22,6 +22,7 @@ using SydaNex.Tasks;
 using TordeLix.Domain;
 using TordeLix.Extensions;
 using TordeLix.ScriptableObjects;
+using TMPro;
 using UnityEngine;
 using UnityEngine.Localization;
 using Attribute = GameCreator.Runtime.Stats.Attribute;
@@ -35,8 +36,10 @@ public static partial class WorldScene
         GameObject world = Layout.Object("World Manager");
         Layout.Add<WorldManager>(world).Initialize(_world);
         GameObject terrain = Layout.Object("Terrain");
-        Layout.Add<Terrain>(terrain);
-        Layout.Add<TerrainCollider>(terrain);
+        TerrainData ground = new TerrainData();
+        Layout.Add<Terrain>(terrain, ("terrainData", ground));
+        Layout.Add<TerrainCollider>(terrain, ("terrainData", ground));
+        Layout.Add<GroundHolder>(terrain);
         Layout.Activate(world);
         Layout.Activate(terrain);
 
@@ -154,28 +157,24 @@ public static partial class WorldScene
         Layout.Add<SidekickTip>(go).Initialize(type, _quest, taskId, gameCreatorId, new[] { new LocalizedString("Game", key) });
     }
 
-    // The prop task "collect the bottles": its task scene (shown while the task is active) spawns Bottle props from the prefab.
+    // The prop task "collect the bottles": its task scene (shown while the task is active) spawns Bottle props from the prefab;
+    // picking one up counts up the task that the spawn area gave it. Besides, a crate to smash and a birdhouse to craft.
     static void Tasks()
     {
         const int bottlesTask = 1;
         PropTask task = (PropTask)_quest.GetTask(bottlesTask);
 
-        GameObject bottle = Layout.Object(task.PrefabName, _prefabs);
-        Layout.Add<Marker>(bottle);
-        Layout.Add<Collectable>(bottle);
+        GameObject bottle = Consumable<Collectable>(task.PrefabName, _prefabs, Vector3.zero, PropConsumePump.Type.Collected,
+            new InstructionVerbalize().With(Callout.SkillGrabed), Call(self => self.GetComponent<Prop>().IncrementTask(), GetGameObjectSelf.Create()));
+        Layout.Add<Prop>(bottle, ("_onInteract", bottle.GetComponent<Trigger>()), ("_marker", bottle.GetComponent<Marker>()));
         Layout.Add<PropConfig>(bottle);
         Stat health = Stat("max_health");
         Layout.Add<Traits>(bottle, ("m_Stats", new[] { health }));
         Layout.Add<GameCreator.Runtime.Variables.LocalNameVariables>(bottle);
         Layout.Add<CompassProPOI>(bottle);
         Layout.Add<POIManager>(bottle, ("_type", POIManager.POIType.TASK), ("_poiAvailable", true));
-        Hotspot(bottle, 1.5f);
-        InstructionPropConsumeNotify consumed = new InstructionPropConsumeNotify { type = PropConsumePump.Type.Collected };
-        Trigger pickUp = Trigger(bottle, null, consumed,
-            new InstructionVerbalize().With(Callout.SkillGrabed),
-            new InstructionQuestTaskValue().Initialize(new PickTask().Initialize(_quest, bottlesTask), 1),
-            new InstructionGameObjectSetActive().Initialize(bottle, false));
-        Layout.Add<Prop>(bottle, ("_onInteract", pickUp), ("_marker", bottle.GetComponent<Marker>()));
+        Layout.Activate(Consumable<Destroyable>("Crate", null, new Vector3(-6, 0, -8), PropConsumePump.Type.Destroyed));
+        Layout.Activate(Consumable<Craftable>("Birdhouse", null, new Vector3(6, 0, -8), PropConsumePump.Type.Crafted));
 
         GameObject manager = Layout.Object("Task Manager");
         GameObject scene = Layout.Object("Task Scene Bottles", manager.transform);
@@ -187,6 +186,18 @@ public static partial class WorldScene
         Layout.Add<SpawnArea>(area).Initialize(taskScene, 2, (long)task.MaxValue, bottle);
         Layout.Add<TaskManager>(manager).Initialize(new[] { taskScene });
         Layout.Activate(manager);
+    }
+
+    // A thing of that kind (Collectable, Destroyable, Craftable): using it notifies that it is consumed (StatisticsStory counts it), does the rest and hides it.
+    static GameObject Consumable<T>(string name, Transform parent, Vector3 position, PropConsumePump.Type type, params Instruction[] use) where T : Component
+    {
+        GameObject go = Layout.Object(name, parent);
+        go.transform.position = position;
+        Layout.Add<Marker>(go);
+        Layout.Add<T>(go);
+        Hotspot(go, 1.5f);
+        Trigger(go, null, use.Prepend(new InstructionPropConsumeNotify { type = type }).Append(new InstructionGameObjectSetActive().Initialize(go, false)).ToArray());
+        return go;
     }
 
     // Fun facts to find (green secrets), each with its point of interest and memory; the beehive's flower bed is chosen at random once.
@@ -279,7 +290,10 @@ public static partial class WorldScene
             Hotspot(logic, 2f);
             WarpZone warp = null;
             Trigger(logic, null, Call(_ => warp.Warp()));
-            warp = Layout.Add<WarpZone>(zone, ("textComponent", Layout.Text($"Warp Zone {other.Id} Name", logic.transform)), ("logic", logic));
+            TextMeshProUGUI label = Layout.Text($"Warp Zone {other.Id} Name", logic.transform);
+            // a world-space label that keeps its rotation
+            Layout.Add<LockRotation>(label.gameObject);
+            warp = Layout.Add<WarpZone>(zone, ("textComponent", label), ("logic", logic));
             warp.Initialize(other);
         }
         GameObject home = Layout.Object("Way Home", gate.transform);

@@ -19,6 +19,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Localization;
 using UnityEngine.Rendering;
+using UnityEngine.Rendering.PostProcessing;
 using Xunit;
 
 public class ServiceTests
@@ -80,7 +81,9 @@ public class ServiceTests
         AudioSource music = AudioManagerDRALETO.Instance.GetComponents<AudioSource>()[0];
         Assert.Contains(music.clip, audio.BGMMenu);
 
-        Play.Do("click Settings", "click AudioSettings", "pick MusicVolume 5", "pick EffectsVolume 10", "click AudioMenuBack", "click SettingsMenuBack");
+        Play.Do("click Credits");
+        Assert.Equal("MENU_CREDITS_TEXT", AudioManagerDRALETO.Instance.GetComponents<AudioSource>()[1].clip.name);
+        Play.Do("click CreditsMenuBack", "click Settings", "click AudioSettings", "pick MusicVolume 5", "pick EffectsVolume 10", "click AudioMenuBack", "click SettingsMenuBack");
         Assert.Equal(0.1f, music.volume, 3);
         Play.Do(ToQuiz);
         Assert.Contains(music.clip, audio.BGMQuiz);
@@ -102,6 +105,11 @@ public class ServiceTests
 
             Play.Do("click Settings", "click GraphicsSettings", "toggle GraphicsOptimizer off", "pick Quality 3", "pick Resolution 2", "pick Tier 0");
             Assert.Equal((3, Screen.resolutions[2].width, GraphicsTier.Tier1), (QualitySettings.GetQualityLevel(), Screen.width, Graphics.activeTier));
+            Play.Do("click GraphicsMenuBack", "click SettingsMenuBack", "click Levels", "click \"ListButton(Clone)\"", "wait 19", "press Pause", "click Settings", "click GraphicsSettings");
+            PostProcessLayer layer = Play.Find<PostProcessLayer>("Main Camera");
+            Assert.False(layer.enabled);
+            Play.Do("toggle PostProcessing on");
+            Assert.True(layer.enabled);
         }
         finally
         {

@@ -61,17 +61,17 @@ public class WorldTests
         Assert.Equal("The Blue Coast", Text("Warp Zone 2 Name"));
         Assert.Null(GameObject.Find("Warp 1"));
         Play.Boot(save);
-        // quest 10 + two tasks 5 each + three bottles, of 33 points, in one of two worlds
-        Assert.Equal(23f / 33 / 2, Progress, 4);
+        // quest 10 + two tasks 5 each + three bottles, of 35 points, in one of two worlds
+        Assert.Equal(23f / 35 / 2, Progress, 4);
     }
 
     [Fact]
     public void J12_JournalScreensShowCountsGreenSecretsAndCompletedTasks()
     {
-        World(Quest + ";" + Bottles + ";interact \"Old Well\";wait 1;interact Elder;wait 20;press Pause;click Journal;click JournalStatistics");
+        World(Quest + ";" + Bottles + ";interact \"Old Well\";wait 1;interact Crate;interact Birdhouse;interact Elder;wait 20;press Pause;click Journal;click JournalStatistics");
 
-        Assert.Equal(new[] { "100% (1/1)", "100% (2/2)", "50% (1/2)", "100% (3/3)" },
-            new[] { "QuestsValue", "TasksValue", "FunFactsValue", "CollectedValue" }.Select(Text));
+        Assert.Equal(new[] { "100% (1/1)", "100% (2/2)", "50% (1/2)", "100% (3/3)", "100% (1/1)", "100% (1/1)" },
+            new[] { "QuestsValue", "TasksValue", "FunFactsValue", "CollectedValue", "SmashedValue", "CraftedValue" }.Select(Text));
         Play.Do("click JournalStatisticsMenuBack", "click JournalGreenSecrets");
         Assert.Equal(new[] { "The old well" }, Entries("GreenSecretsMenu"));
         Play.Do("click GreenSecretsBack", "click JournalCompletedQuests", "click \"JournalEntry(Clone)\"");
@@ -190,6 +190,7 @@ public class WorldTests
     {
         World(wait: "wait 6");
         Assert.False(Enabled("Gameplay"));
+        Assert.False(Commands.Run("help"));
         Play.Do("wait 13", "interact Signpost");
 
         Assert.True(Enabled("Gameplay"));
@@ -276,7 +277,7 @@ public class WorldTests
     }
 
     [Theory]
-    [InlineData("interact \"Old Well\";wait 1", 5, 5f / 66)]
+    [InlineData("interact \"Old Well\";wait 1", 5, 5f / 70)]
     [InlineData(Quest + ";interact \"Old Well\";wait 1", 5, 0f)]
     [InlineData(Quest + ";" + Bottles, 8, 0f)]
     public void StatisticsStory_CountsIntoWorldProgress(string play, double points, float saved)

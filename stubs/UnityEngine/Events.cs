@@ -1,6 +1,8 @@
-// Stand-in for Unity's UnityEngine.Events: UnityAction delegates and UnityEvent with runtime listeners.
+// Stand-in for Unity's UnityEngine.Events: UnityAction delegates and UnityEvent with persistent calls and runtime listeners;
+// UnityEditor's UnityEventTools, which wires a persistent call as the inspector does.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Events
 {
@@ -14,6 +16,9 @@ namespace UnityEngine.Events
     {
         [NonSerialized]
         private List<Delegate> _listeners;
+
+        // The calls wired in the inspector: part of the object's data, so a copy (Instantiate) keeps them; they run first.
+        private List<Delegate> _persistentCalls;
 
         protected List<Delegate> Listeners => _listeners ??= new List<Delegate>();
 
@@ -30,6 +35,11 @@ namespace UnityEngine.Events
             }
         }
 
+        internal void AddPersistent(Delegate call)
+        {
+            (_persistentCalls ??= new List<Delegate>()).Add(call);
+        }
+
         protected void Remove(Delegate listener)
         {
             int index = Listeners.LastIndexOf(listener);
@@ -39,10 +49,10 @@ namespace UnityEngine.Events
             }
         }
 
-        // Listeners run in the order they were added; one that throws is logged and the rest still run.
+        // Persistent calls, then listeners in the order they were added; one that throws is logged and the rest still run.
         protected void Raise(Action<Delegate> call)
         {
-            foreach (Delegate listener in Listeners.ToArray())
+            foreach (Delegate listener in (_persistentCalls ?? new List<Delegate>()).Concat(Listeners).ToArray())
             {
                 try
                 {
@@ -78,5 +88,16 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0, T1> call) => Add(call);
         public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
         public void Invoke(T0 arg0, T1 arg1) => Raise(d => ((UnityAction<T0, T1>)d)(arg0, arg1));
+    }
+}
+
+namespace UnityEditor.Events
+{
+    public static class UnityEventTools
+    {
+        public static void AddPersistentListener<T0>(UnityEngine.Events.UnityEvent<T0> unityEvent, UnityEngine.Events.UnityAction<T0> call)
+        {
+            unityEvent.AddPersistent(call);
+        }
     }
 }
