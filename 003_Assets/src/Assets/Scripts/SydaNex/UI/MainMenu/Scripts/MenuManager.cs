@@ -11,6 +11,12 @@ namespace SydaNex.UI
         private MenuScreen[] Screens => GetComponentsInChildren<MenuScreen>(true)
             .Where(screen => screen.transform.parent == transform).ToArray();
 
+        private void Start()
+        {
+            OnEnable();
+        }
+
+        // When it starts and each time it is enabled again (pause menus are reopened so)
         private void OnEnable()
         {
             MenuScreen mainScreen = Screens.FirstOrDefault(screen => screen.IsMainScreen);
