@@ -9,6 +9,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
+using UnityEngine.Rendering.Universal;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -23,7 +24,8 @@ public static class Commands
         Add("pick", a => Pick(Find(a[0]), a[1]), "pick <object> <index or entry text>: choose a dropdown entry");
         Add("toggle", a => Toggle(Find(a[0]), a[1] == "on"), "toggle <object> on|off: set a toggle");
         Add("hover", a => Hover(Find(a[0])), "hover <object>: move the pointer onto an object");
-        Add("press", a => Press(a[0]), "press <action>: press the key of an input action (e.g. Pause)");
+        Add("press", a => Press(a[0], a.Length > 1 ? a[1] : "keyboard"), "press <action> [keyboard|gamepad]: press the key of an input action (e.g. Pause) on that device");
+        Add("hold", a => Hold(a[0], float.Parse(a[1], CultureInfo.InvariantCulture)), "hold <key> <seconds>: hold a key down while time passes (e.g. right, a, s)");
         Add("scene", a => LoadScene(a[0]), "scene <path or index>: load a scene");
         Add("wait", a => EngineHost.RunSeconds(float.Parse(a[0], CultureInfo.InvariantCulture)), "wait <seconds>: let time pass");
         Add("frames", a => EngineHost.RunFrames(int.Parse(a[0])), "frames <n>: run n frames");
@@ -184,12 +186,25 @@ public static class Commands
         }
     }
 
-    static void Press(string action)
+    static void Press(string action, string device)
     {
-        if (InputSystem.HostPress(action) == 0)
+        InputDevice from = device switch
+        {
+            "keyboard" => Keyboard.current,
+            "gamepad" => Gamepad.current ?? InputSystem.AddDevice<Gamepad>(),
+            _ => throw new CommandException($"no device '{device}' (keyboard or gamepad)")
+        };
+        if (InputSystem.HostPress(action, from) == 0)
         {
             throw new CommandException($"no enabled input action '{action}'");
         }
+    }
+
+    static void Hold(string key, float seconds)
+    {
+        Input.HostHold(key, true);
+        EngineHost.RunSeconds(seconds);
+        Input.HostHold(key, false);
     }
 
     static void LoadScene(string scene)
@@ -214,12 +229,40 @@ public static class Commands
         {
             Show(root, 0);
         }
-        foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying && a.clip != null))
+        foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying))
         {
-            Console.WriteLine($"hearing: {source.clip.name} (volume {source.volume:0.##})");
+            foreach (AudioClip clip in source.HostOneShots.Prepend(source.clip).Where(c => c != null))
+            {
+                Console.WriteLine($"hearing: {clip.name} (volume {source.volume:0.##})");
+            }
+        }
+        foreach (ScrollRect scroll in UnityEngine.Object.FindObjectsOfType<ScrollRect>())
+        {
+            Console.WriteLine($"in view of {scroll.name}: " + string.Join(", ", InView(scroll)));
+        }
+        if (Camera.main is Camera camera)
+        {
+            UniversalAdditionalCameraData urp = camera.GetComponent<UniversalAdditionalCameraData>();
+            Console.WriteLine("camera: " + camera.name + (urp != null ? $" with URP camera data (shadows {(urp.renderShadows ? "on" : "off")})" : ""));
         }
         GameObject selected = EventSystem.current?.currentSelectedGameObject;
         Console.WriteLine("selected: " + (selected != null ? selected.name : "-"));
+    }
+
+    // The entries of a scroll view's list that lie inside its viewport.
+    static IEnumerable<string> InView(ScrollRect scroll)
+    {
+        Vector3[] view = new Vector3[4];
+        Vector3[] entry = new Vector3[4];
+        scroll.viewport.GetWorldCorners(view);
+        foreach (RectTransform child in scroll.content)
+        {
+            child.GetWorldCorners(entry);
+            if (child.gameObject.activeSelf && entry[1].y <= view[1].y + 0.5f && entry[0].y >= view[0].y - 0.5f)
+            {
+                yield return Label(child.gameObject);
+            }
+        }
     }
 
     static void Show(Transform t, int depth)

@@ -1,5 +1,5 @@
 // DressingRoomScene: the ToonTeens dressing room: TTDressingRoom with its camera and camera positions, the boy and girl characters,
-// the part panels and the buttons wired to its public methods (as the scene's persistent onClick calls); `outfit` shows the character.
+// the part panels and the buttons wired to its public methods (as the scene's persistent onClick calls); `outfit` shows the character and how it is turned.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -25,7 +25,7 @@ public static class DressingRoomScene
     public static void Register()
     {
         EngineHost.RegisterScene(Path, Build);
-        Commands.Add("outfit", a => Outfit(), "outfit: the dressing room's character, its parts and colours, and the camera");
+        Commands.Add("outfit", a => Outfit(), "outfit: the dressing room's character, its parts and colours, the camera and how the character is turned");
     }
 
     static void Build()
@@ -195,5 +195,6 @@ public static class DressingRoomScene
         Console.WriteLine($"colours: hair {maker.haircolor}, hat {maker.hatcolor}, skin {maker.skincolor}, eyes {maker.eyescolor}, chest {maker.chestcolor}, jacket {maker.jacketcolor}, legs {maker.legscolor}, feet {maker.feetcolor}");
         Transform cam = room.Mcam.transform;
         Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "camera: ({0:F2}, {1:F2}, {2:F2})", cam.position.x, cam.position.y, cam.position.z));
+        Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "turned: {0:F0}°", room.transform.eulerAngles.y));
     }
 }

@@ -95,11 +95,11 @@ public static class Menus
         return Layout.Add<RectTransform>(holder);
     }
 
-    // A content panel (list) inside a screen.
+    // A content panel (list) inside a screen, its entries one under the other.
     public static GameObject Content(Transform screen, string name)
     {
         GameObject content = Layout.Object(name, screen);
-        Layout.Add<VerticalLayoutGroup>(content);
+        Layout.Add<VerticalLayoutGroup>(content, ("m_Padding", new RectOffset { top = 10, bottom = 10 }), ("m_Spacing", 10f));
         return content;
     }
 
@@ -159,11 +159,12 @@ public static class Menus
         return dropdown;
     }
 
-    // A scroll view around a list: ScrollRect with its viewport and content, and ScrollToSelection keeping the selection in view.
+    // A scroll view around a list: ScrollRect with its viewport (three entries high) and content, and ScrollToSelection keeping the selection in view.
     public static void Scroll(Transform screen, GameObject content)
     {
         RectTransform viewport = Rect(screen.gameObject);
-        ScrollRect scrollRect = Layout.Add<ScrollRect>(screen.gameObject, ("m_Viewport", viewport));
+        viewport.sizeDelta = new Vector2(400f, 360f);
+        ScrollRect scrollRect = Layout.Add<ScrollRect>(screen.gameObject, ("m_Content", Rect(content)), ("m_Viewport", viewport));
         Layout.Add<ScrollToSelection>(screen.gameObject, ("scrollRect", scrollRect), ("viewport", viewport), ("content", Rect(content)));
     }
 

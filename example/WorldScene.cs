@@ -150,6 +150,7 @@ public static partial class WorldScene
         Layout.Activate(shots);
 
         GameObject camera = Layout.Object("Main Camera");
+        camera.tag = "MainCamera";
         Layout.Add<Camera>(camera);
         Layout.Add<AudioListener>(camera);
         Layout.Add<MainCamera>(camera, ("m_Shot", main));

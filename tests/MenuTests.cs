@@ -9,6 +9,7 @@ using SydaNex.UI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Localization.Settings;
+using UnityEngine.UI;
 using Xunit;
 
 public class MenuTests
@@ -92,6 +93,24 @@ public class MenuTests
         Assert.Equal("Anja", SaveManagerDRALETO.LoadPlayerSlot<PlayerDescriptor>(2).Name);
         Assert.Equal("Anja", Play.Find<TextMeshProUGUI>("PlayerName").text);
         Assert.Equal(new[] { 1, 2 }, Sent("OnPlayerDelete", "OnPlayerCreate"));
+    }
+
+    [Fact]
+    public void J23_ALongProfileListScrollsToTheSelectedEntry()
+    {
+        ToProfiles();
+        foreach (string name in new[] { "Ana", "Bo", "Cid", "Dan", "Eve" })
+        {
+            Play.Do("scene Assets/Scenes/Profile.unity", "click NewProfile", "type NewName " + name, "click CreateConfirm");
+        }
+        ScrollRect list = Play.Find<ScrollRect>("Profiles");
+        Assert.Equal(1f, list.verticalNormalizedPosition);
+
+        // six profiles and the back button, 100 high with 10 between and around, reach 420 below the 360 high view; Dan lies two entries below
+        Play.Do("hover Dan", "wait 1");
+        Assert.Equal(1f - 200f / 420f, list.verticalNormalizedPosition, 3);
+        Play.Do("hover Pip", "wait 1");
+        Assert.Equal(1f, list.verticalNormalizedPosition);
     }
 
     [Fact]

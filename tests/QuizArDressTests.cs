@@ -158,15 +158,13 @@ public class QuizArDressTests
     }
 
     [Fact]
-    public void DressingRoomGirlDressHidesTheLegsChoice()
+    public void DressingRoomTurnsWithTheHeldKeyAndSResetsIt()
     {
         TTDressingRoom room = DressingRoom();
-        Play.Do("click ChangeGender", "click ShowChest", "click GirlChest7");
+        Play.Do("hold right 1");
+        Assert.Equal(270f, room.transform.eulerAngles.y, 1);
 
-        Assert.True(room.ChestGirl.activeSelf);
-        Assert.False(room.GirlLegs.activeSelf);
-
-        Play.Do("click GirlChest1");
-        Assert.True(room.GirlLegs.activeSelf);
+        Play.Do("hold s 0.1");
+        Assert.Equal(1f, room.transform.eulerAngles.y, 1);
     }
 }

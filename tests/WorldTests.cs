@@ -202,17 +202,28 @@ public class WorldTests
     [Fact]
     public void J18_DeviceSwitcherReportsTheDeviceInUse()
     {
-        Play.Boot();
+        World();
         List<string> changes = new List<string>();
         InputDeviceSwitcher.Instance.EventInputDeviceChange += (from, to) => changes.Add($"{from}>{to}");
-        Gamepad gamepad = InputSystem.AddDevice<Gamepad>();
-        gamepad.buttonSouth.HostSetPressed(true);
-        Play.Do("frames 2");
-        gamepad.buttonSouth.HostSetPressed(false);
-        Keyboard.current.anyKey.HostSetPressed(true);
-        Play.Do("frames 2");
+        Play.Do("press Jump", "press Jump gamepad", "press Jump gamepad", "press Jump");
 
         Assert.Equal(new[] { "KeyboardMouse>Gamepad", "Gamepad>KeyboardMouse" }, changes);
+    }
+
+    [Fact]
+    public void RunKeyRaisesTheMoveSpeedByHalf()
+    {
+        World("press Run");
+
+        Assert.Equal(6f, Play.Find<Character>("Player").Motion.LinearSpeed);
+    }
+
+    [Fact]
+    public void J22_CompassSetsUpTheWorldCameraForUrp()
+    {
+        World();
+
+        Assert.NotNull(Play.Find<Camera>("Main Camera").GetComponent<UnityEngine.Rendering.Universal.UniversalAdditionalCameraData>());
     }
 
     [Fact]

@@ -202,7 +202,7 @@ namespace GameCreator.Runtime.Common
         public static PropertyGetDecimal Create => new PropertyGetDecimal(new GetDecimalConstantZero());
     }
 
-    // 1 when the input action was performed since the last read, else 0.
+    // The input action's current value (1 while its key is down).
     [Serializable]
     public class GetDecimalInputAction : PropertyTypeGetDecimal
     {
@@ -210,43 +210,20 @@ namespace GameCreator.Runtime.Common
         [SerializeField] private string m_ActionMap;
         [SerializeField] private string m_Action;
 
-        [NonSerialized] private InputAction _subscribed;
-        [NonSerialized] private int _performed;
-
         public override double Get(Args args)
         {
             InputActionMap map = m_InputAsset != null ? m_InputAsset.FindActionMap(m_ActionMap) : null;
-            InputAction action = null;
             if (map != null)
             {
                 foreach (InputAction candidate in map.actions)
                 {
                     if (string.Equals(candidate.name, m_Action, StringComparison.OrdinalIgnoreCase))
                     {
-                        action = candidate;
+                        return candidate.ReadValue<float>();
                     }
                 }
             }
-            if (action != _subscribed)
-            {
-                if (_subscribed != null)
-                {
-                    _subscribed.performed -= OnPerformed;
-                }
-                _subscribed = action;
-                if (action != null)
-                {
-                    action.performed += OnPerformed;
-                }
-            }
-            double value = _performed > 0 ? 1 : 0;
-            _performed = 0;
-            return value;
-        }
-
-        private void OnPerformed(InputAction.CallbackContext context)
-        {
-            _performed++;
+            return 0;
         }
 
         public override string String => $"{m_ActionMap}/{m_Action}";

@@ -1,5 +1,7 @@
-// Stand-in for Unity's audio: AudioClip (blank samples with a length), AudioSource playing on the simulated clock, AudioListener pause/volume.
+// Stand-in for Unity's audio: AudioClip (blank samples with a length), AudioSource playing on the simulated clock (its clip and one-shots), AudioListener pause/volume.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json;
 
 namespace UnityEngine
@@ -104,9 +106,14 @@ namespace UnityEngine
         private bool _playing;
         private float _start;
         private float _pausedAtStart;
-        private float _oneShotEnd = -1f;
+        private readonly List<(AudioClip clip, float end)> _oneShots = new List<(AudioClip, float)>();
 
         private float Elapsed => Time.unscaledTime - _start - (AudioListener.PausedTotal - _pausedAtStart);
+
+        private float Now => Time.unscaledTime - AudioListener.PausedTotal;
+
+        // The one-shot clips still playing (the host lists them with what is heard).
+        public AudioClip[] HostOneShots => _oneShots.Where(s => Now < s.end).Select(s => s.clip).ToArray();
 
         public bool isPlaying
         {
@@ -116,7 +123,7 @@ namespace UnityEngine
                 {
                     return true;
                 }
-                return _oneShotEnd >= 0f && Time.unscaledTime - AudioListener.PausedTotal < _oneShotEnd;
+                return HostOneShots.Length > 0;
             }
         }
 
@@ -143,14 +150,15 @@ namespace UnityEngine
         {
             if (clip != null)
             {
-                _oneShotEnd = Mathf.Max(_oneShotEnd, Time.unscaledTime - AudioListener.PausedTotal + clip.length);
+                _oneShots.RemoveAll(s => Now >= s.end);
+                _oneShots.Add((clip, Now + clip.length));
             }
         }
 
         public void Stop()
         {
             _playing = false;
-            _oneShotEnd = -1f;
+            _oneShots.Clear();
         }
 
         public void Pause()

@@ -62,6 +62,8 @@ namespace UnityEngine
             SceneManager.LoadFirstScene(() => RunInitializers(RuntimeInitializeLoadType.BeforeSceneLoad));
             RunInitializers(RuntimeInitializeLoadType.AfterSceneLoad);
             Frame();
+            // The started player has the focus.
+            Focus(true);
         }
 
         public static void Frame()

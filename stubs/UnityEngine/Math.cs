@@ -1,4 +1,4 @@
-// Stand-in for Unity's maths value types: Vector2/3/4, Quaternion, Color, Rect, Mathf and Random (seedable).
+// Stand-in for Unity's maths value types: Vector2/3/4, Quaternion, Color, Rect, RectOffset, Mathf and Random (seedable).
 using System;
 using System.Globalization;
 
@@ -568,6 +568,14 @@ namespace UnityEngine
 
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
         public static implicit operator Color32(Color c) => new Color32((byte)Mathf.RoundToInt(Mathf.Clamp01(c.r) * 255f), (byte)Mathf.RoundToInt(Mathf.Clamp01(c.g) * 255f), (byte)Mathf.RoundToInt(Mathf.Clamp01(c.b) * 255f), (byte)Mathf.RoundToInt(Mathf.Clamp01(c.a) * 255f));
+    }
+
+    // A layout group's padding (the vertical sides).
+    [Serializable]
+    public class RectOffset
+    {
+        public int top { get; set; }
+        public int bottom { get; set; }
     }
 
     public struct Rect : IEquatable<Rect>

@@ -340,23 +340,28 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode
-    {
-        None = 0,
-        Escape = 27,
-        Space = 32,
-        Return = 13,
-        Tab = 9
-    }
-
-    // The legacy input manager: nothing is pressed (the host gives input through the InputSystem stand-in).
+    // The legacy input manager: the keys the host holds down (HostHold), by name; the Horizontal axis from left/right or a/d.
     public static class Input
     {
-        public static bool GetKey(string name) => false;
-        public static bool GetKey(KeyCode key) => false;
-        public static bool GetKeyDown(KeyCode key) => false;
-        public static bool GetKeyDown(string name) => false;
-        public static float GetAxis(string axisName) => 0f;
-        public static Vector3 mousePosition => Vector3.zero;
+        private static readonly HashSet<string> _held = new HashSet<string>();
+
+        public static bool GetKey(string name) => _held.Contains(name);
+
+        public static float GetAxis(string axisName)
+        {
+            return axisName == "Horizontal" ? (GetKey("right") || GetKey("d") ? 1f : 0f) - (GetKey("left") || GetKey("a") ? 1f : 0f) : 0f;
+        }
+
+        public static void HostHold(string name, bool held)
+        {
+            if (held)
+            {
+                _held.Add(name);
+            }
+            else
+            {
+                _held.Remove(name);
+            }
+        }
     }
 }

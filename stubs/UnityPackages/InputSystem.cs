@@ -8,10 +8,12 @@
 // Keyboard.current / Gamepad.current / Pointer.current are null until then.
 //
 // Host-facing (not Unity API):
-//   static int InputSystem.HostPress(string action) - a person presses and releases the key of an action: every enabled action
-//                                                     named so ("Map/Action" names one map's) raises started, performed, canceled.
+//   static int InputSystem.HostPress(string action, InputDevice device = null) - a person presses and releases the key of an action
+//                                                     on a device (the keyboard by default): a button of the device is pressed
+//                                                     during the next frame, and every enabled action named so ("Map/Action" names
+//                                                     one map's) raises started, performed, canceled; its value is 1 meanwhile.
 //                                                     Returns how many actions fired (0: none enabled by that name).
-//   ButtonControl.HostSetPressed(bool), Vector2Control.HostSetValue(Vector2) - the state of a device the host added.
+//   Vector2Control.HostSetValue(Vector2) - the state of a device the host added.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -109,6 +111,7 @@ namespace UnityEngine.InputSystem
         [SerializeField] private string m_Name;
 
         private bool _enabled;
+        private float _value;
 
         public InputAction()
         {
@@ -154,10 +157,17 @@ namespace UnityEngine.InputSystem
             {
                 return false;
             }
+            _value = 1f;
             Raise(started, InputActionPhase.Started);
             Raise(performed, InputActionPhase.Performed);
+            _value = 0f;
             Raise(canceled, InputActionPhase.Canceled);
             return true;
+        }
+
+        public TValue ReadValue<TValue>() where TValue : struct
+        {
+            return (TValue)Convert.ChangeType(_value, typeof(TValue));
         }
 
         private void Raise(Action<CallbackContext> handlers, InputActionPhase phase)
@@ -207,20 +217,21 @@ namespace UnityEngine.InputSystem
         }
     }
 
+    // Pressed during one frame: the one after the host's press.
     public class ButtonControl : InputControl
     {
-        private bool _pressed;
+        private int _pressedFrame = -1;
 
-        public bool isPressed => _pressed;
+        public bool isPressed => _pressedFrame == Time.frameCount;
 
         public override bool IsPressed()
         {
-            return _pressed;
+            return isPressed;
         }
 
-        public void HostSetPressed(bool pressed)
+        internal void Press()
         {
-            _pressed = pressed;
+            _pressedFrame = Time.frameCount + 1;
         }
     }
 
@@ -359,8 +370,9 @@ namespace UnityEngine.InputSystem
             device.SetEnabled(false);
         }
 
-        public static int HostPress(string action)
+        public static int HostPress(string action, InputDevice device = null)
         {
+            (device ?? Keyboard.current)?.allControls.OfType<ButtonControl>().FirstOrDefault()?.Press();
             int fired = 0;
             foreach (InputAction candidate in Enabled.ToArray())
             {

@@ -5,8 +5,10 @@
 //                              (as the pointer going down does, unless its navigation mode is None), then raises onClick.
 //   bool Toggle.HostClick()  - the same for a toggle: flips isOn (onValueChanged is raised by the change).
 //   Both return false (and do nothing) when the control cannot be clicked.
-// There is no layout or rendering: layout groups, fitters and the canvas scaler are plain components.
+// There is no rendering; the only layout is the vertical layout group's and the scroll rect's vertical scrolling (the canvas
+// scaler is a plain component).
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -173,10 +175,15 @@ namespace UnityEngine.UI
         }
     }
 
+    // Scrolls its content (a child of the viewport) at the end of each frame, after the layout: at 1 the content's top is at the
+    // viewport's top, at 0 its bottom at the viewport's bottom.
     public class ScrollRect : UIBehaviour
     {
+        [SerializeField] private RectTransform m_Content;
         [SerializeField] private RectTransform m_Viewport;
         [SerializeField] private float m_VerticalNormalizedPosition = 1f;
+
+        public RectTransform content => m_Content;
 
         public RectTransform viewport
         {
@@ -190,15 +197,41 @@ namespace UnityEngine.UI
             get => m_VerticalNormalizedPosition;
             set => m_VerticalNormalizedPosition = Mathf.Clamp01(value);
         }
+
+        private void LateUpdate()
+        {
+            float scrollable = Mathf.Max(0f, m_Content.rect.height - m_Viewport.rect.height);
+            float top = m_Viewport.rect.yMax + (1f - m_VerticalNormalizedPosition) * scrollable;
+            m_Content.localPosition = new Vector3(m_Content.localPosition.x, top - m_Content.rect.yMax, m_Content.localPosition.z);
+        }
     }
 
+    // Lays its active children out from its top at the end of each frame: the top padding, then each child's height with the
+    // spacing between them; its own height fits them (as the list's content size fitter does).
+    [RequireComponent(typeof(RectTransform))]
     public class VerticalLayoutGroup : UIBehaviour
     {
+        [SerializeField] private RectOffset m_Padding = new RectOffset();
+        [SerializeField] private float m_Spacing;
+
+        private void LateUpdate()
+        {
+            RectTransform[] children = transform.Cast<Transform>().OfType<RectTransform>().Where(child => child.gameObject.activeSelf).ToArray();
+            RectTransform rect = (RectTransform)transform;
+            float height = m_Padding.top + children.Sum(child => child.rect.height) + m_Spacing * Mathf.Max(0, children.Length - 1) + m_Padding.bottom;
+            rect.sizeDelta = new Vector2(rect.sizeDelta.x, height);
+            float top = rect.rect.yMax - m_Padding.top;
+            foreach (RectTransform child in children)
+            {
+                child.localPosition = new Vector3(child.localPosition.x, top - child.rect.yMax, child.localPosition.z);
+                top -= child.rect.height + m_Spacing;
+            }
+        }
     }
 
     public static class LayoutRebuilder
     {
-        // Nothing to rebuild: the stand-in lays nothing out.
+        // Nothing to rebuild now: layout groups lay out at the end of each frame.
         public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
         {
         }
