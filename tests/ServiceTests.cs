@@ -221,14 +221,14 @@ public class ServiceTests
         Game.GlobalData.SettingsData.CompliantWithTOCFull = true;
         AnaltyicsDRALETO.Initialize();
         Track("OnManualClick");
-        Track("OnInputDeviceChange");
+        Track("OnQuestionStart");
         Singleton<NetworkServiceDRALETO>.Instance.RefreshAnalyticsSettings();
         EngineHost.RunFrames(3);
-        Track("OnInputDeviceChange");
+        Track("OnQuestionStart");
 
         string[] sent = Flushed();
         Assert.Contains("OnManualClick", sent);
-        Assert.DoesNotContain("OnInputDeviceChange", sent);
+        Assert.DoesNotContain("OnQuestionStart", sent);
     }
 
     [Theory]
