@@ -1,5 +1,4 @@
-// Stand-in for GameCreator's AudioManager: volumes per kind and channels that play clips until their length passes or StopAll.
-using System.Collections.Generic;
+// Stand-in for GameCreator's AudioManager: volumes per kind and the speech and sound-effect channels.
 using System.Threading.Tasks;
 using UnityEngine;
 
@@ -12,38 +11,15 @@ namespace GameCreator.Runtime.Common
         public float SoundEffects { get; set; } = 1f;
     }
 
+    // A channel the dialogues play voices on; the stand-in outputs no sound, so a clip is only handed over.
     public class AudioChannel
     {
-        private readonly List<(AudioClip clip, float end)> _playing = new List<(AudioClip, float)>();
-
-        public string Name { get; }
-
-        internal AudioChannel(string name)
-        {
-            Name = name;
-        }
-
-        // The clips still playing (by their length in game time).
-        public IReadOnlyList<AudioClip> Playing
-        {
-            get
-            {
-                _playing.RemoveAll(p => p.end <= Time.time);
-                return _playing.ConvertAll(p => p.clip);
-            }
-        }
-
         public void Play(AudioClip clip)
         {
-            if (clip != null)
-            {
-                _playing.Add((clip, Time.time + clip.length));
-            }
         }
 
         public Task StopAll(float transition)
         {
-            _playing.Clear();
             return Task.CompletedTask;
         }
     }
@@ -51,7 +27,7 @@ namespace GameCreator.Runtime.Common
     public class AudioManager : Singleton<AudioManager>
     {
         public AudioVolume Volume { get; } = new AudioVolume();
-        public AudioChannel Speech { get; } = new AudioChannel("Speech");
-        public AudioChannel SoundEffect { get; } = new AudioChannel("SoundEffect");
+        public AudioChannel Speech { get; } = new AudioChannel();
+        public AudioChannel SoundEffect { get; } = new AudioChannel();
     }
 }

@@ -32,8 +32,6 @@ namespace GameCreator.Runtime.Common
 
         public T Get(Args args) => m_Property != null ? m_Property.Get(args ?? Args.EMPTY) : default;
 
-        public T Get(GameObject self) => Get(new Args(self));
-
         public override string ToString() => m_Property != null ? m_Property.String : "(none)";
     }
 

@@ -134,8 +134,6 @@ namespace GameCreator.Runtime.Common
         public int SlotLoaded { get; private set; } = -1;
 
         public event Action<int> EventBeforeSave;
-        public event Action<int> EventAfterSave;
-        public event Action<int> EventBeforeLoad;
         public event Action<int> EventAfterLoad;
 
         public static string SlotPath(int slot)
@@ -181,7 +179,6 @@ namespace GameCreator.Runtime.Common
 
                 // the write is done; the busy flag lasts until the next frame, as a save does
                 await Task.Yield();
-                EventAfterSave?.Invoke(slot);
             }
             finally
             {
@@ -202,7 +199,6 @@ namespace GameCreator.Runtime.Common
             IsLoading = true;
             try
             {
-                EventBeforeLoad?.Invoke(slot);
                 _loaded = data;
                 _restored.Clear();
                 SlotLoaded = slot;

@@ -58,8 +58,6 @@ namespace GameCreator.Runtime.Common
             }
         }
 
-        public static Transform Transform => Instance != null ? Instance.transform : null;
-
         public static T Get<T>() where T : Component => CacheUtils.Get<T>(Instance);
 
         public static void Change(GameObject mainCamera)

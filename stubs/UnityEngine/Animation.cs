@@ -49,16 +49,7 @@ namespace UnityEngine
             CurrentState = stateName;
         }
 
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer)
-        {
-            CurrentState = stateName;
-        }
-
-        public void SetBool(string name, bool value) => _parameters[name] = value;
         public void SetInteger(string name, int value) => _parameters[name] = value;
-        public void SetFloat(string name, float value) => _parameters[name] = value;
-        public bool GetBool(string name) => _parameters.TryGetValue(name, out object v) && v is bool b && b;
-        public float GetFloat(string name) => _parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
 
         // A bone is the child transform named after it (the host lays out bones that way), or null.
         public Transform GetBoneTransform(HumanBodyBones humanBoneId)

@@ -41,15 +41,6 @@ namespace UnityEngine
             Array.Copy(data, 0, _data, offsetSamples * _channels, Math.Min(data.Length, _data.Length - offsetSamples * _channels));
             return true;
         }
-
-        public bool GetData(float[] data, int offsetSamples)
-        {
-            if (_data != null)
-            {
-                Array.Copy(_data, offsetSamples * _channels, data, 0, Math.Min(data.Length, _data.Length - offsetSamples * _channels));
-            }
-            return true;
-        }
     }
 
     public sealed class AudioListener : Behaviour
@@ -97,11 +88,8 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public float pitch = 1f;
         public bool mute;
         public bool loop;
-        public bool playOnAwake = true;
-        public float spatialBlend;
 
         private bool _playing;
         private float _start;

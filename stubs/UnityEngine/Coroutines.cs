@@ -223,23 +223,6 @@ namespace UnityEngine
         public bool isDone => _isDone;
         public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (_isDone)
-                {
-                    value?.Invoke(this);
-                }
-                else
-                {
-                    _completed += value;
-                }
-            }
-            remove { _completed -= value; }
-        }
 
         internal void Complete()
         {

@@ -53,11 +53,6 @@ namespace UnityEngine
         public static bool fullScreen { get; set; }
         public static FullScreenMode fullScreenMode { get; set; }
 
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
-        }
-
         public static void SetResolution(int width, int height, FullScreenMode fullscreenMode)
         {
             Screen.width = width;
@@ -80,16 +75,10 @@ namespace UnityEngine
         private static int _level = 3;
 
         public static string[] names => _names.ToArray();
-        public static int count => _names.Length;
 
         public static int GetQualityLevel()
         {
             return _level;
-        }
-
-        public static void SetQualityLevel(int index)
-        {
-            SetQualityLevel(index, true);
         }
 
         public static void SetQualityLevel(int index, bool applyExpensiveChanges)
@@ -146,7 +135,6 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public float depth;
         public Color backgroundColor = Color.black;
 
         // The first enabled camera tagged MainCamera.
@@ -158,7 +146,6 @@ namespace UnityEngine
             float scale = 2f * position.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) / Mathf.Max(1, Screen.height);
             return transform.TransformPoint(new Vector3((position.x - Screen.width / 2f) * scale, (position.y - Screen.height / 2f) * scale, position.z));
         }
-
     }
 
     public enum RenderMode
@@ -173,13 +160,11 @@ namespace UnityEngine
     {
         public RenderMode renderMode;
         public Camera worldCamera;
-        public float scaleFactor = 1f;
     }
 
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true;
         public bool blocksRaycasts = true;
     }
 }

@@ -28,7 +28,6 @@ namespace UnityEngine
         internal static readonly List<Task> _webRequests = new List<Task>();
         private static FrameSyncContext _syncContext;
         private static int _mainThreadId;
-        private static bool _inFrame;
         private static bool _quitRequested;
 
         public static bool Quitting { get; private set; }
@@ -73,47 +72,39 @@ namespace UnityEngine
                 return;
             }
             InstallSyncContext();
-            _inFrame = true;
-            try
-            {
-                Time.Advance(FrameSeconds);
-                _syncContext.Drain();
-                Networking.UnityWebRequest.CompletePending();
+            Time.Advance(FrameSeconds);
+            _syncContext.Drain();
+            Networking.UnityWebRequest.CompletePending();
 
-                foreach (MonoBehaviour mb in _behaviours.ToArray())
-                {
-                    if (mb._onEnableSent && !mb._started && !mb._destroyed)
-                    {
-                        mb._started = true;
-                        Send(mb, "Start");
-                    }
-                }
-                foreach (MonoBehaviour mb in _behaviours.ToArray())
-                {
-                    if (mb._onEnableSent && mb._started && !mb._destroyed)
-                    {
-                        Send(mb, "Update");
-                    }
-                }
-                foreach (Coroutine coroutine in _coroutines.ToArray())
-                {
-                    coroutine.Tick();
-                }
-                foreach (MonoBehaviour mb in _behaviours.ToArray())
-                {
-                    if (mb._onEnableSent && mb._started && !mb._destroyed)
-                    {
-                        Send(mb, "LateUpdate");
-                    }
-                }
-
-                SceneManager.ProcessOperations();
-                RunDestroys();
-            }
-            finally
+            foreach (MonoBehaviour mb in _behaviours.ToArray())
             {
-                _inFrame = false;
+                if (mb._onEnableSent && !mb._started && !mb._destroyed)
+                {
+                    mb._started = true;
+                    Send(mb, "Start");
+                }
             }
+            foreach (MonoBehaviour mb in _behaviours.ToArray())
+            {
+                if (mb._onEnableSent && mb._started && !mb._destroyed)
+                {
+                    Send(mb, "Update");
+                }
+            }
+            foreach (Coroutine coroutine in _coroutines.ToArray())
+            {
+                coroutine.Tick();
+            }
+            foreach (MonoBehaviour mb in _behaviours.ToArray())
+            {
+                if (mb._onEnableSent && mb._started && !mb._destroyed)
+                {
+                    Send(mb, "LateUpdate");
+                }
+            }
+
+            SceneManager.ProcessOperations();
+            RunDestroys();
             if (_quitRequested)
             {
                 DoQuit();
@@ -179,7 +170,6 @@ namespace UnityEngine
             Networking.UnityWebRequest.ResetState();
             Quitting = false;
             _quitRequested = false;
-            _inFrame = false;
 
             SceneManager.ResetState();
             Time.ResetState();

@@ -177,26 +177,9 @@ namespace UnityEngine
             return component != null && !(component is Object o && IsNull(o));
         }
 
-        public bool TryGetComponent(Type type, out Component component)
-        {
-            component = GetComponent(type);
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             return ComponentsOf(typeof(T)).Cast<T>().ToArray();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(ComponentsOf(typeof(T)).Cast<T>());
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return ComponentsOf(type).ToArray();
         }
 
         internal IEnumerable<Component> ComponentsOf(Type type)
@@ -226,17 +209,6 @@ namespace UnityEngine
             }
         }
 
-        internal IEnumerable<GameObject> SelfAndAncestors(bool includeInactive)
-        {
-            for (Transform t = _transform; t is not null; t = t._parent)
-            {
-                if (includeInactive || t._gameObject.activeInHierarchy)
-                {
-                    yield return t._gameObject;
-                }
-            }
-        }
-
         public T GetComponentInChildren<T>()
         {
             return GetComponentInChildren<T>(false);
@@ -260,37 +232,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             return SelfAndDescendants(includeInactive).SelectMany(go => go.ComponentsOf(typeof(T))).Cast<T>().ToArray();
-        }
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponentsInChildren<T>(includeInactive));
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            return SelfAndDescendants(includeInactive).SelectMany(go => go.ComponentsOf(type)).ToArray();
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return GetComponentInParent<T>(false);
-        }
-
-        public T GetComponentInParent<T>(bool includeInactive)
-        {
-            return (T)(object)GetComponentInParent(typeof(T), includeInactive);
-        }
-
-        public Component GetComponentInParent(Type type, bool includeInactive = false)
-        {
-            return SelfAndAncestors(includeInactive).SelectMany(go => go.ComponentsOf(type)).FirstOrDefault();
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            return SelfAndAncestors(includeInactive).SelectMany(go => go.ComponentsOf(typeof(T))).Cast<T>().ToArray();
         }
 
         // ---- find ----

@@ -14,8 +14,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
 
@@ -51,16 +49,9 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Write(LogType.Log, message);
-        public static void Log(object message, Object context) => Write(LogType.Log, message);
         public static void LogWarning(object message) => Write(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
         public static void LogError(object message) => Write(LogType.Error, message);
-        public static void LogError(object message, Object context) => Write(LogType.Error, message);
         public static void LogException(Exception exception) => Write(LogType.Exception, exception);
-        public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
 
         private static void Write(LogType type, object message)
         {
@@ -139,18 +130,12 @@ namespace UnityEngine
     public static class Application
     {
         public static string version { get; set; } = "1.0.0";
-        public static string productName { get; set; } = "Game";
-        public static string companyName { get; set; } = "";
-        public static string identifier { get; set; } = "";
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static string dataPath { get; set; }
         public static string persistentDataPath { get; set; }
         public static bool isFocused { get; internal set; } = true;
         public static bool isEditor => false;
-        public static bool isPlaying => true;
-        public static bool isMobilePlatform => false;
         public static RuntimePlatform platform => OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
-        public static int targetFrameRate { get; set; } = -1;
 
         // The last URL passed to OpenURL (a record for tests; the stand-in opens nothing).
         public static string LastOpenedURL { get; private set; }
@@ -231,14 +216,8 @@ namespace UnityEngine
             _loadedFrom = null;
         }
 
-        public static void SetInt(string key, int value) => Set(key, value);
         public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
-
-        public static int GetInt(string key, int defaultValue = 0)
-        {
-            return Values.TryGetValue(key, out object v) && (v is long || v is int) ? Convert.ToInt32(v, CultureInfo.InvariantCulture) : defaultValue;
-        }
 
         public static float GetFloat(string key, float defaultValue = 0f)
         {
@@ -250,20 +229,12 @@ namespace UnityEngine
             return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         }
 
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-
         public static void DeleteKey(string key)
         {
             if (Values.Remove(key))
             {
                 Save();
             }
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
         }
 
         public static void Save()
@@ -283,11 +254,6 @@ namespace UnityEngine
     public static class Resources
     {
         // An asset document at <dataPath>/Resources/<path>.json; null when there is none.
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
-        }
-
         public static T Load<T>(string path) where T : Object
         {
             return Load(path, typeof(T)) as T;
@@ -302,16 +268,6 @@ namespace UnityEngine
     // Unity's JsonUtility rules: public and [SerializeField] fields, no dictionaries, enums as numbers, no type tags.
     public static class JsonUtility
     {
-        public static string ToJson(object obj)
-        {
-            return ToJson(obj, false);
-        }
-
-        public static string ToJson(object obj, bool prettyPrint)
-        {
-            return obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, StandInSerializer.JsonUtilitySettings);
-        }
-
         public static T FromJson<T>(string json)
         {
             return (T)FromJson(json, typeof(T));
@@ -328,15 +284,6 @@ namespace UnityEngine
                 throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + "'.");
             }
             return JsonConvert.DeserializeObject(json, type, StandInSerializer.JsonUtilitySettings);
-        }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json) || objectToOverwrite == null)
-            {
-                return;
-            }
-            JsonConvert.PopulateObject(json, objectToOverwrite, StandInSerializer.JsonUtilitySettings);
         }
     }
 

@@ -5,18 +5,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum FindObjectsInactive
-    {
-        Exclude,
-        Include
-    }
-
-    public enum FindObjectsSortMode
-    {
-        None,
-        InstanceID
-    }
-
     public class Object
     {
         private static int _nextInstanceId;
@@ -113,20 +101,6 @@ namespace UnityEngine
             EngineHost.QueueDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            DestroyImmediate(obj, false);
-        }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            if (IsNull(obj))
-            {
-                return;
-            }
-            EngineHost.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target is Component c ? c.gameObject : target as GameObject;
@@ -143,33 +117,6 @@ namespace UnityEngine
             root.MoveToScene(SceneManagement.SceneManager.DontDestroyScene);
         }
 
-        // ---- instantiate ----
-
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Clone(original, null, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Cloner.Clone(original, parent, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Cloner.Clone(original, parent, instantiateInWorldSpace, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Cloner.Clone(original, null, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Cloner.Clone(original, parent, true, position, rotation);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Cloner.Clone(original, null, false, null, null);
@@ -180,19 +127,9 @@ namespace UnityEngine
             return (T)Cloner.Clone(original, parent, false, null, null);
         }
 
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, worldPositionStays, null, null);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Cloner.Clone(original, null, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, true, position, rotation);
         }
 
         // ---- find ----
@@ -249,16 +186,6 @@ namespace UnityEngine
             return (T)AllObjects(typeof(T), includeInactive).FirstOrDefault();
         }
 
-        public static Object FindObjectOfType(Type type)
-        {
-            return AllObjects(type, false).FirstOrDefault();
-        }
-
-        public static Object FindObjectOfType(Type type, bool includeInactive)
-        {
-            return AllObjects(type, includeInactive).FirstOrDefault();
-        }
-
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             return AllObjects(typeof(T), false).Cast<T>().ToArray();
@@ -269,54 +196,14 @@ namespace UnityEngine
             return AllObjects(typeof(T), includeInactive).Cast<T>().ToArray();
         }
 
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return AllObjects(type, false).ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive)
-        {
-            return AllObjects(type, includeInactive).ToArray();
-        }
-
         public static T FindFirstObjectByType<T>() where T : Object
         {
             return FindObjectOfType<T>(false);
         }
 
-        public static T FindFirstObjectByType<T>(FindObjectsInactive findObjectsInactive) where T : Object
-        {
-            return FindObjectOfType<T>(findObjectsInactive == FindObjectsInactive.Include);
-        }
-
         public static T FindAnyObjectByType<T>() where T : Object
         {
             return FindObjectOfType<T>(false);
-        }
-
-        public static T FindAnyObjectByType<T>(FindObjectsInactive findObjectsInactive) where T : Object
-        {
-            return FindObjectOfType<T>(findObjectsInactive == FindObjectsInactive.Include);
-        }
-
-        public static Object FindFirstObjectByType(Type type)
-        {
-            return FindObjectOfType(type, false);
-        }
-
-        public static Object FindAnyObjectByType(Type type)
-        {
-            return FindObjectOfType(type, false);
-        }
-
-        public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object
-        {
-            return FindObjectsOfType<T>(false);
-        }
-
-        public static T[] FindObjectsByType<T>(FindObjectsInactive findObjectsInactive, FindObjectsSortMode sortMode) where T : Object
-        {
-            return FindObjectsOfType<T>(findObjectsInactive == FindObjectsInactive.Include);
         }
     }
 }

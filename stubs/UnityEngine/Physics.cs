@@ -8,7 +8,6 @@ namespace UnityEngine
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
         public float distance { get; set; }
-        public Transform transform => null;
     }
 
     public struct LayerMask
@@ -20,9 +19,6 @@ namespace UnityEngine
             get { return _mask; }
             set { _mask = value; }
         }
-
-        public static implicit operator int(LayerMask mask) => mask._mask;
-        public static implicit operator LayerMask(int mask) => new LayerMask { _mask = mask };
     }
 
     public static class Physics
@@ -42,16 +38,6 @@ namespace UnityEngine
                 }
             }
             return found;
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
-        {
-            return Raycast(origin, direction, out hitInfo, maxDistance);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance)
-        {
-            return Raycast(origin, direction, out _, maxDistance);
         }
     }
 
@@ -78,7 +64,6 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
     }
 
     public sealed class TerrainCollider : Collider

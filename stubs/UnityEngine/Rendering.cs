@@ -11,6 +11,5 @@ namespace UnityEngine.Rendering.Universal
     public sealed class UniversalAdditionalCameraData : MonoBehaviour
     {
         public bool renderShadows = true;
-        public bool renderPostProcessing;
     }
 }

@@ -39,14 +39,6 @@ namespace UnityEngine.SceneManagement
         public int buildIndex => _data?.buildIndex ?? -1;
         public bool isLoaded => _data != null && _data.isLoaded;
         public int handle => _data?.handle ?? 0;
-
-        public bool IsValid()
-        {
-            return _data != null;
-        }
-
-        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
-        public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
         public bool Equals(Scene other) => handle == other.handle;
         public override bool Equals(object other) => other is Scene s && Equals(s);
         public override int GetHashCode() => handle;
@@ -116,29 +108,9 @@ namespace UnityEngine.SceneManagement
             return new Scene(_active);
         }
 
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (scene._data == null || !scene._data.isLoaded || !_loaded.Contains(scene._data))
-            {
-                return false;
-            }
-            if (scene._data != _active)
-            {
-                Scene old = new Scene(_active);
-                _active = scene._data;
-                activeSceneChanged?.Invoke(old, scene);
-            }
-            return true;
-        }
-
         public static Scene GetSceneByName(string name)
         {
             return new Scene(_loaded.FirstOrDefault(s => s.name == name || s.path == name));
-        }
-
-        public static Scene GetSceneByBuildIndex(int buildIndex)
-        {
-            return new Scene(_loaded.FirstOrDefault(s => s.buildIndex == buildIndex));
         }
 
         // ---- loading ----
@@ -163,24 +135,9 @@ namespace UnityEngine.SceneManagement
             Queue(IndexOf(sceneName), mode, null);
         }
 
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-        {
-            return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
-        }
-
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
         {
             return Queue(sceneBuildIndex, mode, new AsyncOperation());
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            return LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
-        {
-            return Queue(IndexOf(sceneName), mode, new AsyncOperation());
         }
 
         // A build-settings scene by name or path (with or without "Assets/" and ".unity").
@@ -306,31 +263,6 @@ namespace UnityEngine.SceneManagement
             scene.isLoaded = false;
             _loaded.Remove(scene);
             Invoke(() => sceneUnloaded?.Invoke(new Scene(scene)));
-        }
-
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            AsyncOperation op = new AsyncOperation();
-            if (scene._data != null && _loaded.Contains(scene._data))
-            {
-                Unload(scene._data);
-                if (_active == scene._data && _loaded.Count > 0)
-                {
-                    SetActiveScene(new Scene(_loaded[0]));
-                }
-            }
-            op.Complete();
-            return op;
-        }
-
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex)
-        {
-            return UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
-        }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-        {
-            return UnloadSceneAsync(GetSceneByName(sceneName));
         }
 
         private static void Invoke(Action raise)

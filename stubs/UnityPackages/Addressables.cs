@@ -115,7 +115,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 
         public AsyncOperationStatus Status => _operation?.Status ?? AsyncOperationStatus.None;
         public TObject Result => _operation != null ? _operation.Result : default;
-        public bool IsDone => _operation != null && _operation.IsDone;
         public Task<TObject> Task => _operation?.Task;
 
         public event Action<AsyncOperationHandle<TObject>> Completed
@@ -139,9 +138,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         {
             _operation = operation;
         }
-
-        public AsyncOperationStatus Status => _operation?.Status ?? AsyncOperationStatus.None;
-        public bool IsDone => _operation != null && _operation.IsDone;
 
         public object WaitForCompletion()
         {

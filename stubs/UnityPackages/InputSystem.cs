@@ -13,7 +13,6 @@
 //                                                     during the next frame, and every enabled action named so ("Map/Action" names
 //                                                     one map's) raises started, performed, canceled; its value is 1 meanwhile.
 //                                                     Returns how many actions fired (0: none enabled by that name).
-//   Vector2Control.HostSetValue(Vector2) - the state of a device the host added.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,12 +24,6 @@ namespace UnityEngine.InputSystem
         Started,
         Performed,
         Canceled,
-    }
-
-    public enum InputDeviceChange
-    {
-        Added,
-        Removed,
     }
 
     public class InputActionAsset : ScriptableObject
@@ -202,10 +195,6 @@ namespace UnityEngine.InputSystem
             public InputAction action { get; }
 
             public InputActionPhase phase { get; }
-
-            public bool started => phase == InputActionPhase.Started;
-            public bool performed => phase == InputActionPhase.Performed;
-            public bool canceled => phase == InputActionPhase.Canceled;
         }
     }
 
@@ -243,18 +232,11 @@ namespace UnityEngine.InputSystem
         {
             return _value;
         }
-
-        public void HostSetValue(Vector2 value)
-        {
-            _value = value;
-        }
     }
 
     public class InputDevice
     {
         private bool _enabled = true;
-
-        public bool enabled => _enabled;
 
         public virtual IReadOnlyList<InputControl> allControls => Array.Empty<InputControl>();
 
@@ -264,10 +246,6 @@ namespace UnityEngine.InputSystem
         }
 
         internal virtual void MakeCurrent()
-        {
-        }
-
-        internal virtual void OnRemoved()
         {
         }
     }
@@ -281,14 +259,6 @@ namespace UnityEngine.InputSystem
         public override IReadOnlyList<InputControl> allControls => new InputControl[] { anyKey };
 
         internal override void MakeCurrent() => current = this;
-
-        internal override void OnRemoved()
-        {
-            if (current == this)
-            {
-                current = null;
-            }
-        }
     }
 
     public class Pointer : InputDevice
@@ -300,14 +270,6 @@ namespace UnityEngine.InputSystem
         public override IReadOnlyList<InputControl> allControls => new InputControl[] { position };
 
         internal override void MakeCurrent() => current = this;
-
-        internal override void OnRemoved()
-        {
-            if (current == this)
-            {
-                current = null;
-            }
-        }
     }
 
     public class Gamepad : InputDevice
@@ -319,14 +281,6 @@ namespace UnityEngine.InputSystem
         public override IReadOnlyList<InputControl> allControls => new InputControl[] { buttonSouth };
 
         internal override void MakeCurrent() => current = this;
-
-        internal override void OnRemoved()
-        {
-            if (current == this)
-            {
-                current = null;
-            }
-        }
     }
 
     public static class InputSystem
@@ -338,8 +292,6 @@ namespace UnityEngine.InputSystem
 
         private static List<InputDevice> Devices => _devices ??= new List<InputDevice>();
 
-        public static event Action<InputDevice, InputDeviceChange> onDeviceChange;
-
         public static IReadOnlyList<InputDevice> devices => Devices;
 
         public static TDevice AddDevice<TDevice>() where TDevice : InputDevice, new()
@@ -347,17 +299,7 @@ namespace UnityEngine.InputSystem
             TDevice device = new TDevice();
             Devices.Add(device);
             device.MakeCurrent();
-            onDeviceChange?.Invoke(device, InputDeviceChange.Added);
             return device;
-        }
-
-        public static void RemoveDevice(InputDevice device)
-        {
-            if (Devices.Remove(device))
-            {
-                device.OnRemoved();
-                onDeviceChange?.Invoke(device, InputDeviceChange.Removed);
-            }
         }
 
         public static void EnableDevice(InputDevice device)

@@ -81,8 +81,6 @@ namespace TMPro
             set => m_OnEndEdit = value;
         }
 
-        public bool isFocused => _focused;
-
         public void ActivateInputField()
         {
             _focused = IsActive() && IsInteractable();

@@ -42,8 +42,6 @@ namespace GameCreator.Runtime.Variables
             }
         }
 
-        public bool Exists(string name) => name != null && Values.ContainsKey(name);
-
         public object Get(string name) => name != null && Values.TryGetValue(name, out object value) ? value : null;
 
         public void Set(string name, object value)

@@ -53,8 +53,6 @@ namespace GameCreator.Runtime.VisualScripting
             m_Instructions = instructions ?? new Instruction[0];
         }
 
-        public int Length => m_Instructions?.Length ?? 0;
-
         public bool IsRunning { get; private set; }
 
         // Runs the instructions in order, each awaited before the next.

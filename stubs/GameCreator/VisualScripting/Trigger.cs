@@ -113,8 +113,6 @@ namespace GameCreator.Runtime.VisualScripting
 
         public GameObject Target => m_Target != null ? m_Target.Get(new Args(gameObject)) : null;
 
-        public float Radius => m_Radius;
-
         public bool IsActive { get; private set; }
 
         public bool InRange(GameObject other)

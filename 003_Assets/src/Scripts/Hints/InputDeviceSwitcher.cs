@@ -18,8 +18,6 @@ namespace SydaNex.Hints
 
         private InputDeviceType _current = InputDeviceType.KeyboardMouse;
 
-        public InputDeviceType Current => _current;
-
         public event Action<InputDeviceType, InputDeviceType> EventInputDeviceChange;
 
         private void Update()

@@ -4,6 +4,5 @@ namespace WelbeNor.Database
 {
     public partial class CharacterSidekick
     {
-        public string Name { get; set; }
     }
 }
