@@ -15,15 +15,8 @@ using MenuType = SydaNex.UI.MenuScreen.MenuType;
 
 public static class SplashScene
 {
-    public const string Path = "Assets/Scenes/Splash.unity";
-
-    public static void Register()
-    {
-        EngineHost.RegisterScene(Path, Build);
-    }
-
     // The logo, then GameCreator Conditions: TOC accepted -> profile scene, else -> TOC scene, each after a short wait.
-    static void Build()
+    public static void Build()
     {
         GameObject canvas = Layout.Object("SplashCanvas");
         Layout.Add<RectTransform>(canvas);
@@ -57,14 +50,7 @@ public static class SplashScene
 
 public static class TocScene
 {
-    public const string Path = "Assets/Scenes/TOC.unity";
-
-    public static void Register()
-    {
-        EngineHost.RegisterScene(Path, Build);
-    }
-
-    static void Build()
+    public static void Build()
     {
         Transform canvas = Menus.Canvas();
         Transform menu = Menus.Manager(canvas);
@@ -81,14 +67,7 @@ public static class TocScene
 
 public static class ProfileScene
 {
-    public const string Path = "Assets/Scenes/Profile.unity";
-
-    public static void Register()
-    {
-        EngineHost.RegisterScene(Path, Build);
-    }
-
-    static void Build()
+    public static void Build()
     {
         Transform prefabs = Menus.PrefabHolder();
         GameObject profileButton = Menus.Prefab("ProfileButton", prefabs);
@@ -113,11 +92,7 @@ public static class ProfileScene
         Layout.Add<ControllerProfileMain>(main.gameObject, ("_buttonOpenProfiles", profiles), ("_buttonCreateNewPlayer", create), ("_buttonBack", play), ("_contentPanel", content));
 
         // List of profiles (the last child of the list stays: the back button)
-        MenuScreen list = Menus.Screen(menu, "Profiles", MenuType.Profiles, false, "Choose profile");
-        GameObject players = Menus.Content(list.transform, "ProfileList");
-        Menus.Back(list, "ProfilesBack", players.transform);
-        Layout.Add<ControllerSelectProfile>(list.gameObject, ("_buttonPrefab", profileButton), ("_contentPanel", players));
-        Menus.Scroll(list.transform, players);
+        Menus.List<ControllerSelectProfile>(menu, "Profiles", MenuType.Profiles, "Choose profile", "ProfileList", profileButton);
 
         // Actions of the chosen profile
         MenuScreen actions = Menus.Screen(menu, "ProfileActions", MenuType.ProfileActions, false, "Profile");
@@ -164,14 +139,7 @@ public static class ProfileScene
 
 public static class LoadingScene
 {
-    public const string Path = "Assets/Scenes/Loading.unity";
-
-    public static void Register()
-    {
-        EngineHost.RegisterScene(Path, Build);
-    }
-
-    static void Build()
+    public static void Build()
     {
         GameObject canvas = Layout.Object("LoadingCanvas");
         Layout.Add<RectTransform>(canvas);
@@ -183,14 +151,7 @@ public static class LoadingScene
 
 public static class MainScene
 {
-    public const string Path = "Assets/Scenes/Main.unity";
-
-    public static void Register()
-    {
-        EngineHost.RegisterScene(Path, Build);
-    }
-
-    static void Build()
+    public static void Build()
     {
         Camera();
         Transform prefabs = Menus.PrefabHolder();
@@ -223,35 +184,10 @@ public static class MainScene
         Layout.Add<ControllerPlay>(playScreen.gameObject, ("_buttonStoryMode", story), ("_buttonQuizMode", quiz));
         Menus.Opens(play, main, playScreen);
 
-        MenuScreen selectLevel = Menus.Screen(menu, "SelectLevel", MenuType.SelectLevel, false, "Choose level");
-        GameObject worlds = Menus.Content(selectLevel.transform, "LevelList");
-        Menus.Back(selectLevel, "SelectLevelBack", worlds.transform);
-        Layout.Add<ControllerSelectLevel>(selectLevel.gameObject, ("_buttonPrefab", listButton), ("_contentPanel", worlds));
-        Menus.Scroll(selectLevel.transform, worlds);
+        Choose<ControllerSelectLevel, ControllerSelectLevelAction>(menu, "Level", MenuType.SelectLevel, MenuType.SelectLevelAction, listButton);
+        Choose<ControllerSelectQuiz, ControllerSelectQuizAction>(menu, "Quiz", MenuType.SelectQuiz, MenuType.SelectQuizAction, listButton);
 
-        MenuScreen levelAction = Menus.Screen(menu, "SelectLevelAction", MenuType.SelectLevelAction, false, "Level");
-        TextMeshProUGUI levelTitle = Layout.Text("LevelName", levelAction.transform);
-        Button levelStart = Menus.Button(levelAction.transform, "LevelStart", "Start");
-        Button levelJournal = Menus.Button(levelAction.transform, "LevelJournal", "Journal");
-        Menus.First(levelAction, levelStart);
-        Menus.Back(levelAction);
-        Layout.Add<ControllerSelectLevelAction>(levelAction.gameObject, ("_title", levelTitle), ("_buttonStart", levelStart), ("_buttonJournal", levelJournal));
-
-        MenuScreen selectQuiz = Menus.Screen(menu, "SelectQuiz", MenuType.SelectQuiz, false, "Choose quiz");
-        GameObject quizzes = Menus.Content(selectQuiz.transform, "QuizList");
-        Menus.Back(selectQuiz, "SelectQuizBack", quizzes.transform);
-        Layout.Add<ControllerSelectQuiz>(selectQuiz.gameObject, ("_buttonPrefab", listButton), ("_contentPanel", quizzes));
-        Menus.Scroll(selectQuiz.transform, quizzes);
-
-        MenuScreen quizAction = Menus.Screen(menu, "SelectQuizAction", MenuType.SelectQuizAction, false, "Quiz");
-        TextMeshProUGUI quizTitle = Layout.Text("QuizName", quizAction.transform);
-        Button quizStart = Menus.Button(quizAction.transform, "QuizStart", "Start");
-        Button quizJournal = Menus.Button(quizAction.transform, "QuizJournal", "Journal");
-        Menus.First(quizAction, quizStart);
-        Menus.Back(quizAction);
-        Layout.Add<ControllerSelectQuizAction>(quizAction.gameObject, ("_title", quizTitle), ("_buttonStart", quizStart), ("_buttonJournal", quizJournal));
-
-        Settings(menu);
+        Menus.Settings(menu);
 
         MenuScreen learning = Menus.Screen(menu, "LearningJournalMenu", MenuType.LearningJournal, false, "Learning journal");
         Button storyJournal = Menus.Button(learning.transform, "StoryJournal", "Story");
@@ -292,6 +228,20 @@ public static class MainScene
         Layout.Activate(canvas.gameObject);
     }
 
+    // The list of levels or quizzes and the screen of the chosen one (its name, start and journal).
+    static void Choose<TList, TAction>(Transform menu, string what, MenuType list, MenuType action, GameObject button) where TList : Component where TAction : Component
+    {
+        Menus.List<TList>(menu, "Select" + what, list, "Choose " + what.ToLowerInvariant(), what + "List", button);
+
+        MenuScreen chosen = Menus.Screen(menu, "Select" + what + "Action", action, false, what);
+        TextMeshProUGUI title = Layout.Text(what + "Name", chosen.transform);
+        Button start = Menus.Button(chosen.transform, what + "Start", "Start");
+        Button journal = Menus.Button(chosen.transform, what + "Journal", "Journal");
+        Menus.First(chosen, start);
+        Menus.Back(chosen);
+        Layout.Add<TAction>(chosen.gameObject, ("_title", title), ("_buttonStart", start), ("_buttonJournal", journal));
+    }
+
     // The camera of the scene (GameCreator's MainCamera with a post-process layer) and the scene's Initializer.
     public static void Camera()
     {
@@ -303,51 +253,5 @@ public static class MainScene
         GameObject initializer = Layout.Object("Initializer");
         Layout.Add<Initializer>(initializer);
         Layout.Activate(initializer);
-    }
-
-    static void Settings(Transform menu)
-    {
-        MenuScreen settings = Menus.Screen(menu, "SettingsMenu", MenuType.Settings, false, "Settings");
-        GameObject content = Menus.Content(settings.transform, "SettingsContent");
-        Button graphics = Menus.Button(content.transform, "GraphicsSettings", "Graphics");
-        Button audio = Menus.Button(content.transform, "AudioSettings", "Audio");
-        Button language = Menus.Button(content.transform, "LanguageSettings", "Language");
-        Button reset = Menus.Button(content.transform, "ResetSettings", "Reset settings");
-        Menus.SettingToggle(content.transform, "SidekickHelp", SettingsManager.SettingTypeToggle.SidekickHelp, SettingsManager.Level.Player);
-        Menus.SettingToggle(content.transform, "TermsAccepted", SettingsManager.SettingTypeToggle.CompliantWithToC, SettingsManager.Level.Global);
-        TextMeshProUGUI install = Layout.Text("InstallId", content.transform);
-        TextMeshProUGUI local = Layout.Text("ProfileId", content.transform);
-        Menus.First(settings, graphics);
-        Menus.Back(settings);
-        Layout.Add<ControllerSettings>(settings.gameObject, ("_contentPanel", content), ("_buttonResetSettings", reset), ("_buttonGraphicsSettings", graphics),
-            ("_buttonAudioSettings", audio), ("_buttonLanguageSettings", language), ("_installIDText", install), ("_localIDText", local));
-
-        MenuScreen graphicsScreen = Menus.Screen(menu, "GraphicsMenu", MenuType.GraphicsSettings, false, "Graphics");
-        Toggle optimizer = Menus.SettingToggle(graphicsScreen.transform, "GraphicsOptimizer", SettingsManager.SettingTypeToggle.GraphicsOptimizer, SettingsManager.Level.Player);
-        TMP_Dropdown quality = Menus.Setting<DropdownGraphicsQualityLevel>(graphicsScreen.transform, "Quality");
-        TMP_Dropdown resolution = Menus.Setting<DropdownGraphicsResolution>(graphicsScreen.transform, "Resolution");
-        TMP_Dropdown tier = Menus.Setting<DropdownGraphicsTier>(graphicsScreen.transform, "Tier");
-        Toggle post = Menus.SettingToggle(graphicsScreen.transform, "PostProcessing", SettingsManager.SettingTypeToggle.PostProcessing, SettingsManager.Level.Player);
-        Menus.Back(graphicsScreen);
-        Layout.Add<ControllerSettingsGraphics>(graphicsScreen.gameObject, ("_aiOptimizerToggle", optimizer),
-            ("_thingsNotAvailableForWhenAIOptimizer", new Selectable[] { quality, resolution, tier, post }));
-
-        MenuScreen audioScreen = Menus.Screen(menu, "AudioMenu", MenuType.AudioSettings, false, "Audio");
-        Menus.Volume(audioScreen.transform, "MusicVolume", SettingsManager.SettingTypePercentage.BackgroundMusicLevel);
-        Menus.Volume(audioScreen.transform, "EffectsVolume", SettingsManager.SettingTypePercentage.SoundEffectLevel);
-        Menus.Volume(audioScreen.transform, "NarrationVolume", SettingsManager.SettingTypePercentage.MenuNarrationLevel);
-        Menus.Volume(audioScreen.transform, "VoiceVolume", SettingsManager.SettingTypePercentage.CharacterVoiceLevel);
-        Menus.Back(audioScreen);
-
-        MenuScreen languageScreen = Menus.Screen(menu, "LanguageMenu", MenuType.Language, false, "Language");
-        TMP_Dropdown playerLanguage = Layout.Dropdown("PlayerLanguage", languageScreen.transform);
-        Layout.Add<SelectOnHover>(playerLanguage.gameObject);
-        Layout.Add<DropdownControllerLanguage>(playerLanguage.gameObject, ("_level", SettingsManager.Level.Player));
-        Menus.Back(languageScreen);
-
-        MenuScreen resetScreen = Menus.Screen(menu, "ResetMenu", MenuType.ResetSettings, false, "Reset all settings?");
-        Button yes = Menus.Button(resetScreen.transform, "ResetYes", "Yes, reset");
-        Menus.First(resetScreen, Menus.Back(resetScreen, "ResetNo"));
-        Layout.Add<ControllerSettingsReset>(resetScreen.gameObject, ("_buttonYes", yes));
     }
 }

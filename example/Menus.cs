@@ -169,9 +169,14 @@ public static class Menus
         return dropdown;
     }
 
-    // A scroll view around a list: ScrollRect with its viewport (three entries high) and content, and ScrollToSelection keeping the selection in view.
-    public static void Scroll(Transform screen, GameObject content)
+    // A screen with a scrolling list that its controller fills from a button prefab (the back button stays the list's last child):
+    // ScrollRect with its viewport (three entries high) and content, and ScrollToSelection keeping the selection in view.
+    public static void List<T>(Transform menu, string name, MenuType type, string title, string list, GameObject prefab) where T : Component
     {
+        MenuScreen screen = Screen(menu, name, type, false, title);
+        GameObject content = Content(screen.transform, list);
+        Back(screen, null, content.transform);
+        Layout.Add<T>(screen.gameObject, ("_buttonPrefab", prefab), ("_contentPanel", content));
         RectTransform viewport = Rect(screen.gameObject);
         viewport.sizeDelta = new Vector2(400f, 360f);
         ScrollRect scrollRect = Layout.Add<ScrollRect>(screen.gameObject, ("m_Content", Rect(content)), ("m_Viewport", viewport));
@@ -251,5 +256,67 @@ public static class Menus
         Button back = Back(questions, "UnlockedQuestionsBack", list.transform);
         Layout.Add<ControllerQuizJournalActionsUnlockedQuestions>(questions.gameObject, ("_backButton", back.GetComponent<MenuButton>()),
             ("_questionPrefab", question), ("_panel", list), ("_topic", topic));
+    }
+
+    // The settings screens (settings, graphics, audio, language, reset) of the main menu and the pause menu.
+    public static void Settings(Transform menu)
+    {
+        MenuScreen settings = Screen(menu, "SettingsMenu", MenuType.Settings, false, "Settings");
+        GameObject content = Content(settings.transform, "SettingsContent");
+        Button graphics = Button(content.transform, "GraphicsSettings", "Graphics");
+        Button audio = Button(content.transform, "AudioSettings", "Audio");
+        Button language = Button(content.transform, "LanguageSettings", "Language");
+        Button reset = Button(content.transform, "ResetSettings", "Reset settings");
+        SettingToggle(content.transform, "SidekickHelp", SettingsManager.SettingTypeToggle.SidekickHelp, SettingsManager.Level.Player);
+        SettingToggle(content.transform, "TermsAccepted", SettingsManager.SettingTypeToggle.CompliantWithToC, SettingsManager.Level.Global);
+        TextMeshProUGUI install = Layout.Text("InstallId", content.transform);
+        TextMeshProUGUI local = Layout.Text("ProfileId", content.transform);
+        First(settings, graphics);
+        Back(settings);
+        Layout.Add<ControllerSettings>(settings.gameObject, ("_contentPanel", content), ("_buttonResetSettings", reset), ("_buttonGraphicsSettings", graphics),
+            ("_buttonAudioSettings", audio), ("_buttonLanguageSettings", language), ("_installIDText", install), ("_localIDText", local));
+
+        MenuScreen graphicsScreen = Screen(menu, "GraphicsMenu", MenuType.GraphicsSettings, false, "Graphics");
+        Toggle optimizer = SettingToggle(graphicsScreen.transform, "GraphicsOptimizer", SettingsManager.SettingTypeToggle.GraphicsOptimizer, SettingsManager.Level.Player);
+        TMP_Dropdown quality = Setting<DropdownGraphicsQualityLevel>(graphicsScreen.transform, "Quality");
+        TMP_Dropdown resolution = Setting<DropdownGraphicsResolution>(graphicsScreen.transform, "Resolution");
+        TMP_Dropdown tier = Setting<DropdownGraphicsTier>(graphicsScreen.transform, "Tier");
+        Toggle post = SettingToggle(graphicsScreen.transform, "PostProcessing", SettingsManager.SettingTypeToggle.PostProcessing, SettingsManager.Level.Player);
+        Back(graphicsScreen);
+        Layout.Add<ControllerSettingsGraphics>(graphicsScreen.gameObject, ("_aiOptimizerToggle", optimizer),
+            ("_thingsNotAvailableForWhenAIOptimizer", new Selectable[] { quality, resolution, tier, post }));
+
+        MenuScreen audioScreen = Screen(menu, "AudioMenu", MenuType.AudioSettings, false, "Audio");
+        Volume(audioScreen.transform, "MusicVolume", SettingsManager.SettingTypePercentage.BackgroundMusicLevel);
+        Volume(audioScreen.transform, "EffectsVolume", SettingsManager.SettingTypePercentage.SoundEffectLevel);
+        Volume(audioScreen.transform, "NarrationVolume", SettingsManager.SettingTypePercentage.MenuNarrationLevel);
+        Volume(audioScreen.transform, "VoiceVolume", SettingsManager.SettingTypePercentage.CharacterVoiceLevel);
+        Back(audioScreen);
+
+        MenuScreen languageScreen = Screen(menu, "LanguageMenu", MenuType.Language, false, "Language");
+        TMP_Dropdown playerLanguage = Layout.Dropdown("PlayerLanguage", languageScreen.transform);
+        Layout.Add<SelectOnHover>(playerLanguage.gameObject);
+        Layout.Add<DropdownControllerLanguage>(playerLanguage.gameObject, ("_level", SettingsManager.Level.Player));
+        Back(languageScreen);
+
+        MenuScreen resetScreen = Screen(menu, "ResetMenu", MenuType.ResetSettings, false, "Reset all settings?");
+        Button yes = Button(resetScreen.transform, "ResetYes", "Yes, reset");
+        First(resetScreen, Back(resetScreen, "ResetNo"));
+        Layout.Add<ControllerSettingsReset>(resetScreen.gameObject, ("_buttonYes", yes));
+    }
+
+    // The restart and exit confirmations of a pause menu.
+    public static void Confirmations(Transform menu, string restart, string exit)
+    {
+        MenuScreen again = Screen(menu, "RestartMenu", MenuType.RestartConfirmation, false, restart);
+        Button againYes = Button(again.transform, "RestartYes", "Yes");
+        Button againNo = Back(again, "RestartNo");
+        First(again, againNo);
+        Layout.Add<ControllerRestartConfirmation>(again.gameObject, ("_buttonYes", againYes), ("_buttonNo", againNo));
+
+        MenuScreen leave = Screen(menu, "ExitMenu", MenuType.ExitConfirmation, false, exit);
+        Button leaveYes = Button(leave.transform, "ExitYes", "Yes");
+        First(leave, Back(leave, "ExitNo"));
+        Layout.Add<ControllerExitConfirmation>(leave.gameObject, ("_buttonYes", leaveYes));
     }
 }

@@ -66,17 +66,7 @@ public static class QuizScene
         MainScene.Camera();
         Layout.Add<UILookAtCamera>(pause.transform.Find("QuizStatisticsMenu").gameObject);
 
-        MenuScreen restartScreen = Menus.Screen(pause.transform, "RestartConfirmation", MenuType.RestartConfirmation, false, "Restart the quiz?");
-        Button restartYes = Menus.Button(restartScreen.transform, "RestartYes", "Yes");
-        Button restartNo = Menus.Back(restartScreen, "RestartNo");
-        Menus.First(restartScreen, restartNo);
-        Layout.Add<ControllerRestartConfirmation>(restartScreen.gameObject, ("_buttonYes", restartYes), ("_buttonNo", restartNo));
-
-        MenuScreen exitScreen = Menus.Screen(pause.transform, "ExitConfirmation", MenuType.ExitConfirmation, false, "Exit to the main menu?");
-        Button exitYes = Menus.Button(exitScreen.transform, "ExitYes", "Yes");
-        Button exitNo = Menus.Back(exitScreen, "ExitNo");
-        Menus.First(exitScreen, exitNo);
-        Layout.Add<ControllerExitConfirmation>(exitScreen.gameObject, ("_buttonYes", exitYes));
+        Menus.Confirmations(pause.transform, "Restart the quiz?", "Exit to the main menu?");
 
         // The pause key: the quiz keeps the UI map on (InitUIQuiz enables it), its Pause action opens and closes the pause menu.
         GameObject key = Layout.Object("Pause Key");

@@ -7,7 +7,6 @@ using GameCreator.Runtime.Dialogue;
 using GameCreator.Runtime.VisualScripting;
 using SydaNex.Initializer;
 using SydaNex.Input;
-using SydaNex.Settings;
 using SydaNex.UI;
 using TMPro;
 using TordeLix.Extensions;
@@ -43,18 +42,9 @@ public static partial class WorldScene
             ("_buttonRestart", restart), ("_buttonExit", exit), ("_initUI", init));
 
         global::Menus.StoryJournal(menu, global::Menus.PrefabHolder());
-        Settings(menu);
+        global::Menus.Settings(menu);
 
-        MenuScreen again = global::Menus.Screen(menu, "RestartMenu", MenuType.RestartConfirmation, false, "Restart the level?");
-        Button againYes = global::Menus.Button(again.transform, "RestartYes", "Yes, restart");
-        Button againNo = global::Menus.Back(again, "RestartNo");
-        global::Menus.First(again, againNo);
-        Layout.Add<ControllerRestartConfirmation>(again.gameObject, ("_buttonYes", againYes), ("_buttonNo", againNo));
-
-        MenuScreen leave = global::Menus.Screen(menu, "ExitMenu", MenuType.ExitConfirmation, false, "Leave the world?");
-        Button leaveYes = global::Menus.Button(leave.transform, "ExitYes", "Yes, to the main menu");
-        global::Menus.First(leave, global::Menus.Back(leave, "ExitNo"));
-        Layout.Add<ControllerExitConfirmation>(leave.gameObject, ("_buttonYes", leaveYes));
+        global::Menus.Confirmations(menu, "Restart the level?", "Leave the world?");
 
         // the keys: the gameplay map is on while walking (the pause menu swaps it for the UI map)
         _input.FindActionMap("Gameplay").Enable();
@@ -88,44 +78,6 @@ public static partial class WorldScene
 
         Layout.Activate(canvas.gameObject);
         Layout.Activate(keys);
-    }
-
-    // The settings screens of the pause menu (what the main menu's settings hold that applies in a world).
-    static void Settings(Transform menu)
-    {
-        MenuScreen settings = global::Menus.Screen(menu, "SettingsMenu", MenuType.Settings, false, "Settings");
-        Button graphics = global::Menus.Button(settings.transform, "GraphicsSettings", "Graphics");
-        Button audio = global::Menus.Button(settings.transform, "AudioSettings", "Audio");
-        Button language = global::Menus.Button(settings.transform, "LanguageSettings", "Language");
-        Button reset = global::Menus.Button(settings.transform, "ResetSettings", "Reset settings");
-        global::Menus.SettingToggle(settings.transform, "SidekickHelp", SettingsManager.SettingTypeToggle.SidekickHelp, SettingsManager.Level.Player);
-        global::Menus.First(settings, graphics);
-        global::Menus.Back(settings);
-        Layout.Add<ControllerSettings>(settings.gameObject, ("_contentPanel", settings.gameObject), ("_buttonResetSettings", reset), ("_buttonGraphicsSettings", graphics),
-            ("_buttonAudioSettings", audio), ("_buttonLanguageSettings", language),
-            ("_installIDText", Layout.Text("InstallId", settings.transform)), ("_localIDText", Layout.Text("ProfileId", settings.transform)));
-
-        MenuScreen graphicsScreen = global::Menus.Screen(menu, "GraphicsMenu", MenuType.GraphicsSettings, false, "Graphics");
-        Toggle optimizer = global::Menus.SettingToggle(graphicsScreen.transform, "GraphicsOptimizer", SettingsManager.SettingTypeToggle.GraphicsOptimizer, SettingsManager.Level.Player);
-        TMP_Dropdown quality = global::Menus.Setting<DropdownGraphicsQualityLevel>(graphicsScreen.transform, "Quality");
-        Toggle post = global::Menus.SettingToggle(graphicsScreen.transform, "PostProcessing", SettingsManager.SettingTypeToggle.PostProcessing, SettingsManager.Level.Player);
-        global::Menus.Back(graphicsScreen);
-        Layout.Add<ControllerSettingsGraphics>(graphicsScreen.gameObject, ("_aiOptimizerToggle", optimizer), ("_thingsNotAvailableForWhenAIOptimizer", new Selectable[] { quality, post }));
-
-        MenuScreen audioScreen = global::Menus.Screen(menu, "AudioMenu", MenuType.AudioSettings, false, "Audio");
-        global::Menus.Volume(audioScreen.transform, "MusicVolume", SettingsManager.SettingTypePercentage.BackgroundMusicLevel);
-        global::Menus.Volume(audioScreen.transform, "VoiceVolume", SettingsManager.SettingTypePercentage.CharacterVoiceLevel);
-        global::Menus.Back(audioScreen);
-
-        MenuScreen languageScreen = global::Menus.Screen(menu, "LanguageMenu", MenuType.Language, false, "Language");
-        TMP_Dropdown playerLanguage = Layout.Dropdown("PlayerLanguage", languageScreen.transform);
-        Layout.Add<DropdownControllerLanguage>(playerLanguage.gameObject, ("_level", SettingsManager.Level.Player));
-        global::Menus.Back(languageScreen);
-
-        MenuScreen resetScreen = global::Menus.Screen(menu, "ResetMenu", MenuType.ResetSettings, false, "Reset all settings?");
-        Button yes = global::Menus.Button(resetScreen.transform, "ResetYes", "Yes, reset");
-        global::Menus.First(resetScreen, global::Menus.Back(resetScreen, "ResetNo"));
-        Layout.Add<ControllerSettingsReset>(resetScreen.gameObject, ("_buttonYes", yes));
     }
 
     static GameCreator.Runtime.Variables.NameVariable Variable(string name, string value)
