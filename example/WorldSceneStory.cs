@@ -206,7 +206,7 @@ public static partial class WorldScene
         GameObject secrets = Layout.Object("Green Secrets");
         Remember(secrets, new MemoryIsCompletedFunFactManager());
         Layout.Add<FunFactManager>(secrets);
-        GameObject well = FunFact("Old Well", secrets, new Vector3(12, 0, -12), _world.FunFacts[0]);
+        FunFact("Old Well", secrets, new Vector3(12, 0, -12), _world.FunFacts[0]);
         GameObject hive = FunFact("Beehive", secrets, new Vector3(-12, 0, 12), _world.FunFacts[1]);
         GameObject bed = Layout.Object("Flower Bed", hive.transform);
         Layout.Object("Sunflowers", bed.transform);

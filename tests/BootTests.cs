@@ -1,5 +1,9 @@
 using System.IO;
+using System.Linq;
+using SydaNex.Analytics;
+using SydaNex.Audio;
 using SydaNex.Managers;
+using SydaNex.Settings;
 using UnityEngine;
 using UnityEngine.Localization.Settings;
 using Xunit;
@@ -7,13 +11,32 @@ using Xunit;
 public class BootTests
 {
     [Fact]
-    public void J1_BootLoadsDescriptorAndGlobalSaveThenFollowsScenes()
+    public void J1_BootLoadsTheDescriptorTakesTheServersAnalyticsSettingsAndGivesEachSceneItsMusicAndLanguage()
     {
-        string save = Play.ToMainMenu();
+        Play.Server();
+        Application.systemLanguage = SystemLanguage.Slovenian;
+        try
+        {
+            Play.Boot();
+            GameManager game = GameManager.Instance;
+            AudioSource music = AudioManagerDRALETO.Instance.GetComponents<AudioSource>()[0];
+            Assert.Equal("http://127.0.0.1:5080", game.GameDeszriptor.BaseUrl);
 
-        Assert.True(GameManager.Instance.GameDescriptorAvailable);
-        Assert.True(File.Exists(Path.Combine(save, "GLOBAL.draleto")));
-        Assert.Equal("Main", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        Assert.NotNull(LocalizationSettings.SelectedLocale);
+            Play.Do("wait 4", "click AcceptFull", "wait 5");
+            Assert.Contains(music.clip, game.GameDeszriptor.AudioDescriptor.BGMMenu);
+            Assert.Equal("sl", LocalizationSettings.SelectedLocale.Identifier.Code);
+            // The descriptor's settings exclude nothing; the server's exclude OnQuestionStart.
+            AnaltyicsDRALETO.TrackEvent("OnQuestionStart", SettingsManager.Level.Global);
+            AnaltyicsDRALETO.TrackEvent("OnManualClick", SettingsManager.Level.Global);
+            string session = game.SessionId;
+            Play.Do("quit");
+            string[] sent = File.ReadLines(GameServer.EventsPath).Where(l => l.Contains(session)).ToArray();
+            Assert.Contains(sent, l => l.Contains("\"OnManualClick\""));
+            Assert.DoesNotContain(sent, l => l.Contains("\"OnQuestionStart\""));
+        }
+        finally
+        {
+            Application.systemLanguage = SystemLanguage.English;
+        }
     }
 }

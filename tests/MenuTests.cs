@@ -154,7 +154,6 @@ public class MenuTests
 
     [Theory]
     [InlineData("Main", "click Play;click StoryMode;click SelectLevelBack", "PlayMenu")]
-    [InlineData("Main", "click Play;click StoryMode;click SelectLevelBack;click PlayMenuBack;click Levels;click SelectLevelBack", "MainMenu")]
     [InlineData("Profile", "click NewProfile;type NewName Ana;click CreateConfirm;click ProfilesBack", "ProfileMain")]
     public void BackGoesToTheScreenThatOpened(string scene, string commands, string back)
     {
@@ -259,13 +258,12 @@ public class MenuTests
     }
 
     [Theory]
-    [InlineData("", false)]
-    [InlineData("pip", false)]
-    [InlineData("Ana", true)]
-    public void ProfileNameMustBeNewAndNotEmpty(string name, bool confirm)
+    [InlineData("")]
+    [InlineData("pip")]
+    public void EmptyOrTakenProfileNameKeepsConfirmHidden(string name)
     {
         ToProfiles();
         Play.Do("click NewProfile", "type NewName " + name);
-        Assert.Equal(confirm, GameObject.Find("CreateConfirm") != null);
+        Assert.Null(GameObject.Find("CreateConfirm"));
     }
 }

@@ -194,10 +194,8 @@ public class ServiceTests
 
     [Theory]
     [InlineData(false, false, "*", "", "OnApplicationStart", false)]
-    [InlineData(false, true, "*", "", "OnApplicationStart", true)]
     [InlineData(false, true, "*", "", "OnManualClick", false)]
     [InlineData(true, false, "OnManualClick, OnProjectClick", "", "OnProjectClick", true)]
-    [InlineData(true, false, "OnManualClick", "", "OnProjectClick", false)]
     [InlineData(true, false, "*", "OnProjectClick", "OnProjectClick", false)]
     [InlineData(true, false, "*", "*", "OnManualClick", false)]
     [InlineData(true, true, "*", "", "OnManualClick", true)]

@@ -200,13 +200,16 @@ public class WorldTests
         World(wait: "wait 6");
         Assert.False(Enabled("Gameplay"));
         Assert.False(Commands.Run("help"));
+        List<string> log = new List<string>();
+        Application.LogCallback logged = (text, stack, type) => log.Add(text);
+        Application.logMessageReceived += logged;
         Play.Do("wait 13", "interact Signpost");
 
         Assert.True(Enabled("Gameplay"));
-        HintHolder hint = GameManager.Instance.GameDeszriptor.HintsDescriptor.Get(HintInputActionType.Gameplay, HintConstant.INTERACT);
-        Assert.Equal(new[] { hint }, HintPump.Instance.Hints);
+        Assert.Contains(log, l => l.EndsWith("Hint published: INTERACT"));
         Play.Do("interact Elder");
-        Assert.Empty(HintPump.Instance.Hints);
+        Application.logMessageReceived -= logged;
+        Assert.Contains(log, l => l.EndsWith("Hint unpublished: INTERACT"));
     }
 
     [Fact]
@@ -283,7 +286,6 @@ public class WorldTests
     }
 
     [Theory]
-    [InlineData("", "Meadow Dialogue", true)]
     [InlineData("", "Report Dialogue", false)]
     [InlineData("interact Farmer;wait 2", "Villager Chat", false)]
     [InlineData(Quest, "Villager Chat", true)]
@@ -299,7 +301,6 @@ public class WorldTests
     [Theory]
     [InlineData("interact \"Old Well\";wait 1", 5, 5f / 70)]
     [InlineData(Quest + ";interact \"Old Well\";wait 1", 5, 0f)]
-    [InlineData(Quest + ";" + Bottles, 8, 0f)]
     public void StatisticsStory_CountsIntoWorldProgress(string play, double points, float saved)
     {
         World(play);

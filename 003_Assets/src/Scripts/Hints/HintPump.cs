@@ -12,8 +12,6 @@ namespace SydaNex.Hints
     {
         private readonly List<HintHolder> _hints = new List<HintHolder>();
 
-        public IReadOnlyList<HintHolder> Hints => _hints;
-
         /// <param name="duration">seconds the hint stays published, -1 until it is unpublished</param>
         public void Publish(HintHolder hint, float duration)
         {
