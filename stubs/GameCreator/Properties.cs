@@ -437,20 +437,5 @@ namespace GameCreator.Runtime.Common
         {
             m_Value = new PropertyGetDecimal(value);
         }
-
-        public double Get(double current, Args args)
-        {
-            double value = m_Value != null ? m_Value.Get(args) : 0;
-            switch (m_Operation)
-            {
-                case Operation.Add: return current + value;
-                case Operation.Subtract: return current - value;
-                case Operation.Multiply: return current * value;
-                case Operation.Divide: return value == 0 ? current : current / value;
-                default: return value;
-            }
-        }
-
-        public override string ToString() => $"{m_Operation} {m_Value}";
     }
 }

@@ -139,17 +139,12 @@ namespace GameCreator.Runtime.Quests
         }
     }
 
-    // Picks a task of a quest (for the nodes that work on one task).
+    // Picks a task of a quest (for the nodes that work on one task; Initializators writes its fields).
     [Serializable]
     public class PickTask
     {
         [SerializeField] private Quest m_Quest;
         [SerializeField] private int m_TaskId;
-
-        public Quest Quest => m_Quest;
-        public int TaskId => m_TaskId;
-
-        public override string ToString() => m_Quest != null ? $"{m_Quest.Id}/{m_TaskId}" : "(none)";
     }
 
     // Every quest known to the game (each registers itself when it is loaded).

@@ -1,4 +1,4 @@
-// Stand-in for GameCreator's quest nodes: those that Initializators configures (task POI spot, event on a task, quest conditions) and the task value instruction.
+// Stand-in for GameCreator's quest nodes that Initializators configures: task POI spot, event on a task, quest conditions, task value instruction.
 using System;
 using GameCreator.Runtime.Common;
 using GameCreator.Runtime.Variables;
@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace GameCreator.Runtime.Quests
 {
-    // The quest nodes that Initializators configures (the fields it writes); no scene here runs them.
+    // The fields that Initializators writes; no scene here runs these nodes.
     [Serializable]
     public class SpotQuestsTaskPoi : Spot
     {
@@ -48,17 +48,6 @@ namespace GameCreator.Runtime.Quests
         [SerializeField] private PickTask m_Task = new PickTask();
         [SerializeField] private ChangeDecimal m_Value = new ChangeDecimal(1);
 
-        public override string Title => $"Task {m_Task} value {m_Value}";
-
-        protected override async System.Threading.Tasks.Task Run(Args args)
-        {
-            Journal journal = ShortcutPlayer.Get<Journal>();
-            if (journal == null || m_Task.Quest == null)
-            {
-                return;
-            }
-            double current = journal.GetTaskValue(m_Task.Quest, m_Task.TaskId);
-            await journal.SetTaskValue(m_Task.Quest, m_Task.TaskId, m_Value.Get(current, args));
-        }
+        protected override System.Threading.Tasks.Task Run(Args args) => throw new NotSupportedException();
     }
 }
