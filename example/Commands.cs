@@ -243,7 +243,9 @@ public static class Commands
         if (Camera.main is Camera camera)
         {
             UniversalAdditionalCameraData urp = camera.GetComponent<UniversalAdditionalCameraData>();
-            Console.WriteLine("camera: " + camera.name + (urp != null ? $" with URP camera data (shadows {(urp.renderShadows ? "on" : "off")})" : ""));
+            UnityEngine.Rendering.PostProcessing.PostProcessLayer post = camera.GetComponent<UnityEngine.Rendering.PostProcessing.PostProcessLayer>();
+            Console.WriteLine("camera: " + camera.name + (urp != null ? $" with URP camera data (shadows {(urp.renderShadows ? "on" : "off")})" : "")
+                + (post != null ? $", post-processing {(post.enabled ? "on" : "off")}" : ""));
         }
         Console.Write(string.Concat(UnityEngine.Object.FindObjectsOfType<GameCreator.Runtime.Characters.Character>().Where(c => c.States.GetState(2) != null).Select(c => $"feeling: {c.name} {c.States.GetState(2).name}\n")));
         GameObject selected = EventSystem.current?.currentSelectedGameObject;
