@@ -33,7 +33,7 @@ public static class Program
         EngineHost.Boot(data, save);
         // The person plays with a keyboard and a mouse.
         InputSystem.AddDevice<Keyboard>();
-        InputSystem.AddDevice<Pointer>();
+        InputSystem.AddDevice<Mouse>();
         EngineHost.RunFrames(5);
         string line;
         while (!EngineHost.Quitting && (line = Console.ReadLine()) != null)

@@ -68,13 +68,13 @@ public static partial class WorldScene
     static void Interact(GameObject target)
     {
         Character player = ShortcutPlayer.Get<Character>() ?? throw new Commands.CommandException("there is nobody to walk here");
-        bool arrived = false;
-        player.Motion.MoveToTransform(target.transform, 1f, (character, success) => arrived = true);
-        for (int i = 0; i < 120 && !arrived; i++)
+        bool? arrived = null;
+        player.Motion.MoveToTransform(target.transform, 1f, (character, success) => arrived = success);
+        for (int i = 0; i < 120 && arrived == null; i++)
         {
             EngineHost.Frame();
         }
-        if (!arrived)
+        if (arrived != true)
         {
             player.Motion.MoveToTransform(player.transform);
             throw new Commands.CommandException($"cannot walk to '{target.name}' now");

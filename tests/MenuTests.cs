@@ -112,6 +112,9 @@ public class MenuTests
         Assert.Equal(1f - 200f / 420f, list.verticalNormalizedPosition, 3);
         Play.Do("hover Pip", "wait 1");
         Assert.Equal(1f, list.verticalNormalizedPosition);
+        // a new selection while the list scrolls waits for that scroll: Cid, one entry below, is in view after one whole step
+        Play.Do("hover Eve", "hover Cid", "wait 1");
+        Assert.Equal(1f - 100f / 420f, list.verticalNormalizedPosition, 3);
     }
 
     [Fact]

@@ -15,8 +15,8 @@ public static class Play
     static bool _registered;
     static bool _server;
 
-    // A fresh start of the game (a new process in Unity's terms) on the given save folder, or on a new empty one.
-    public static string Boot(string save = null)
+    // A fresh start of the game (a new process in Unity's terms) on the given save folder, or on a new empty one (and other game data).
+    public static string Boot(string save = null, string data = null)
     {
         if (!_registered)
         {
@@ -24,9 +24,9 @@ public static class Play
             _registered = true;
         }
         save ??= Directory.CreateTempSubdirectory("ggm-test-").FullName;
-        EngineHost.Boot(Data, save);
+        EngineHost.Boot(data ?? Data, save);
         InputSystem.AddDevice<Keyboard>();
-        InputSystem.AddDevice<UnityEngine.InputSystem.Pointer>();
+        InputSystem.AddDevice<Mouse>();
         EngineHost.RunFrames(5);
         return save;
     }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 using GameCreator.Runtime.Common;
 using SydaNex.Analytics;
 using SydaNex.Audio;
@@ -99,6 +100,22 @@ public class ServiceTests
         Assert.Equal((1f, 0.8f), (Time.timeScale, AudioManager.Instance.Volume.SoundEffects));
     }
 
+    // A narration given a cooldown is not played again until the cooldown has passed.
+    [Fact]
+    public void NarrationIsNotReplayedDuringItsCooldown()
+    {
+        Play.ToMainMenu();
+        AudioSource narration = AudioManagerDRALETO.Instance.GetComponents<AudioSource>()[1];
+        AudioManagerDRALETO.Instance.PlayNarration("MENU_CREDITS_TEXT", 0, 3);
+        AudioManagerDRALETO.Instance.PlayNarration("MENU_TOC_TEXT");
+        AudioManagerDRALETO.Instance.PlayNarration("MENU_CREDITS_TEXT", 0, 3);
+        Assert.Equal("MENU_TOC_TEXT", narration.clip.name);
+
+        Play.Do("wait 4");
+        AudioManagerDRALETO.Instance.PlayNarration("MENU_CREDITS_TEXT", 0, 3);
+        Assert.Equal("MENU_CREDITS_TEXT", narration.clip.name);
+    }
+
     [Fact]
     public void J22_OptimiserPicksQualityForTheGpuAndManualGraphicsSettingsApply()
     {
@@ -136,6 +153,18 @@ public class ServiceTests
         {
             SystemInfo.graphicsDeviceName = "Stand-in GPU";
         }
+    }
+
+    // A terrain placed away from the world origin: its heights are read where it lies.
+    [Fact]
+    public void J23_GroundHolderReadsTheHeightOfATerrainAwayFromTheOrigin()
+    {
+        Play.Boot();
+        GameObject hill = new GameObject("Hill");
+        hill.transform.position = new Vector3(200, 5, 200);
+        hill.AddComponent<TerrainCollider>().terrainData = new TerrainData();
+
+        Assert.Equal(5f, GroundHolder.Instance.GetHeightFromCachedData(new Vector3(250, 0, 250)));
     }
 
     [Fact]
@@ -190,6 +219,41 @@ public class ServiceTests
         Assert.Equal(("Who dances?", "Bees", "Bees dance.", "Fun fact"), (question.Queztion.queztion, question.Queztion.answers.Single(a => a.isCorrect).answer, question.Queztion.followup, question.TypeString));
         Assert.Equal("They show the way.", callouts.GetRandomCallout(Callouts.CalloutType.FunFact).GetLocalizedString());
         Assert.Null(callouts.GetRandomCallout(Callouts.CalloutType.HeroHelp));
+    }
+
+    // Utils: a list is cleared of every child but the one kept.
+    [Fact]
+    public void J25_RemoveAllChildrenExceptKeepsOnlyTheGivenChild()
+    {
+        Play.Boot();
+        GameObject list = new GameObject("List");
+        GameObject[] children = new[] { "Back", "First", "Second" }.Select(name => new GameObject(name)).ToArray();
+        Array.ForEach(children, child => child.transform.SetParent(list.transform));
+
+        list.RemoveAllChildrenExcept(children[0]);
+        EngineHost.RunFrames(1);
+        Assert.Equal(new[] { "Back" }, children.Where(child => child != null).Select(child => child.name));
+    }
+
+    // With no app key in the Game Descriptor tracking is off: the game plays on and nothing is sent.
+    [Fact]
+    public void AnalyticsWithoutAnAppKeyTrackAndFlushNothing()
+    {
+        Play.Server();
+        string data = Directory.CreateTempSubdirectory("ggm-data-").FullName;
+        foreach (string file in Directory.GetFiles(Play.Data, "*", SearchOption.AllDirectories))
+        {
+            string copy = Path.Combine(data, Path.GetRelativePath(Play.Data, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+        string descriptor = Path.Combine(data, "Addressables", "Game Descriptor.json");
+        File.WriteAllText(descriptor, Regex.Replace(File.ReadAllText(descriptor), "\"_apiKey\": \"[^\"]*\"", "\"_apiKey\": \"\""));
+        Play.Boot(data: data);
+        Play.Do("wait 4", "click AcceptFull", "wait 5");
+
+        Assert.Equal("Main", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Empty(Flushed());
     }
 
     [Theory]

@@ -102,6 +102,49 @@ public class WorldTests
         }
     }
 
+    // A missing entry of the sidekick list is passed over; the sidekick after it helps.
+    [Fact]
+    public void J13_SidekickHelpsPastAnEmptyEntryOfTheSidekickList()
+    {
+        World(Quest);
+        SydaNex.Runtime.Common.ShortcutSidekicks.Instance.Import(new[] { null, Play.Find<CharacterSidekick>("Buddy") });
+        List<Help> helps = new List<Help>();
+        Action<Help, long?, string> record = (type, id, poi) => helps.Add(type);
+        CharacterSidekick.EventSidekickHelp += record;
+        Play.Do("help");
+        CharacterSidekick.EventSidekickHelp -= record;
+
+        Assert.Equal(new[] { Help.Description }, helps);
+    }
+
+    // The sidekick says its callout once when a task of its quest completes; a character's barks keep the wait between them.
+    [Fact]
+    public void J13_SidekickCallsOutOnceOnATaskAndBarksKeepTheirWait()
+    {
+        World(Quest);
+        List<(string text, float time)> barks = new List<(string, float)>();
+        Action<string, float> record = (text, length) => barks.Add((text, Time.time));
+        SydaNex.Behavior.Emotion.EventOnBark += record;
+        try
+        {
+            Play.Do(Bottles.Split(';'));
+            Assert.Single(barks, b => b.text == "Buddy: Well done!");
+            barks.Clear();
+            Play.Find<SydaNex.Behavior.Emotion>("Elder").Talk(new[] { "CALLOUT_DONE", "CALLOUT_HELP", "CALLOUT_STORY" }
+                .Select(key => new UnityEngine.Localization.LocalizedString("Game", key)).ToArray(), 2f);
+            Play.Do("wait 10");
+        }
+        finally
+        {
+            SydaNex.Behavior.Emotion.EventOnBark -= record;
+        }
+        // each voice clip plays out (1.1 s, then 2.3 s), then the 2 s wait
+        float[] times = barks.Where(b => b.text.StartsWith("Elder: ")).Select(b => b.time).ToArray();
+        Assert.Equal(3, times.Length);
+        Assert.InRange(times[1] - times[0], 3.1f, 3.3f);
+        Assert.InRange(times[2] - times[1], 4.3f, 4.5f);
+    }
+
     [Fact]
     public void J13_WithoutQuestSidekickRevealsThenStartsTheUpcomingEssentialDialogue()
     {
@@ -219,8 +262,12 @@ public class WorldTests
         List<string> changes = new List<string>();
         InputDeviceSwitcher.Instance.EventInputDeviceChange += (from, to) => changes.Add($"{from}>{to}");
         Play.Do("press Jump", "press Jump gamepad", "press Jump gamepad", "press Jump");
-
         Assert.Equal(new[] { "KeyboardMouse>Gamepad", "Gamepad>KeyboardMouse" }, changes);
+
+        // the mouse alone: moved onto a button of the pause menu, then clicking one
+        changes.Clear();
+        Play.Do("press Pause gamepad", "hover Settings", "press Pause gamepad", "press Pause gamepad", "click Continue");
+        Assert.Equal(new[] { "KeyboardMouse>Gamepad", "Gamepad>KeyboardMouse", "KeyboardMouse>Gamepad", "Gamepad>KeyboardMouse" }, changes);
     }
 
     [Fact]
@@ -260,6 +307,44 @@ public class WorldTests
         Assert.True(Play.Find<FunFactProp>("Old Well").Completed);
         Assert.Equal(bed, Play.Find<RandomChildActivator>("Flower Bed").Index);
         Assert.True(Play.Find<Transform>("Flower Bed").GetChild(bed).gameObject.activeSelf);
+    }
+
+    // The navmesh move stops at its stop distance; the navmesh driver drives the whole move, waited for or not.
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void J19_NavMeshMoveStopsAtItsStopDistanceOnTheNavMeshDriver(bool waitToArrive)
+    {
+        World();
+        Character player = Play.Find<Character>("Player");
+        GameObject target = new GameObject("Target");
+        target.transform.position = player.transform.position + new Vector3(8, 0, 0);
+        InstructionCharacterNavigationMoveToNavMesh.NavigationOptions options = new InstructionCharacterNavigationMoveToNavMesh.NavigationOptions();
+        Layout.Set(options, "m_WaitToArrive", waitToArrive);
+        InstructionCharacterNavigationMoveToNavMesh walk = new InstructionCharacterNavigationMoveToNavMesh();
+        Layout.Set(walk, "m_StopDistance", new PropertyGetDecimal(2));
+        Layout.Set(walk, "m_Options", options);
+
+        _ = new InstructionList(walk).Run(new Args(target));
+        EngineHost.RunFrames(2);
+        Assert.IsType<UnitDriverNavmesh>(player.Kernel.Driver);
+        EngineHost.RunFrames(120);
+        Assert.Equal(2f, Vector3.Distance(player.transform.position, target.transform.position), 2);
+        Assert.IsType<UnitDriverController>(player.Kernel.Driver);
+    }
+
+    // On Start Any Dialogue runs each time a dialogue starts, the same one played again too.
+    [Fact]
+    public void J19_DialogueStartEventRunsAgainWhenTheSameDialogueReplays()
+    {
+        World(Quest);
+        int started = 0;
+        GameObject watcher = Layout.Object("Dialogue Watcher");
+        Layout.Add<Trigger>(watcher, ("m_TriggerEvent", new EventAnyDialogueOnStart()), ("m_Instructions", new InstructionList(SceneParts.Call(_ => started++))));
+        Layout.Activate(watcher);
+        Play.Do("interact Villager", "wait 6", "interact Villager", "wait 6");
+
+        Assert.Equal(2, started);
     }
 
     [Fact]

@@ -56,6 +56,7 @@ namespace SydaNex.Managers
             if (targetObject == null || fireworks.IsNullOrEmpty() || soundEffects.IsNullOrEmpty() || camera == null)
             {
                 Debug.LogWarning("Target object or prefab list is missing.");
+                _busy = false;
                 yield break;
             }
 

@@ -55,8 +55,8 @@ namespace SydaNex.Managers
             {
                 if (_sessionId == null)
                 {
-                    Printer.Info($"Starting a new session: {_sessionId}");
                     _sessionId = PlayerDescriptor.GenerateShortUniqueString();
+                    Printer.Info($"Starting a new session: {_sessionId}");
                     _sessionStartTime = Time.realtimeSinceStartup;
                     EventOnNewSession?.Invoke(_sessionId);
                 }

@@ -7,7 +7,7 @@
 // as Unity's does: the old selection while OnDeselect runs, the new one while OnSelect runs.
 //
 // Host-facing (not Unity API):
-//   static bool EventSystem.HostHover(GameObject go) - the pointer moves onto go (null: onto nothing): OnPointerExit on the
+//   static bool EventSystem.HostHover(GameObject go) - the pointer (the mouse) moves onto go (null: onto nothing): OnPointerExit on the
 //                                                      previously hovered object's handlers, OnPointerEnter on go's. False if go is inactive.
 //   static GameObject EventSystem.HostHovered        - what the pointer is over (GraphicRaycaster reports it).
 using System;
@@ -166,6 +166,7 @@ namespace UnityEngine.EventSystems
             }
             EventSystem system = current;
             _hovered = go;
+            InputSystem.Mouse.current?.delta.Press();
             Send<IPointerExitHandler>(previous, handler => handler.OnPointerExit(new PointerEventData(system) { pointerEnter = go }));
             Send<IPointerEnterHandler>(go, handler => handler.OnPointerEnter(new PointerEventData(system) { pointerEnter = go }));
             return true;

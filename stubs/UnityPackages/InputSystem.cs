@@ -4,8 +4,9 @@
 //   {"$type":"InputActionAsset","m_ActionMaps":[{"m_Name":"Gameplay","m_Actions":[{"m_Name":"Move"},{"m_Name":"Pause"}]},
 //                                                {"m_Name":"UI","m_Actions":[{"m_Name":"Submit"},{"m_Name":"Pause"}]}]}
 // A map is enabled when any of its actions is; Enable/Disable on a map switch all its actions.
-// Devices: InputSystem.devices holds what the host added with InputSystem.AddDevice<T>() (Keyboard, Gamepad, Pointer);
-// Keyboard.current / Gamepad.current / Pointer.current are null until then.
+// Devices: InputSystem.devices holds what the host added with InputSystem.AddDevice<T>() (Keyboard, Gamepad, Mouse);
+// Keyboard.current / Gamepad.current / Mouse.current (also Pointer.current) are null until then. The mouse moves when the
+// host hovers an object (EventSystem.HostHover) and its left button goes down when the host clicks, picks or types into a control.
 //
 // Host-facing (not Unity API):
 //   static int InputSystem.HostPress(string action, InputDevice device = null) - a person presses and releases the key of an action
@@ -270,6 +271,28 @@ namespace UnityEngine.InputSystem
         public override IReadOnlyList<InputControl> allControls => new InputControl[] { position };
 
         internal override void MakeCurrent() => current = this;
+    }
+
+    // Moved during one frame: the one after the host's move.
+    public class DeltaControl : ButtonControl
+    {
+    }
+
+    public class Mouse : Pointer
+    {
+        public static new Mouse current { get; private set; }
+
+        public DeltaControl delta { get; } = new DeltaControl();
+
+        public ButtonControl leftButton { get; } = new ButtonControl();
+
+        public override IReadOnlyList<InputControl> allControls => new InputControl[] { position, delta, leftButton };
+
+        internal override void MakeCurrent()
+        {
+            base.MakeCurrent();
+            current = this;
+        }
     }
 
     public class Gamepad : InputDevice

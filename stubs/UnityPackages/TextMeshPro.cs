@@ -166,6 +166,11 @@ namespace TMPro
             set => SetValue(value, true);
         }
 
+        public void SetValueWithoutNotify(int input)
+        {
+            SetValue(input, false);
+        }
+
         private void SetValue(int input, bool sendCallback)
         {
             if (input == m_Value || options.Count == 0)

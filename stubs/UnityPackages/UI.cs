@@ -2,7 +2,8 @@
 //
 // Host-facing (not Unity API; the example player's input goes through these):
 //   bool Button.HostClick()  - a person's click: only when the button is active in hierarchy and interactable; selects it
-//                              (as the pointer going down does, unless its navigation mode is None), then raises onClick.
+//                              (as the pointer going down does, unless its navigation mode is None; the mouse's left button
+//                              goes down), then raises onClick.
 //   bool Toggle.HostClick()  - the same for a toggle: flips isOn (onValueChanged is raised by the change).
 //   Both return false (and do nothing) when the control cannot be clicked.
 // There is no rendering; the only layout is the vertical layout group's and the scroll rect's vertical scrolling (the canvas
@@ -105,6 +106,7 @@ namespace UnityEngine.UI
             {
                 return false;
             }
+            InputSystem.Mouse.current?.leftButton.Press();
             if (m_Navigation.mode != Navigation.Mode.None && EventSystem.current != null)
             {
                 EventSystem.current.SetSelectedGameObject(gameObject);

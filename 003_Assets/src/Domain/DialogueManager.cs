@@ -307,7 +307,7 @@ public class DialogueManager : MonoBehaviour, IdProvider
         _hotspot.enabled = value;
         if (isRestortingInteractability)
         {
-            _poiManager.SetPOIAvailability(_interactabilityToRestore);
+            _poiManager.SetPOIAvailability(_poiAvailabilityToRestore);
         }
         else
         {
@@ -628,7 +628,7 @@ public class DialogueManager : MonoBehaviour, IdProvider
             tennisUmpireShot != null)
         {
             // if the actors change, then change the position of umpire
-            if (newActorGO != null && originalActorGO != null && newActorGO != originalActorGO)
+            if (newActorGO != null && oldActorGO != null && newActorGO != oldActorGO)
             {
                 var orthogonalPoint =
                     Extensions.CalculateOrthogonalProjection(new[] { originalActorGO.transform, oldActorGO.transform });
@@ -729,7 +729,10 @@ public class DialogueManager : MonoBehaviour, IdProvider
             if (npc != null)
             {
                 var npcEmotion = npc.GetComponent<Emotion>();
-                npcEmotion.StopTalking(Emotion.TalkType.ANY);
+                if (npcEmotion != null)
+                {
+                    npcEmotion.StopTalking(Emotion.TalkType.ANY);
+                }
             }
         }
     }

@@ -28,7 +28,7 @@ namespace SydaNex.UI
 
         private void Awake()
         {
-            _tooltip?.gameObject.SetActive(false);
+            if (_tooltip != null) _tooltip.gameObject.SetActive(false);
             
             // Check if there is a Button component
             // (this is optional to be flexible - it may not exist behind sliders for instance)
@@ -40,7 +40,7 @@ namespace SydaNex.UI
                 {
                     if (_hideTooltipOnClick)
                     {
-                        _tooltip?.gameObject.SetActive(false);
+                        if (_tooltip != null) _tooltip.gameObject.SetActive(false);
                         
                         if (GameManager.Instance.GameDeszriptor?.AudioDescriptor != null)
                         {
@@ -92,7 +92,7 @@ namespace SydaNex.UI
             // that is still the selected item
             if (eventData?.selectedObject == gameObject)
             {
-                _tooltip?.gameObject.SetActive(false);
+                if (_tooltip != null) _tooltip.gameObject.SetActive(false);
             }
         }
 
@@ -102,7 +102,7 @@ namespace SydaNex.UI
             // by definition through the unique selection)
             if (eventData?.selectedObject == gameObject)
             {
-                _tooltip?.gameObject.SetActive(_enableTooltipOnFocus);
+                if (_tooltip != null) _tooltip.gameObject.SetActive(_enableTooltipOnFocus);
             
                 if (_narration != null)
                 {
@@ -123,7 +123,7 @@ namespace SydaNex.UI
             // that is still the selected item
             if (eventData?.selectedObject == gameObject)
             {
-                _tooltip?.gameObject.SetActive(false);
+                if (_tooltip != null) _tooltip.gameObject.SetActive(false);
             }
         }
         

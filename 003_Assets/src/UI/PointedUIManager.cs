@@ -62,6 +62,7 @@ namespace SydaNex.UI
             _raycaster.Raycast(pointerData, results);
         
             GameObject hoveredObject = results.Count > 0 ? results[0].gameObject : null;
+            if (hoveredObject == null) hoveredPointerElement = null;
         
             if (hoveredObject != null && hoveredObject != hoveredPointerElement)
             {

@@ -89,7 +89,7 @@ namespace SydaNex.AR
         
         private void Update()
         {
-            if (headData == null || headModel == null || virtualCamera == null || uiCanvas == null)
+            if (headData == null || headModel == null || virtualCamera == null || uiCamera == null || uiCanvas == null)
                 return;
 
             // Calculate scale from head landmarks

@@ -30,6 +30,7 @@ public class GroundHolder : Singleton<GroundHolder>
         heightMap = terrainData.GetHeights(0, 0, terrainData.heightmapResolution, terrainData.heightmapResolution);
 
         // Cache terrain properties
+        terrainPosition = terrainCollider.transform.position;
         terrainSize = terrainData.size;  
     }
 

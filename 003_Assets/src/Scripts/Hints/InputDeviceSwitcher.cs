@@ -26,7 +26,8 @@ namespace SydaNex.Hints
             {
                 Switch(InputDeviceType.Gamepad);
             }
-            else if (Keyboard.current != null && Keyboard.current.anyKey.isPressed)
+            else if ((Keyboard.current != null && Keyboard.current.anyKey.isPressed)
+                || (Mouse.current != null && (Mouse.current.leftButton.isPressed || Mouse.current.delta.IsPressed())))
             {
                 Switch(InputDeviceType.KeyboardMouse);
             }

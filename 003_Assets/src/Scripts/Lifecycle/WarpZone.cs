@@ -39,7 +39,7 @@ namespace SydaNex.Lifecycle
         }
         void Init()
         {
-            if (WorldManager.Current == null || WorldManager.Current.WorldDescriptor == null || WorldManager.Current.WorldDescriptor == _worldDescriptor)
+            if (_worldDescriptor == null || WorldManager.Current == null || WorldManager.Current.WorldDescriptor == null || WorldManager.Current.WorldDescriptor == _worldDescriptor)
             {
                 logic.SetActive(false);
                 return;

@@ -162,6 +162,11 @@ namespace SydaNex.Statistics
 
         private void OnDisable()
         {
+            if (Singleton<SaveLoadManager>.Instance != null)
+            {
+                Singleton<SaveLoadManager>.Instance.EventAfterLoad -= OnLoad;
+            }
+
             FunFactProp.EventAnyFunFactFirstTimeConsumed -= OnFunFactFirstTimeConsumed;
 
             if (Singleton<PropConsumePump>.Instance != null)

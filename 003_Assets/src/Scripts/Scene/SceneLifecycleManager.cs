@@ -271,8 +271,10 @@ namespace SydaNex.Scene
                 {
                     Printer.Error("cannot operate without current player");
                     Application.Quit();
+                    return;
                 }
-                await InitPlayerScene();
+                await InitPlayerScene(loadGameCreatorGame);
+                return;
 
             }
             else

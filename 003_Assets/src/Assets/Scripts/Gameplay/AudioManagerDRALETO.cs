@@ -141,6 +141,11 @@ namespace SydaNex.Audio
         
         public float PlayNarration(string translationKey, int priority = 0, float cooldown = 0)
         {
+            if (cooldowns.ContainsKey(translationKey))
+            {
+                return 0;
+            }
+
             if(_narration.isPlaying && priority > lastPriority)
             {
                Printer.Info("Narrator is busy, will not play this");
@@ -180,6 +185,7 @@ namespace SydaNex.Audio
 
         private void Update()
         {
+            UpdateCooldown();
             if (!_backgroundMusic.isPlaying && !_playList.IsNullOrEmpty() && !AudioListener.pause)
             {
                 PlayBackgroundMusic();

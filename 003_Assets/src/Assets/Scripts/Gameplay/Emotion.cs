@@ -139,7 +139,7 @@ namespace SydaNex.Behavior
             _audioSource.clip = clip;
             
             Bark(localizedString.GetLocalizedString()); 
-            Talk(talkAnimation:null);
+            Talk(talkAnimation:null, delayAfterTalking);
         }
 
         private void Talk(StateAnimation talkAnimation = null, float delayAfterTalking = 0)
@@ -154,7 +154,7 @@ namespace SydaNex.Behavior
             
             _audioSource.Play();
             var seconds = _audioSource.clip.length;
-            _talkingRoutine = WaitForTalkingToFinish(seconds + delayAfterTalking);
+            _talkingRoutine = WaitForTalkingToFinish(seconds + delayAfterTalking, delayAfterTalking);
             StartCoroutine(_talkingRoutine);
         }
 
@@ -164,12 +164,12 @@ namespace SydaNex.Behavior
             _eyes.lookTarget = target != null ? target.transform : null;
         }
 
-        IEnumerator WaitForTalkingToFinish(float seconds)
+        IEnumerator WaitForTalkingToFinish(float seconds, float delayAfterTalking)
         {
             yield return new WaitForSeconds(seconds);
             if (!_talkBarkQueue.IsEmpty())
             {
-                Talk(TalkType.BARK);
+                Talk(TalkType.BARK, delayAfterTalking);
             }
             else
             {

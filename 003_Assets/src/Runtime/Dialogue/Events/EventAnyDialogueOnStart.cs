@@ -37,9 +37,21 @@ namespace GameCreator.Runtime.Dialogue
         {
             if (currentDialogue != dialogue)
             {
+                if (currentDialogue != null)
+                {
+                    currentDialogue.EventFinish -= OnDialogueFinish;
+                }
+
                 currentDialogue = dialogue;
+                currentDialogue.EventFinish += OnDialogueFinish;
                 m_Trigger.Execute(this.Args);
             }
+        }
+
+        private void OnDialogueFinish()
+        {
+            currentDialogue.EventFinish -= OnDialogueFinish;
+            currentDialogue = null;
         }
     }
 }

@@ -73,7 +73,7 @@ namespace SydaNex.Runtime.Common
             if (!SettingsManager.GetBool(SettingsManager.SettingTypeToggle.SidekickHelp, SettingsManager.Level.Player)) return false;
             foreach (var sidekick in _sidekicks)
             {
-                if (AskForQuestHelp(sidekick))
+                if (sidekick != null && AskForQuestHelp(sidekick))
                 {
                     return true;
                 }

@@ -26,6 +26,7 @@ public class ScrollToSelection : MonoBehaviour
     void OnEnable()
     {
         onEnable = true;
+        currentScrollCoroutine = null;
     }
 
     private void Update()
@@ -125,7 +126,7 @@ public class ScrollToSelection : MonoBehaviour
         }
 
         // Start coroutine to smoothly scroll to the new position
-        StartCoroutine(SmoothScrollTo(normalizedPosition));
+        currentScrollCoroutine = StartCoroutine(SmoothScrollTo(normalizedPosition));
     }
 
     public void ScrollToElement(RectTransform target)

@@ -75,7 +75,7 @@ namespace SydaNex.UI
             if (index >= 0)
             {
                 // Okay, found
-                _dropdown.value = index;
+                _dropdown.SetValueWithoutNotify(index);
             }
             else
             {

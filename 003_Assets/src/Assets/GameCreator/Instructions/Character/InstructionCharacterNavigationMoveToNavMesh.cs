@@ -86,13 +86,17 @@ namespace GameCreator.Runtime.VisualScripting
 
             character.Motion.MoveToLocation(
                 navMeshLocation,
-                0.2f,
-                this.m_Result.OnFinish
+                (float)this.m_StopDistance.Get(args),
+                (movedCharacter, success) =>
+                {
+                    this.m_Result.OnFinish(movedCharacter, success);
+                    if (!this.m_Options.WaitToArrive) this.RevertDriverIfNeeded(needToRevertDriver, character, originalDriver);
+                }
             );
 
             if (await this.m_Result.Await(this.m_Options))
             {
-                this.RevertDriverIfNeeded(needToRevertDriver, character, originalDriver);
+                if (this.m_Options.WaitToArrive) this.RevertDriverIfNeeded(needToRevertDriver, character, originalDriver);
                 return;
             }
 

@@ -133,7 +133,7 @@ namespace SydaNex.Analytics {
 
         public static void Flush()
         {
-            _dispatcher.Flush();
+            _dispatcher?.Flush();
         }
 
         public static bool IsTrackingEnabled() {
@@ -168,7 +168,7 @@ namespace SydaNex.Analytics {
                 props = props,
             };
 
-            _dispatcher.Enqueue(eventValue);
+            _dispatcher?.Enqueue(eventValue);
         }
 
         private static bool ShouldIgnoreEvent(string eventName) {

@@ -42,6 +42,7 @@ namespace SydaNex.Networking
 
                     var settings = JsonUtility.FromJson<SettingsElement>(jsonResponse);
                     AnaltyicsDRALETO.Initialize(settings);
+                    EventNewAnalSettingsReceived?.Invoke(settings);
                 }
             }
         }

@@ -53,6 +53,7 @@ namespace SydaNex.POI
 
         public void EnablePOI()
         {
+            if (!PoiAvailable) return;
             var fxs=GameManager.Instance.GameDeszriptor.AudioDescriptor.FXPOIReveal;
             AudioManagerDRALETO.Instance.PlayFx(fxs);
             SetEnabledPOI(true);

@@ -122,7 +122,7 @@ namespace SydaNex.Util
             string[] slices = nameKey.Split("ID");
             if (slices.Length < 2) return null;
 
-            long.TryParse(slices[1].Split("_")[0], out long id);
+            if (!long.TryParse(slices[1].Split("_")[0], out long id)) return null;
             return id;
         }
 
@@ -389,7 +389,7 @@ namespace SydaNex.Util
             Transform parentTransform = parent.transform;
             List<GameObject> toDestory = new List<GameObject>();
 
-            for (int i = 0; i < parentTransform.childCount - 1; i++)
+            for (int i = 0; i < parentTransform.childCount; i++)
             {
                 GameObject toReview = parentTransform.GetChild(i).gameObject;
                 if (!toReview.name.Equals(avoid.name))

@@ -35,7 +35,7 @@ namespace SydaNex.Tasks
         public override string ToString()
         {
             string name = this.GetName()?.GetTranslationValue();
-            return $"{m_taskType} - {Id}" + (!string.IsNullOrEmpty(name) ? name : "(no name)");
+            return $"{m_taskType} - {Id} - " + (!string.IsNullOrEmpty(name) ? name : "(no name)");
         }
 
     }

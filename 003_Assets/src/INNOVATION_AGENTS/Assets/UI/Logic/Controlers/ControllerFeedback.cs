@@ -1,6 +1,7 @@
 using GameCreator.Runtime.Common;
 using SydaNex.Managers;
 using SydaNex.Networking;
+using SydaNex.Settings;
 using TordeLix.Extensions;
 using System;
 using UnityEngine;
@@ -148,7 +149,8 @@ namespace SydaNex.UI
 
         private bool ShouldSkipFeedbackElement(NetworkServiceDRALETO.FeedbackElement element)
         {
-            var language = Singleton<GameManager>.Instance.GlobalData.LastCeprkanPlayer.SettingsData.Language;
+            var player = Singleton<GameManager>.Instance.GlobalData.LastCeprkanPlayer;
+            var language = player == null ? SettingsManager.GetCurrentLanguageCode(SettingsManager.Level.Global) : player.SettingsData.Language;
             var elementLanguage = element.language;
 
             if (elementLanguage.Equals("*"))

@@ -129,6 +129,7 @@ namespace TordeLix.Characters
             {
                 return;
             }
+            Unsubscribe();
             _journal.EventQuestActivate += OnQuestActivate;
             _journal.EventQuestComplete += OnQuestComplete;
             _journal.EventTaskActivate += OnTaskActivate;
