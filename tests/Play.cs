@@ -15,7 +15,7 @@ public static class Play
     static bool _registered;
     static bool _server;
 
-    // A fresh start of the game (a new process in Unity's terms) on the given save folder, or on a new empty one (and other game data).
+    // A fresh start of the game (a new process in Unity's terms) on the given save folder, or on a new empty one; on the game's data unless given other data.
     public static string Boot(string save = null, string data = null)
     {
         if (!_registered)

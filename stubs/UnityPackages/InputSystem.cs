@@ -286,8 +286,6 @@ namespace UnityEngine.InputSystem
 
         public ButtonControl leftButton { get; } = new ButtonControl();
 
-        public override IReadOnlyList<InputControl> allControls => new InputControl[] { position, delta, leftButton };
-
         internal override void MakeCurrent()
         {
             base.MakeCurrent();
