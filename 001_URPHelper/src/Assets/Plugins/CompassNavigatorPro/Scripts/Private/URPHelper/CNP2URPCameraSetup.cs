@@ -6,13 +6,13 @@ namespace CompassNavigatorPro {
         public static bool usesURP = true;
 
         public static void SetupURPCamera(Camera cam, bool renderShadows) {
-            var additinalLightData = cam.GetComponent<UnityEngine.Rendering.Universal.UniversalAdditionalCameraData>();
-            if (additinalLightData==null) {
-                additinalLightData = cam.gameObject.AddComponent<UnityEngine.Rendering.Universal.UniversalAdditionalCameraData>();
+            var additionalCameraData = cam.GetComponent<UnityEngine.Rendering.Universal.UniversalAdditionalCameraData>();
+            if (additionalCameraData==null) {
+                additionalCameraData = cam.gameObject.AddComponent<UnityEngine.Rendering.Universal.UniversalAdditionalCameraData>();
             }
-            if (additinalLightData != null)
+            if (additionalCameraData != null)
             {
-                additinalLightData.renderShadows = renderShadows;
+                additionalCameraData.renderShadows = renderShadows;
             }
         }
     }
