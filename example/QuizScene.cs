@@ -107,7 +107,7 @@ public static class QuizScene
     {
         if (game.IsPlaying)
         {
-            Console.WriteLine($"question {game.QuestionIndex + 1}/{game.QuestionCount}: {game.CurrentQuestion.queztion}");
+            Console.WriteLine($"question {game.QuestionIndex + 1}/{game.QuestionCount}: {game.CurrentQuestion.question}");
             Answer[] answers = game.CurrentAnswers;
             for (int i = 0; i < answers.Length; i++)
             {

@@ -281,7 +281,7 @@ public static partial class WorldScene
         GameObject gate = Layout.Object("Warp Gate", zones.transform);
         gate.SetActive(false);
         Layout.Add<WarpZones>(zones, ("trigger", Trigger(zones, null, new InstructionGameObjectSetActive().Initialize(gate, true))));
-        foreach (WorldDescriptor other in GameManager.Instance.GameDeszriptor.WorldDescriptors)
+        foreach (WorldDescriptor other in GameManager.Instance.GameDescriptor.WorldDescriptors)
         {
             GameObject zone = Layout.Object($"Warp Zone {other.Id}", zones.transform);
             zone.transform.position = new Vector3(24, 0, 24 - 8 * other.Id);

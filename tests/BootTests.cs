@@ -20,14 +20,14 @@ public class BootTests
             Play.Boot();
             GameManager game = GameManager.Instance;
             AudioSource music = AudioManagerDRALETO.Instance.GetComponents<AudioSource>()[0];
-            Assert.Equal("http://127.0.0.1:5080", game.GameDeszriptor.BaseUrl);
+            Assert.Equal("http://127.0.0.1:5080", game.GameDescriptor.BaseUrl);
 
             Play.Do("wait 4", "click AcceptFull", "wait 5");
-            Assert.Contains(music.clip, game.GameDeszriptor.AudioDescriptor.BGMMenu);
+            Assert.Contains(music.clip, game.GameDescriptor.AudioDescriptor.BGMMenu);
             Assert.Equal("sl", LocalizationSettings.SelectedLocale.Identifier.Code);
             // The descriptor's settings exclude nothing; the server's exclude OnQuestionStart.
-            AnaltyicsDRALETO.TrackEvent("OnQuestionStart", SettingsManager.Level.Global);
-            AnaltyicsDRALETO.TrackEvent("OnManualClick", SettingsManager.Level.Global);
+            AnalyticsDRALETO.TrackEvent("OnQuestionStart", SettingsManager.Level.Global);
+            AnalyticsDRALETO.TrackEvent("OnManualClick", SettingsManager.Level.Global);
             string session = game.SessionId;
             Play.Do("quit");
             string[] sent = File.ReadLines(GameServer.EventsPath).Where(l => l.Contains(session)).ToArray();

@@ -49,7 +49,7 @@ public class QuizArDressTests
         Assert.True(Game.IsVictory);
         Assert.Equal((1, 1, 0, 5, 1, 50f, 50f), (quiz.Started, quiz.Victories, quiz.Losses, quiz.CorrectAnswers, quiz.WrongAnswers, quiz.Highscore, quiz.Scores));
         Assert.True(quiz.DurationSeconds > 1 && quiz.DurationSeconds == Game.PlayDurationSeconds);
-        Assert.Equal(1f / GameManager.Instance.GameDeszriptor.QuizDescriptors.Length, Stats.QuizProgress);
+        Assert.Equal(1f / GameManager.Instance.GameDescriptor.QuizDescriptors.Length, Stats.QuizProgress);
 
         Play.Do("press Pause", "click Journal", "click UnlockedQuestions");
         Transform list = Play.Find<Transform>("UnlockedQuestionsList");

@@ -37,12 +37,12 @@ public class ServiceTests
 
     static string[] Flushed()
     {
-        AnaltyicsDRALETO.Flush();
+        AnalyticsDRALETO.Flush();
         EngineHost.RunFrames(3);
         return Sent(Game.SessionId).Select(Name).ToArray();
     }
 
-    static void Track(string name) => AnaltyicsDRALETO.TrackEvent(name, SettingsManager.Level.Global);
+    static void Track(string name) => AnalyticsDRALETO.TrackEvent(name, SettingsManager.Level.Global);
 
     [Fact]
     public void J8_EventsReachTheServerWithSessionEnvironmentAndPlayer()
@@ -83,7 +83,7 @@ public class ServiceTests
     public void J16_MusicFollowsSceneKindAndPlayerVolumesAndPauseFreezesAudio()
     {
         Play.ToMainMenu();
-        AudioDescriptor audio = Game.GameDeszriptor.AudioDescriptor;
+        AudioDescriptor audio = Game.GameDescriptor.AudioDescriptor;
         AudioSource music = AudioManagerDRALETO.Instance.GetComponents<AudioSource>()[0];
         Assert.Contains(music.clip, audio.BGMMenu);
 
@@ -216,7 +216,7 @@ public class ServiceTests
         callouts.Import(new Dictionary<Callouts.CalloutType, List<LocalizedString>> { [Callouts.CalloutType.FunFact] = new List<LocalizedString> { fact.TextLocalized } });
 
         Assert.Equal(("Bees dance", "They show the way.", "Insects"), (fact.Title, fact.Text, fact.Topic));
-        Assert.Equal(("Who dances?", "Bees", "Bees dance.", "Fun fact"), (question.Queztion.queztion, question.Queztion.answers.Single(a => a.isCorrect).answer, question.Queztion.followup, question.TypeString));
+        Assert.Equal(("Who dances?", "Bees", "Bees dance.", "Fun fact"), (question.Question.question, question.Question.answers.Single(a => a.isCorrect).answer, question.Question.followup, question.TypeString));
         Assert.Equal("They show the way.", callouts.GetRandomCallout(Callouts.CalloutType.FunFact).GetLocalizedString());
         Assert.Null(callouts.GetRandomCallout(Callouts.CalloutType.HeroHelp));
     }
@@ -269,7 +269,7 @@ public class ServiceTests
         Play.Boot();
         Game.GlobalData.SettingsData.CompliantWithTOCFull = full;
         Game.GlobalData.SettingsData.CompliantWithTOCLimited = limited;
-        AnaltyicsDRALETO.Initialize(new NetworkServiceDRALETO.SettingsElement { include = include, exclude = exclude });
+        AnalyticsDRALETO.Initialize(new NetworkServiceDRALETO.SettingsElement { include = include, exclude = exclude });
 
         Track(name);
         Assert.Equal(sent, Flushed().Contains(name));
@@ -281,7 +281,7 @@ public class ServiceTests
         Play.Server();
         Play.Boot();
         Game.GlobalData.SettingsData.CompliantWithTOCFull = true;
-        AnaltyicsDRALETO.Initialize();
+        AnalyticsDRALETO.Initialize();
         Track("OnManualClick");
         Track("OnQuestionStart");
         Singleton<NetworkServiceDRALETO>.Instance.RefreshAnalyticsSettings();
@@ -301,7 +301,7 @@ public class ServiceTests
     {
         Play.Server();
         Play.Boot();
-        Dispatcher dispatcher = new Dispatcher(rightKey ? Game.GameDeszriptor.ApiKey : "wrong", url, "/analytics", null);
+        Dispatcher dispatcher = new Dispatcher(rightKey ? Game.GameDescriptor.ApiKey : "wrong", url, "/analytics", null);
         dispatcher.Enqueue(new SydaNex.Analytics.Event { eventName = "OnManualClick", sessionId = "dispatcher-test" });
 
         dispatcher.Flush();

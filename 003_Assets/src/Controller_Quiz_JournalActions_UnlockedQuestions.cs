@@ -66,8 +66,8 @@ namespace SydaNex.UI
                 var questionObject = Instantiate(_questionPrefab, _panel.transform);
                 MenuButton mb = questionObject.GetComponent<MenuButton>();
                 
-                var question = questionDescriptor.Queztion;
-                questionObject.name = question.queztion;
+                var question = questionDescriptor.Question;
+                questionObject.name = question.question;
                 var correctOption = question.answers.Where(a => a.isCorrect).First().answer;
                 var followup = question.followup;
                 var description = correctOption;
@@ -75,7 +75,7 @@ namespace SydaNex.UI
                 {
                     description += $"\n({followup})";
                 }
-                mb.Initialize(question.queztion, description);
+                mb.Initialize(question.question, description);
 
                 if(firstChild == null)
                 {

@@ -48,7 +48,7 @@ namespace SydaNex.UI
             }
 
             GameObject firstChild = null;
-            GameDescriptor gameDescriptor = Singleton<GameManager>.Instance.GameDeszriptor;
+            GameDescriptor gameDescriptor = Singleton<GameManager>.Instance.GameDescriptor;
             if (gameDescriptor == null)
             {
                 return;
@@ -72,7 +72,7 @@ namespace SydaNex.UI
                     buttonMB.ForceSelect();
                 }
 
-                buttonMB.Initialize(world.Name, world.Description, world.Dezcription);
+                buttonMB.Initialize(world.Name, world.Description, world.DescriptionLocalized);
 
                 if(buttonMB.TryGetComponent<Button>(out var button))
                 {

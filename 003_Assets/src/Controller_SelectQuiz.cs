@@ -48,7 +48,7 @@ namespace SydaNex.UI
             }
 
             GameObject firstChild = null;
-            GameDescriptor gameDescriptor = Singleton<GameManager>.Instance.GameDeszriptor;
+            GameDescriptor gameDescriptor = Singleton<GameManager>.Instance.GameDescriptor;
             if (gameDescriptor == null)
             {
                 Printer.Info("Game descriptor is not initialized, try next time");
@@ -73,7 +73,7 @@ namespace SydaNex.UI
                     buttonMB.ForceSelect();
                 }
 
-                buttonMB.Initialize(quiz.Title, quiz.Description, quiz.Deszription);
+                buttonMB.Initialize(quiz.Title, quiz.Description, quiz.DescriptionLocalized);
 
                 if(buttonMB.TryGetComponent<Button>(out var button))
                 {

@@ -29,7 +29,7 @@ namespace SydaNex.UI
                 Singleton<GameManager>.Instance.GlobalData.SettingsData.CompliantWithTOCFull = true;
 
                 EventTOCAcceptFull?.Invoke();
-                var desciptor = Singleton<GameManager>.Instance.GameDeszriptor;
+                var desciptor = Singleton<GameManager>.Instance.GameDescriptor;
                 SceneTransitionManager.LoadSceneWithLoadingScreen(desciptor, desciptor.UIDescriptor.MainScene);
             });
             _buttonAcceptLimited.onClick.AddListener(() =>
@@ -37,7 +37,7 @@ namespace SydaNex.UI
                 Singleton<GameManager>.Instance.GlobalData.SettingsData.CompliantWithTOCLimited = true;
                 Singleton<GameManager>.Instance.GlobalData.SettingsData.CompliantWithTOCFull = false; // In case it was enabled
                 EventTOCAcceptLimited?.Invoke();
-                var desciptor = Singleton<GameManager>.Instance.GameDeszriptor;
+                var desciptor = Singleton<GameManager>.Instance.GameDescriptor;
                 SceneTransitionManager.LoadSceneWithLoadingScreen(desciptor, desciptor.UIDescriptor.MainScene);
             });
             _buttonQuit.onClick.AddListener(() => {

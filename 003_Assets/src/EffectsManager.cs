@@ -117,7 +117,7 @@ namespace SydaNex.Managers
         {
             if (firstTime)
             {
-                var songs = Singleton<GameManager>.Instance.GameDeszriptor?.AudioDescriptor.FXLevelCompleted;
+                var songs = Singleton<GameManager>.Instance.GameDescriptor?.AudioDescriptor.FXLevelCompleted;
                 Singleton<Audio.AudioManagerDRALETO>.Instance.PlayBackgroundMusicOneShot(songs);
             }
         }

@@ -13,7 +13,7 @@ namespace SydaNex.Managers
     public class GameManager : Singleton<GameManager>
     {
         private GameDescriptor _gameDescriptor;
-        public GameDescriptor GameDeszriptor
+        public GameDescriptor GameDescriptor
         {
             get { return _gameDescriptor; }
         }
@@ -36,8 +36,8 @@ namespace SydaNex.Managers
             Instance.LoadGameDescriptor().WaitForCompletion();
             Printer.Info($"Available gamdescriptor? {Instance.GameDescriptorAvailable}");
             Printer.Info($"Initialize analytics first time with default");
-            AnaltyicsDRALETO.Initialize(null);
-            _ = Singleton<AnaltyicsDRALETOService>.Instance;
+            AnalyticsDRALETO.Initialize(null);
+            _ = Singleton<AnalyticsDRALETOService>.Instance;
             Singleton<NetworkServiceDRALETO>.Instance.RefreshAnalyticsSettings();
         }
 

@@ -172,7 +172,7 @@ public class DialogueManager : MonoBehaviour, IdProvider
 
         if (IsEssential())
         {
-            var audioClips = GameManager.Instance.GameDeszriptor?.AudioDescriptor.FXQuestCompleted;
+            var audioClips = GameManager.Instance.GameDescriptor?.AudioDescriptor.FXQuestCompleted;
             AudioManagerDRALETO.Instance.PlayBackgroundMusicOneShot(audioClips);
             
             EventOnAnyEssentialDialogueManagerCompleted?.Invoke(this);
@@ -301,11 +301,11 @@ public class DialogueManager : MonoBehaviour, IdProvider
         return HaveQuest() && _journal.IsQuestCompleted(_quest);
     }
 
-    public void SetInteractable(bool value, bool isRestortingInteractability = false)
+    public void SetInteractable(bool value, bool isRestoringInteractability = false)
     {
         _interactable = value;
         _hotspot.enabled = value;
-        if (isRestortingInteractability)
+        if (isRestoringInteractability)
         {
             _poiManager.SetPOIAvailability(_poiAvailabilityToRestore);
         }
@@ -427,10 +427,10 @@ public class DialogueManager : MonoBehaviour, IdProvider
     public void StartDialogue(float waitSeconds = 0f)
     {
         // wait some number of seconds, otherwise the dialogue trigger won't get triggered
-        StartCoroutine(StartDialogueCoorutine(waitSeconds));
+        StartCoroutine(StartDialogueCoroutine(waitSeconds));
     }
 
-    private IEnumerator StartDialogueCoorutine(float seconds)
+    private IEnumerator StartDialogueCoroutine(float seconds)
     {
         yield return new WaitForSeconds(seconds);
         

@@ -42,9 +42,9 @@ namespace SydaNex.UI
                     {
                         if (_tooltip != null) _tooltip.gameObject.SetActive(false);
                         
-                        if (GameManager.Instance.GameDeszriptor?.AudioDescriptor != null)
+                        if (GameManager.Instance.GameDescriptor?.AudioDescriptor != null)
                         {
-                            AudioManagerDRALETO.Instance.PlayFx(GameManager.Instance.GameDeszriptor.AudioDescriptor.FXMenuClick);
+                            AudioManagerDRALETO.Instance.PlayFx(GameManager.Instance.GameDescriptor.AudioDescriptor.FXMenuClick);
                         }
                     }
                 });

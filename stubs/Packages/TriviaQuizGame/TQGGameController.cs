@@ -60,8 +60,8 @@ namespace TriviaQuizGame
             }
 
             _questions = (quizDescriptor.QuestionDescriptors ?? new QuizQuestionDescriptor[0])
-                .Where(d => d != null && d.Queztion != null && d.Queztion.answers != null && d.Queztion.answers.Length > 0)
-                .Select(d => d.Queztion)
+                .Where(d => d != null && d.Question != null && d.Question.answers != null && d.Question.answers.Length > 0)
+                .Select(d => d.Question)
                 .ToList();
             _lives = lives;
             _points = 0;
@@ -138,7 +138,7 @@ namespace TriviaQuizGame
             }
 
             _questionStartTime = Time.time;
-            Debug.Log($"[TQG] Question {_questionIndex + 1}/{_questions.Count}: {question.queztion} | "
+            Debug.Log($"[TQG] Question {_questionIndex + 1}/{_questions.Count}: {question.question} | "
                       + string.Join(" | ", _answers.Select((a, i) => $"{i}: {a.answer}")));
             EventQuestionStarted?.Invoke(quizDescriptor, question, _questionIndex);
         }

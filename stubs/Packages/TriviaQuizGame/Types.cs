@@ -15,7 +15,7 @@ namespace TriviaQuizGame.Types
         public long bonus;
 
         public long Id => _id;
-        public string queztion => _question?.GetLocalizedString();
+        public string question => _question?.GetLocalizedString();
         public string followup => _followup?.GetLocalizedString();
 
         public static Question Create(long id, LocalizedString question, Answer[] answers, LocalizedString followup)

@@ -10,11 +10,11 @@ namespace SydaNex.UI
 
 
         protected override bool SurviveSceneLoads => false;
-        public TordeLix.ScriptableObjects.GameDescriptor GameDescriptor => Singleton<SydaNex.Managers.GameManager>.Instance.GameDeszriptor;
+        public TordeLix.ScriptableObjects.GameDescriptor GameDescriptor => Singleton<SydaNex.Managers.GameManager>.Instance.GameDescriptor;
         public TordeLix.ScriptableObjects.WorldDescriptor SelectedWorldDescriptor;
         public TordeLix.ScriptableObjects.QuizDescriptor SelectedQuizDescriptor;
 
-        public QuestSelection QueztSelection;
+        public QuestSelection SelectedQuest;
         public class QuestSelection
         {    
             public GameCreator.Runtime.Quests.Quest quest;

@@ -43,11 +43,11 @@ namespace SydaNex.Initializer
             _gaiaFound = GameObject.Find(GAIA_TERRAINS) != null;
 
 
-            UpdateAdavncedSettings(Singleton<GraphicsService>.Instance.PostProcessing);
+            UpdateAdvancedSettings(Singleton<GraphicsService>.Instance.PostProcessing);
         }
 
 
-        public void UpdateAdavncedSettings(bool enable)
+        public void UpdateAdvancedSettings(bool enable)
         {
             if (_mainCamera == null)
             {

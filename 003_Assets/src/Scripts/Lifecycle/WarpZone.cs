@@ -71,7 +71,7 @@ namespace SydaNex.Lifecycle
                 return;
             }
 
-            SceneTransitionManager.LoadSceneWithLoadingScreen(Singleton<Managers.GameManager>.Instance.GameDeszriptor, _worldDescriptor.ScenePath);
+            SceneTransitionManager.LoadSceneWithLoadingScreen(Singleton<Managers.GameManager>.Instance.GameDescriptor, _worldDescriptor.ScenePath);
         }
 
 

@@ -230,7 +230,7 @@ namespace SydaNex.Statistics
 
         private void OnQuestCompleted(Quest quest)
         {
-            var fxs = Singleton<GameManager>.Instance.GameDeszriptor?.AudioDescriptor.FXQuestCompleted;
+            var fxs = Singleton<GameManager>.Instance.GameDescriptor?.AudioDescriptor.FXQuestCompleted;
             Singleton<Audio.AudioManagerDRALETO>.Instance.PlayBackgroundMusicOneShot(fxs);
 
             Increment(_questAttribute, true);
@@ -238,13 +238,13 @@ namespace SydaNex.Statistics
 
         private void OnQuestStarted(Quest quest)
         {
-            var fxs = Singleton<GameManager>.Instance.GameDeszriptor?.AudioDescriptor.FXQuestStarted;
+            var fxs = Singleton<GameManager>.Instance.GameDescriptor?.AudioDescriptor.FXQuestStarted;
             Singleton<Audio.AudioManagerDRALETO>.Instance.PlayBackgroundMusicOneShot(fxs);
         }
 
         private void OnTaskCompleted(Quest quest, int taskId)
         {
-            var fxs = Singleton<GameManager>.Instance.GameDeszriptor?.AudioDescriptor.FXTaskCompleted;
+            var fxs = Singleton<GameManager>.Instance.GameDescriptor?.AudioDescriptor.FXTaskCompleted;
             Singleton<Audio.AudioManagerDRALETO>.Instance.PlayBackgroundMusicOneShot(fxs);
             Increment(_taskAttribute);
             var task = quest.GetTask(taskId);

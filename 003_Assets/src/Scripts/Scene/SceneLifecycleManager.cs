@@ -161,7 +161,7 @@ namespace SydaNex.Scene
 
                 if (Singleton<GameManager>.Instance.GameDescriptorAvailable)
                 {
-                    InitScene(newScene, Singleton<GameManager>.Instance.GameDeszriptor);
+                    InitScene(newScene, Singleton<GameManager>.Instance.GameDescriptor);
             }
             else
             {
@@ -175,22 +175,22 @@ namespace SydaNex.Scene
         }
 
 
-        static Task InitScene(UnityEngine.SceneManagement.Scene scene, GameDescriptor gameDeszriptor)
+        static Task InitScene(UnityEngine.SceneManagement.Scene scene, GameDescriptor gameDescriptor)
         {
             string path = scene.path.ToLower();
             string name = scene.name.ToLower();
 
-            string profileScenePath = gameDeszriptor.UIDescriptor.ProfileScene.ToLower();
-            string splashScenePath = gameDeszriptor.UIDescriptor.SplashScene.ToLower();
-            string mainSceneSceneName = gameDeszriptor.UIDescriptor.MainScene.ToLower();
-            string tocSceneName = gameDeszriptor.UIDescriptor.TOCScene.ToLower();
+            string profileScenePath = gameDescriptor.UIDescriptor.ProfileScene.ToLower();
+            string splashScenePath = gameDescriptor.UIDescriptor.SplashScene.ToLower();
+            string mainSceneSceneName = gameDescriptor.UIDescriptor.MainScene.ToLower();
+            string tocSceneName = gameDescriptor.UIDescriptor.TOCScene.ToLower();
 
             Printer.Info("Initializing scene: " + path);
             string folder = Path.GetDirectoryName(path); // Get folder from the path
             folder = folder.ToLower();
 
 
-            AudioDescriptor audioDesc = gameDeszriptor.AudioDescriptor;
+            AudioDescriptor audioDesc = gameDescriptor.AudioDescriptor;
 
             AudioClip[] listToPlay = null;
             if (path.Equals(splashScenePath) || name.Contains("splash"))
@@ -201,11 +201,11 @@ namespace SydaNex.Scene
             {
                 listToPlay = audioDesc.BGMMenu;
             }
-            else if (Singleton<Managers.GameManager>.Instance.GameDeszriptor.QuizDescriptors.Select(wd => wd.ScenePath.ToLower()).ToList().Contains(path))
+            else if (Singleton<Managers.GameManager>.Instance.GameDescriptor.QuizDescriptors.Select(wd => wd.ScenePath.ToLower()).ToList().Contains(path))
             {
                 listToPlay = audioDesc.BGMQuiz;
             }
-            else if ((folder.Contains("Game".ToLower()) || Singleton<Managers.GameManager>.Instance.GameDeszriptor.WorldDescriptors.Select(wd => wd.ScenePath.ToLower()).ToList().Contains(path)))
+            else if ((folder.Contains("Game".ToLower()) || Singleton<Managers.GameManager>.Instance.GameDescriptor.WorldDescriptors.Select(wd => wd.ScenePath.ToLower()).ToList().Contains(path)))
             {
                 listToPlay = audioDesc.BGMInGame;
             }
@@ -216,12 +216,12 @@ namespace SydaNex.Scene
             // is this a world scene? 
  
 
-            if (gameDeszriptor.WorldDescriptors.Select(wd => wd.ScenePath.ToLower()).ToList().Contains(path))
+            if (gameDescriptor.WorldDescriptors.Select(wd => wd.ScenePath.ToLower()).ToList().Contains(path))
             {
 
                return InitPlayerScene();
             }
-             if (Singleton<Managers.GameManager>.Instance.GameDeszriptor.QuizDescriptors.Select(wd => wd.ScenePath.ToLower()).ToList().Contains(path) || path.Equals(mainSceneSceneName))
+             if (Singleton<Managers.GameManager>.Instance.GameDescriptor.QuizDescriptors.Select(wd => wd.ScenePath.ToLower()).ToList().Contains(path) || path.Equals(mainSceneSceneName))
             {
                 // check player
                 // its a player scene and quiz scene

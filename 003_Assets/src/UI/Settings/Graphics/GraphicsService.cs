@@ -108,7 +108,7 @@ namespace SydaNex.GraphicsManagement
                 return;
             }
 
-            initializer.UpdateAdavncedSettings(PostProcessing);
+            initializer.UpdateAdvancedSettings(PostProcessing);
         }
     }
 }

@@ -17,7 +17,7 @@ namespace TordeLix.Characters {
 
         [SerializeField] private Actor m_Actor;
 
-        private Vector3 _stillTreshold = new(0.07f, 0.07f, 0.07f);
+        private Vector3 _stillThreshold = new(0.07f, 0.07f, 0.07f);
         public long Id { get; private set; }
         public long IdOriginal { get; private set; }
 
@@ -96,8 +96,8 @@ namespace TordeLix.Characters {
             st.y = Math.Abs(st.y);
             st.z = Math.Abs(st.z);
             var prevIsStill = _isStill;
-            _isStill = Mathf.Abs(st.x) <= _stillTreshold.x && Mathf.Abs(st.y) <= _stillTreshold.y &&
-                       Mathf.Abs(st.z) <= _stillTreshold.z;
+            _isStill = Mathf.Abs(st.x) <= _stillThreshold.x && Mathf.Abs(st.y) <= _stillThreshold.y &&
+                       Mathf.Abs(st.z) <= _stillThreshold.z;
             if (prevIsStill == _isStill) return;
             if (_isStill) {
                 EventOnBecomingStill?.Invoke();

@@ -14,7 +14,7 @@ using TordeLix.ScriptableObjects;
 using static SydaNex.Settings.SettingsManager;
 
 namespace SydaNex.Analytics {
-    public static class AnaltyicsDRALETO {
+    public static class AnalyticsDRALETO {
         private static IDispatcher _dispatcher;
         private static EnvironmentInfo _env;
 
@@ -54,7 +54,7 @@ namespace SydaNex.Analytics {
                 pendingEvents.Where(e => !ShouldIgnoreEvent(e.eventName)).ToList().ForEach(e => _dispatcher.Enqueue(e));
             }
 
-            AnaltyicsDRALETOService analytics = Singleton<AnaltyicsDRALETOService>.Instance;
+            AnalyticsDRALETOService analytics = Singleton<AnalyticsDRALETOService>.Instance;
         }
 
         private static Settings LoadRemoteSettings(NetworkServiceDRALETO.SettingsElement remoteSettings) {
@@ -72,7 +72,7 @@ namespace SydaNex.Analytics {
         private static Settings LoadDefaultSettings() {
             Printer.Info("Loading default anal settings from descriptor");
 
-            GameDescriptor gameDescriptor = GameManager.Instance.GameDeszriptor;
+            GameDescriptor gameDescriptor = GameManager.Instance.GameDescriptor;
 
             Settings aSettings = new Settings
             {
@@ -182,7 +182,7 @@ namespace SydaNex.Analytics {
             }
 
             if (settings.CompliantWithTOCLimited) {
-                attBans = !AnaltyicsDRALETOService.BASIC_EVENTS.Contains(eventName);
+                attBans = !AnalyticsDRALETOService.BASIC_EVENTS.Contains(eventName);
             }
 
             if (!settings.CompliantWithTOCFull) {
@@ -216,7 +216,7 @@ namespace SydaNex.Analytics {
     }
 
 
-    public class AnaltyicsDRALETOService : Singleton<AnaltyicsDRALETOService>
+    public class AnalyticsDRALETOService : Singleton<AnalyticsDRALETOService>
     {
         private static readonly string EXTRA = "extra";
         private static readonly string ID = "id";
@@ -333,7 +333,7 @@ namespace SydaNex.Analytics {
                 { EXTRA, extra },
             };
 
-            AnaltyicsDRALETO.TrackEvent("OnSidekickHelp", SettingsManager.Level.Player, props);
+            AnalyticsDRALETO.TrackEvent("OnSidekickHelp", SettingsManager.Level.Player, props);
         }
 
         private void OnInputDeviceChange(SydaNex.Hints.InputDeviceSwitcher.InputDeviceType from, SydaNex.Hints.InputDeviceSwitcher.InputDeviceType to)
@@ -343,30 +343,30 @@ namespace SydaNex.Analytics {
                 { TO, to.ToString() }
             };
 
-            AnaltyicsDRALETO.TrackEvent("OnInputDeviceChange", SettingsManager.Level.Player, props);
+            AnalyticsDRALETO.TrackEvent("OnInputDeviceChange", SettingsManager.Level.Player, props);
         }
 
         private void OnTOCAcceptFull()
         {
-            AnaltyicsDRALETO.TrackEvent("OnTOCAcceptFull", SettingsManager.Level.Player);
-            AnaltyicsDRALETO.Flush();
+            AnalyticsDRALETO.TrackEvent("OnTOCAcceptFull", SettingsManager.Level.Player);
+            AnalyticsDRALETO.Flush();
         }
 
         private void OnTOCAcceptLimited()
         {
-            AnaltyicsDRALETO.TrackEvent(AnaltyicsDRALETOService.ON_TOC_ACCEPT_LIMITED, SettingsManager.Level.Player);
-            AnaltyicsDRALETO.Flush();
+            AnalyticsDRALETO.TrackEvent(AnalyticsDRALETOService.ON_TOC_ACCEPT_LIMITED, SettingsManager.Level.Player);
+            AnalyticsDRALETO.Flush();
         }
 
         private void OnTOCReject()
         {
-            AnaltyicsDRALETO.TrackEvent(AnaltyicsDRALETOService.ON_TOC_REJECT, SettingsManager.Level.Player);
-            AnaltyicsDRALETO.Flush();
+            AnalyticsDRALETO.TrackEvent(AnalyticsDRALETOService.ON_TOC_REJECT, SettingsManager.Level.Player);
+            AnalyticsDRALETO.Flush();
         }
 
         private void OnSettingsReset()
         {
-            AnaltyicsDRALETO.TrackEvent("OnSettingsReset", SettingsManager.Level.Player);
+            AnalyticsDRALETO.TrackEvent("OnSettingsReset", SettingsManager.Level.Player);
         }
 
         private void OnSettingsToggleChanged(SydaNex.Settings.SettingsManager.SettingTypeToggle toggle, SydaNex.Settings.SettingsManager.Level level, bool value)
@@ -376,7 +376,7 @@ namespace SydaNex.Analytics {
                 { VALUE, value },
             };
 
-            AnaltyicsDRALETO.TrackEvent("OnSettingsToggleChange", level, props);
+            AnalyticsDRALETO.TrackEvent("OnSettingsToggleChange", level, props);
         }
 
         private void OnSettingsPercentageChanged(SydaNex.Settings.SettingsManager.SettingTypePercentage percentage, SydaNex.Settings.SettingsManager.Level level, float value)
@@ -386,7 +386,7 @@ namespace SydaNex.Analytics {
                 { VALUE, value },
             };
 
-            AnaltyicsDRALETO.TrackEvent("OnSettingsPercentageChange", level, props);
+            AnalyticsDRALETO.TrackEvent("OnSettingsPercentageChange", level, props);
         }
 
         private void OnLanguageChanged(string language)
@@ -395,7 +395,7 @@ namespace SydaNex.Analytics {
                 { VALUE, language },
             };
 
-            AnaltyicsDRALETO.TrackEvent("OnLanguageChange", SettingsManager.Level.Player, props);
+            AnalyticsDRALETO.TrackEvent("OnLanguageChange", SettingsManager.Level.Player, props);
         }
 
         private void OnGraphicsTierChanged(int tier)
@@ -404,7 +404,7 @@ namespace SydaNex.Analytics {
                 { VALUE, tier },
             };
 
-            AnaltyicsDRALETO.TrackEvent("OnGraphicsTierChange", SettingsManager.Level.Player, props);
+            AnalyticsDRALETO.TrackEvent("OnGraphicsTierChange", SettingsManager.Level.Player, props);
         }
 
         private void OnGraphicsResolutionChanged(Resolution resolution)
@@ -415,7 +415,7 @@ namespace SydaNex.Analytics {
                 { REFRESH_RATE, System.Math.Round(resolution.refreshRateRatio.value, 0) }
             };
 
-            AnaltyicsDRALETO.TrackEvent("OnGraphicsResolutionChange", SettingsManager.Level.Player, props);
+            AnalyticsDRALETO.TrackEvent("OnGraphicsResolutionChange", SettingsManager.Level.Player, props);
         }
 
         private void OnGraphicsQualityLevelChanged(int level)
@@ -424,7 +424,7 @@ namespace SydaNex.Analytics {
                 { LEVEL, level },
             };
 
-            AnaltyicsDRALETO.TrackEvent("OnGraphicsQualityLevelChange", SettingsManager.Level.Player, props);
+            AnalyticsDRALETO.TrackEvent("OnGraphicsQualityLevelChange", SettingsManager.Level.Player, props);
         }
 
         private void OnFeedbackClicked(NetworkServiceDRALETO.FeedbackElement element)
@@ -435,58 +435,58 @@ namespace SydaNex.Analytics {
                 { URL, element.url },
             };
 
-            AnaltyicsDRALETO.TrackEvent("OnFeedbackClick", SettingsManager.Level.Player, props);
+            AnalyticsDRALETO.TrackEvent("OnFeedbackClick", SettingsManager.Level.Player, props);
         }
 
         private void OnProjectClicked()
         {
-            AnaltyicsDRALETO.TrackEvent("OnProjectClick", SettingsManager.Level.Player);
+            AnalyticsDRALETO.TrackEvent("OnProjectClick", SettingsManager.Level.Player);
         }
 
         private void OnManualClicked()
         {
-            AnaltyicsDRALETO.TrackEvent("OnManualClick", SettingsManager.Level.Player);
+            AnalyticsDRALETO.TrackEvent("OnManualClick", SettingsManager.Level.Player);
         }
 
         private void OnSceneFinished(string sceneName, float duration)
         {
             Dictionary<string, object> props = new Dictionary<string, object> { { SCENE_NAME, sceneName }, { DURATION, duration } };
-            AnaltyicsDRALETO.TrackEvent("OnSceneFinish", SettingsManager.Level.Player, props);
+            AnalyticsDRALETO.TrackEvent("OnSceneFinish", SettingsManager.Level.Player, props);
         }
 
         private void OnSceneStarted(string sceneName)
         {
             Dictionary<string, object> props = new Dictionary<string, object> { { SCENE_NAME, sceneName } };
-            AnaltyicsDRALETO.TrackEvent("OnSceneStart", SettingsManager.Level.Player, props);
+            AnalyticsDRALETO.TrackEvent("OnSceneStart", SettingsManager.Level.Player, props);
         }
 
         private void OnFinishedSession(string sessionId, float duration)
         {
             Dictionary<string, object> props = new Dictionary<string, object> { { ID, sessionId }, { DURATION, duration } };
-            AnaltyicsDRALETO.TrackEvent("OnFinishedSession", SettingsManager.Level.Player, props);
+            AnalyticsDRALETO.TrackEvent("OnFinishedSession", SettingsManager.Level.Player, props);
         }
 
         private void OnNewSession(string sessionId)
         {
             Dictionary<string, object> props = new Dictionary<string, object> { { ID, sessionId } };
-            AnaltyicsDRALETO.TrackEvent(AnaltyicsDRALETOService.ON_NEW_SESSION, SettingsManager.Level.Player, props);
+            AnalyticsDRALETO.TrackEvent(AnalyticsDRALETOService.ON_NEW_SESSION, SettingsManager.Level.Player, props);
         }
 
         private void OnApplicationStart()
         {
-            AnaltyicsDRALETO.TrackEvent(AnaltyicsDRALETOService.ON_APPLICATION_START, SettingsManager.Level.Player);
+            AnalyticsDRALETO.TrackEvent(AnalyticsDRALETOService.ON_APPLICATION_START, SettingsManager.Level.Player);
         }
 
         private void OnApplicationQuit()
         {
             Dictionary<string, object> props = new Dictionary<string, object> { { DURATION, Time.realtimeSinceStartup } };
-            AnaltyicsDRALETO.TrackEvent("OnApplicationQuit", SettingsManager.Level.Player, props);
-            AnaltyicsDRALETO.Flush();
+            AnalyticsDRALETO.TrackEvent("OnApplicationQuit", SettingsManager.Level.Player, props);
+            AnalyticsDRALETO.Flush();
         }
 
         private void OnPlayerDelete(PlayerDescriptor pd)
         {
-            AnaltyicsDRALETO.TrackEvent("OnPlayerDelete", SettingsManager.Level.Player, ConvertPlayerDescriptor(pd));
+            AnalyticsDRALETO.TrackEvent("OnPlayerDelete", SettingsManager.Level.Player, ConvertPlayerDescriptor(pd));
         }
 
         private Dictionary<string, object> ConvertPlayerDescriptor(PlayerDescriptor pd)
@@ -500,7 +500,7 @@ namespace SydaNex.Analytics {
 
         private void OnPlayerCreate(PlayerDescriptor pd)
         {
-            AnaltyicsDRALETO.TrackEvent("OnPlayerCreate", SettingsManager.Level.Player, ConvertPlayerDescriptor(pd));
+            AnalyticsDRALETO.TrackEvent("OnPlayerCreate", SettingsManager.Level.Player, ConvertPlayerDescriptor(pd));
         }
 
         private Dictionary<string, object> ConvertQuizFinished(TordeLix.ScriptableObjects.QuizDescriptor descriptor, float livesLeft, double durationSeconds, float points)
@@ -518,13 +518,13 @@ namespace SydaNex.Analytics {
         private void OnQuizFinishedVictory(TordeLix.ScriptableObjects.QuizDescriptor descriptor, float livesLeft, double durationSeconds, float points)
         {
             Dictionary<string, object> props = ConvertQuizFinished(descriptor, livesLeft, durationSeconds, points);
-            AnaltyicsDRALETO.TrackEvent("OnQuizFinishedVictory", SettingsManager.Level.Player, props);
+            AnalyticsDRALETO.TrackEvent("OnQuizFinishedVictory", SettingsManager.Level.Player, props);
         }
 
         private void OnQuizFinishedGameover(TordeLix.ScriptableObjects.QuizDescriptor descriptor, float livesLeft, double durationSeconds, float points)
         {
             Dictionary<string, object> props = ConvertQuizFinished(descriptor, livesLeft, durationSeconds, points);
-            AnaltyicsDRALETO.TrackEvent("OnQuizFinishedGameover", SettingsManager.Level.Player, props);
+            AnalyticsDRALETO.TrackEvent("OnQuizFinishedGameover", SettingsManager.Level.Player, props);
         }
 
         private Dictionary<string, object> ConvertQuizAnswer(TordeLix.ScriptableObjects.QuizDescriptor descriptor, TriviaQuizGame.Types.Question question, TriviaQuizGame.Types.Answer answer, float timeElapsedFromStart)
@@ -542,13 +542,13 @@ namespace SydaNex.Analytics {
         private void OnWrongAnswerChosen(TordeLix.ScriptableObjects.QuizDescriptor descriptor, TriviaQuizGame.Types.Question question, TriviaQuizGame.Types.Answer answer, float timeElapsedFromStart)
         {
             Dictionary<string, object> props = ConvertQuizAnswer(descriptor, question, answer, timeElapsedFromStart);
-            AnaltyicsDRALETO.TrackEvent("OnWrongAnswer", SettingsManager.Level.Player, props);
+            AnalyticsDRALETO.TrackEvent("OnWrongAnswer", SettingsManager.Level.Player, props);
         }
 
         private void OnCorrectAnswerChosen(TordeLix.ScriptableObjects.QuizDescriptor descriptor, TriviaQuizGame.Types.Question question, TriviaQuizGame.Types.Answer answer, float timeElapsedFromStart)
         {
             Dictionary<string, object> props = ConvertQuizAnswer(descriptor, question, answer, timeElapsedFromStart);
-            AnaltyicsDRALETO.TrackEvent("OnCorrectAnswer", SettingsManager.Level.Player, props);
+            AnalyticsDRALETO.TrackEvent("OnCorrectAnswer", SettingsManager.Level.Player, props);
         }
 
         private void OnQuestionStarted(TordeLix.ScriptableObjects.QuizDescriptor descriptor, TriviaQuizGame.Types.Question question, int sequence)
@@ -559,7 +559,7 @@ namespace SydaNex.Analytics {
                     { SEQUENCE, sequence },
                 };
 
-            AnaltyicsDRALETO.TrackEvent("OnQuestionStart", SettingsManager.Level.Player, props);
+            AnalyticsDRALETO.TrackEvent("OnQuestionStart", SettingsManager.Level.Player, props);
         }
 
         private void OnQuizStarted(TordeLix.ScriptableObjects.QuizDescriptor descriptor)
@@ -568,7 +568,7 @@ namespace SydaNex.Analytics {
                     { QUIZ_ID, descriptor.Id },
                 };
 
-            AnaltyicsDRALETO.TrackEvent("OnQuizStart", SettingsManager.Level.Player, props);
+            AnalyticsDRALETO.TrackEvent("OnQuizStart", SettingsManager.Level.Player, props);
         }
 
         private void OnStoryDirectorCompleted(SydaNex.Managers.StoryDirector director, SydaNex.Managers.WorldManager manager, bool firstTime)
@@ -582,7 +582,7 @@ namespace SydaNex.Analytics {
                     { WORLD_ID, manager.WorldDescriptor.Id },
                 };
 
-            AnaltyicsDRALETO.TrackEvent("OnWorldComplete", SettingsManager.Level.Player, props);
+            AnalyticsDRALETO.TrackEvent("OnWorldComplete", SettingsManager.Level.Player, props);
         }
 
         private void OnTaskCompleted(GameCreator.Runtime.Quests.Quest quest, SydaNex.Tasks.BaseTask task)
@@ -592,7 +592,7 @@ namespace SydaNex.Analytics {
                     { TASK_ID_ORIGINAL, task.IdOriginal },
                 };
 
-            AnaltyicsDRALETO.TrackEvent("OnTaskComplete", SettingsManager.Level.Player, props);
+            AnalyticsDRALETO.TrackEvent("OnTaskComplete", SettingsManager.Level.Player, props);
         }
 
         private void OnAnyFunFactFirstTimeConsumed(SydaNex.Funfact.FunFactProp prop)
@@ -601,7 +601,7 @@ namespace SydaNex.Analytics {
                     { FUN_FACT_ID, prop.FunFact.Id },
                 };
 
-            AnaltyicsDRALETO.TrackEvent("OnGreenSecretConsume", SettingsManager.Level.Player, props);
+            AnalyticsDRALETO.TrackEvent("OnGreenSecretConsume", SettingsManager.Level.Player, props);
         }
 
         private void OnAnyEssentialDialogueManagerCompleted(DialogueManager manager)
@@ -611,12 +611,12 @@ namespace SydaNex.Analytics {
                     { QUEST_ID, manager.QuestId },
                 };
 
-            AnaltyicsDRALETO.TrackEvent("OnEssentialDialogueComplete", SettingsManager.Level.Player, props);
+            AnalyticsDRALETO.TrackEvent("OnEssentialDialogueComplete", SettingsManager.Level.Player, props);
         }
 
         private void OnApplicationFocus(bool hasFocus)
         {
-            AnaltyicsDRALETO.OnApplicationFocus(hasFocus);
+            AnalyticsDRALETO.OnApplicationFocus(hasFocus);
         }
     }
 }

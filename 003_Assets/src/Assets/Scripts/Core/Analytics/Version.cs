@@ -18,7 +18,7 @@ namespace SydaNex.Analytics
             return new Version
             {
                 appVersion = Application.version,
-                gameVersion = GameManager.Instance.GameDeszriptor?.GameVersion
+                gameVersion = GameManager.Instance.GameDescriptor?.GameVersion
             };
         }
     }

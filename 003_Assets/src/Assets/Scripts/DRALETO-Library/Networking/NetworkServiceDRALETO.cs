@@ -25,7 +25,7 @@ namespace SydaNex.Networking
 
         private IEnumerator GetAnalyticsSettings()
         {
-            var url = GameManager.Instance.GameDeszriptor.AnalyticsSettingsUrl();
+            var url = GameManager.Instance.GameDescriptor.AnalyticsSettingsUrl();
             using (UnityWebRequest webRequest = CreateWebRequest(url))
             {
                 yield return webRequest.SendWebRequest();
@@ -41,7 +41,7 @@ namespace SydaNex.Networking
                     Debug.Log("Received JSON: " + jsonResponse);
 
                     var settings = JsonUtility.FromJson<SettingsElement>(jsonResponse);
-                    AnaltyicsDRALETO.Initialize(settings);
+                    AnalyticsDRALETO.Initialize(settings);
                     EventNewAnalSettingsReceived?.Invoke(settings);
                 }
             }
@@ -50,7 +50,7 @@ namespace SydaNex.Networking
 
         private static UnityWebRequest CreateWebRequest(string url)
         {
-            var apiKey = GameManager.Instance.GameDeszriptor.ApiKey;
+            var apiKey = GameManager.Instance.GameDescriptor.ApiKey;
             UnityWebRequest webRequest = new UnityWebRequest(url, "GET", new DownloadHandlerBuffer(), null);
             webRequest.SetRequestHeader("Content-Type", "application/json");
             webRequest.SetRequestHeader("X-API-Key", apiKey);
@@ -65,7 +65,7 @@ namespace SydaNex.Networking
 
         private IEnumerator GetFeedbackData()
         {
-            var url = GameManager.Instance.GameDeszriptor.FeedbackUrl();
+            var url = GameManager.Instance.GameDescriptor.FeedbackUrl();
             using (UnityWebRequest webRequest = CreateWebRequest(url))
             {
                 yield return webRequest.SendWebRequest();

@@ -54,7 +54,7 @@ namespace SydaNex.POI
         public void EnablePOI()
         {
             if (!PoiAvailable) return;
-            var fxs=GameManager.Instance.GameDeszriptor.AudioDescriptor.FXPOIReveal;
+            var fxs=GameManager.Instance.GameDescriptor.AudioDescriptor.FXPOIReveal;
             AudioManagerDRALETO.Instance.PlayFx(fxs);
             SetEnabledPOI(true);
         }

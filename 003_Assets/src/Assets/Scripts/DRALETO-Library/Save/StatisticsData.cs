@@ -90,7 +90,7 @@ namespace SydaNex.Save
 
         private void UpdateQuizProgress()
         {
-            var wd = GameManager.Instance.GameDeszriptor;
+            var wd = GameManager.Instance.GameDescriptor;
             if (wd == null)
             {
                 Printer.Error("Should not happen, world descriptor should be available!");
@@ -112,7 +112,7 @@ namespace SydaNex.Save
 
         private void UpdateStoryProgress()
         {
-            var wd = GameManager.Instance.GameDeszriptor;
+            var wd = GameManager.Instance.GameDescriptor;
             if (wd == null)
             {
                 Printer.Error("Should not happen, world descriptor should be available!");

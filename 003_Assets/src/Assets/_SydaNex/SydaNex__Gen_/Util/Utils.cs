@@ -387,18 +387,18 @@ namespace SydaNex.Util
             }
 
             Transform parentTransform = parent.transform;
-            List<GameObject> toDestory = new List<GameObject>();
+            List<GameObject> toDestroy = new List<GameObject>();
 
             for (int i = 0; i < parentTransform.childCount; i++)
             {
                 GameObject toReview = parentTransform.GetChild(i).gameObject;
                 if (!toReview.name.Equals(avoid.name))
                 {
-                    toDestory.Add(toReview);
+                    toDestroy.Add(toReview);
                 }
             }
 
-            toDestory.ForEach(go => GameObject.Destroy(go));
+            toDestroy.ForEach(go => GameObject.Destroy(go));
         }
     }
 }

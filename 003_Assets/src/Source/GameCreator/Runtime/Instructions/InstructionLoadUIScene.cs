@@ -30,7 +30,7 @@ namespace GameCreator.Runtime.VisualScripting
             SydaNex.Managers.GameManager gameManager = UnityEngine.Object.FindFirstObjectByType<SydaNex.Managers.GameManager>();
             if (gameManager == null) return DefaultResult;
 
-            TordeLix.ScriptableObjects.GameDescriptor gameDescriptor = gameManager.GameDeszriptor;
+            TordeLix.ScriptableObjects.GameDescriptor gameDescriptor = gameManager.GameDescriptor;
             if (gameDescriptor == null) return DefaultResult;
 
             TordeLix.ScriptableObjects.UIDescriptor uiDescriptor = gameDescriptor.UIDescriptor;

@@ -47,7 +47,7 @@ namespace SydaNex.UI
             // Prepare quality
             _dropdown.options.Clear();
             
-            var uiDesc = GameManager.Instance.GameDeszriptor.UIDescriptor;
+            var uiDesc = GameManager.Instance.GameDescriptor.UIDescriptor;
             if (uiDesc == null)
             {
                 uiDesc = new UIDescriptor(); // default

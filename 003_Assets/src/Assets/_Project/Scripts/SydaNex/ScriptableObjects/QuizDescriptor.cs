@@ -27,7 +27,7 @@ namespace TordeLix.ScriptableObjects
 		public string Title => _title?.GetLocalizedString();
 		public string Topic => _topic?.GetLocalizedString();
 		public string Description => _description?.GetLocalizedString();
-		public LocalizedString Deszription => _description;
+		public LocalizedString DescriptionLocalized => _description;
 		public QuizQuestionDescriptor[] QuestionDescriptors => _questionDescriptors;
 		public double Seq => _seq;
 		public bool Published => _published;

@@ -18,7 +18,7 @@ namespace TordeLix.ScriptableObjects
 		[SerializeField] private string _reference;
 		
 		public long Id => _id;
-		public Question Queztion => _question;
+		public Question Question => _question;
 		public long Bonus => _bonus;
 		public string Topic => _topic?.GetLocalizedString();
 		public QuizType Type => _type;

@@ -31,7 +31,7 @@ namespace TordeLix.ScriptableObjects
         public LocalizedString TextFunFactsLocal => _textFunfacts;
         public string TextDidYouKnow => _textDidYouKnow.GetLocalizedString();
         public LocalizedString TextDidYouKnowLocal => _textDidYouKnow;
-        public string TextSelfDesctructMessage => _textSelfDestructMessage.GetLocalizedString();
+        public string TextSelfDestructMessage => _textSelfDestructMessage.GetLocalizedString();
         public LocalizedString TextSelfDestructMessageLocal => _textSelfDestructMessage;
 
         public string TextStoryComplete => _textStoryComplete.GetLocalizedString();

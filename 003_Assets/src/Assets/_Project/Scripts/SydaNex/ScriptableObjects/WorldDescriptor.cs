@@ -25,7 +25,7 @@ namespace TordeLix.ScriptableObjects
         public long Cluster => _cluster;
         public double Seq => _seq;
         public string Name => _name.GetLocalizedString();
-        public LocalizedString Dezcription => _description;
+        public LocalizedString DescriptionLocalized => _description;
         public string Description => _description.GetLocalizedString();
         public LocalizedString TopicLocalized => _topic;
         public string Topic => _topic.GetLocalizedString();

@@ -110,7 +110,7 @@ namespace SydaNex.UI
             double quizProgress = System.Math.Round(player.StatisticsData.QuizProgress * 100, 0);
 
 
-            var uid = GameManager.Instance.GameDeszriptor?.UIDescriptor;
+            var uid = GameManager.Instance.GameDescriptor?.UIDescriptor;
             var progress = storyProgress > 0 ? storyProgress : quizProgress;
 
             var progressText = uid == null ? "" : uid.TextProgress;

@@ -29,7 +29,7 @@ namespace SydaNex.UI
 
             _buttonPlay?.onClick.AddListener(() => 
             {
-                GameDescriptor gdb = GameManager.Instance.GameDeszriptor;
+                GameDescriptor gdb = GameManager.Instance.GameDescriptor;
                 if(gdb == null)
                 {
                     return;

@@ -29,7 +29,7 @@ namespace SydaNex.UI
 
             _buttonProfiles?.onClick.AddListener(() =>
             {
-                GameDescriptor gameDescriptor = Singleton<GameManager>.Instance.GameDeszriptor;
+                GameDescriptor gameDescriptor = Singleton<GameManager>.Instance.GameDescriptor;
 
                 if (gameDescriptor == null)
                 {
@@ -41,7 +41,7 @@ namespace SydaNex.UI
             _buttonTOC?.onClick.AddListener(() =>
             {
 
-                GameDescriptor gameDescriptor = Singleton<GameManager>.Instance.GameDeszriptor;
+                GameDescriptor gameDescriptor = Singleton<GameManager>.Instance.GameDescriptor;
 
                 if (gameDescriptor == null)
                 {

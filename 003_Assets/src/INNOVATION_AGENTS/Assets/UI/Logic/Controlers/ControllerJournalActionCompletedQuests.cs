@@ -95,7 +95,7 @@ namespace SydaNex.UI
 
                 go.GetOrAddComponent<Button>().onClick.AddListener(() =>
                 {
-                    Singleton<UIMenuManager>.Instance.QueztSelection = new UIMenuManager.QuestSelection(journal, quest);
+                    Singleton<UIMenuManager>.Instance.SelectedQuest = new UIMenuManager.QuestSelection(journal, quest);
                     _menuScreen.OpenOtherScreen(MenuScreen.MenuType.JournalActionCompletedQuestsTasks, true);
                 });
             }

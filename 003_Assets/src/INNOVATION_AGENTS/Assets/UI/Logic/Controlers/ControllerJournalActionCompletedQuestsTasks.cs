@@ -39,7 +39,7 @@ namespace SydaNex.UI
                 return;
             }
 
-            var quest = Singleton<UIMenuManager>.Instance.QueztSelection;
+            var quest = Singleton<UIMenuManager>.Instance.SelectedQuest;
 
             if (quest == null)
             {

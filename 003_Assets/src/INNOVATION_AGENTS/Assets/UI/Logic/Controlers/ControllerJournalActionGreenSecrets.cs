@@ -81,10 +81,10 @@ namespace SydaNex.UI
             InitializeComponent(go, funFact.Title, funFact.Text, funFact.TitleLocalized);
         }
 
-        private void SpawnTopic(string topic, UnityEngine.Localization.LocalizedString topiz)
+        private void SpawnTopic(string topic, UnityEngine.Localization.LocalizedString narration)
         {
             GameObject go = Instantiate(_topicSectionPrefab, _contentPanel.transform);
-            InitializeComponent(go, topic, "", topiz);
+            InitializeComponent(go, topic, "", narration);
         }
 
 

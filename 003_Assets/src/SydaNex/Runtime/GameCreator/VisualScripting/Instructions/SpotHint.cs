@@ -92,15 +92,15 @@ namespace GameCreator.Runtime.VisualScripting
 			{
                 return null;
             }
-            GameDescriptor gameDeszriptor = Singleton<GameManager>.Instance.GameDeszriptor;
+            GameDescriptor gameDescriptor = Singleton<GameManager>.Instance.GameDescriptor;
 
-            if (gameDeszriptor == null)
+            if (gameDescriptor == null)
             {
                 $"Game desc not available".Error();
                 return null;
             }
 
-            HintsDescriptor hintDescriptor = gameDeszriptor.HintsDescriptor;
+            HintsDescriptor hintDescriptor = gameDescriptor.HintsDescriptor;
             if (hintDescriptor == null)
             {
                 $"Hint desc not available".Error();

@@ -24,7 +24,7 @@ namespace SydaNex.UI
             {
                 SceneLifecycleManager.UnfreezeGame();
                 
-                GameDescriptor gameDescriptor = GameManager.Instance.GameDeszriptor;
+                GameDescriptor gameDescriptor = GameManager.Instance.GameDescriptor;
                 
                 string mainScene = gameDescriptor.UIDescriptor.MainScene;
 

@@ -50,7 +50,7 @@ namespace SydaNex.UI
 
             _buttonBack?.onClick.AddListener(() =>
             {
-                GameDescriptor gameDescriptor = GameManager.Instance.GameDeszriptor;
+                GameDescriptor gameDescriptor = GameManager.Instance.GameDescriptor;
                 if (gameDescriptor == null)
                 {
                     return;

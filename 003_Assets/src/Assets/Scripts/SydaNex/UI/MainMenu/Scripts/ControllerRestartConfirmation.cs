@@ -25,7 +25,7 @@ namespace SydaNex.UI
             {
                 SceneLifecycleManager.UnfreezeGame();
                 
-                SceneTransitionManager.LoadSceneWithLoadingScreen(GameManager.Instance.GameDeszriptor, SceneManager.GetActiveScene().path);
+                SceneTransitionManager.LoadSceneWithLoadingScreen(GameManager.Instance.GameDescriptor, SceneManager.GetActiveScene().path);
             });
         }
 
