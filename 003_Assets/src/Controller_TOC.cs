@@ -29,16 +29,16 @@ namespace SydaNex.UI
                 Singleton<GameManager>.Instance.GlobalData.SettingsData.CompliantWithTOCFull = true;
 
                 EventTOCAcceptFull?.Invoke();
-                var desciptor = Singleton<GameManager>.Instance.GameDescriptor;
-                SceneTransitionManager.LoadSceneWithLoadingScreen(desciptor, desciptor.UIDescriptor.MainScene);
+                var descriptor = Singleton<GameManager>.Instance.GameDescriptor;
+                SceneTransitionManager.LoadSceneWithLoadingScreen(descriptor, descriptor.UIDescriptor.MainScene);
             });
             _buttonAcceptLimited.onClick.AddListener(() =>
             {
                 Singleton<GameManager>.Instance.GlobalData.SettingsData.CompliantWithTOCLimited = true;
                 Singleton<GameManager>.Instance.GlobalData.SettingsData.CompliantWithTOCFull = false; // In case it was enabled
                 EventTOCAcceptLimited?.Invoke();
-                var desciptor = Singleton<GameManager>.Instance.GameDescriptor;
-                SceneTransitionManager.LoadSceneWithLoadingScreen(desciptor, desciptor.UIDescriptor.MainScene);
+                var descriptor = Singleton<GameManager>.Instance.GameDescriptor;
+                SceneTransitionManager.LoadSceneWithLoadingScreen(descriptor, descriptor.UIDescriptor.MainScene);
             });
             _buttonQuit.onClick.AddListener(() => {
                 EventTOCReject?.Invoke();

@@ -7,18 +7,18 @@ namespace SydaNex.Managers
 {
     public class StoryDirector : MonoBehaviour
     {
-        ClusterManager[] _clusterMangers;
+        ClusterManager[] _clusterManagers;
 
         public bool Completed;        
         public ClusterManager CurrentStoryCluster;
 
 
-        public ClusterManager[] ClusterManagers => _clusterMangers;
+        public ClusterManager[] ClusterManagers => _clusterManagers;
 
         public void Awake()
         {
             bool includeInactive = true;
-            _clusterMangers = gameObject.GetComponentsInChildren<ClusterManager>(includeInactive);
+            _clusterManagers = gameObject.GetComponentsInChildren<ClusterManager>(includeInactive);
         }
 
         public static event Action<StoryDirector, WorldManager, bool> EventOnStoryDirectorCompleted;
@@ -45,8 +45,8 @@ namespace SydaNex.Managers
             bool allComplete = true;
 
             bool first = true;
-            ClusterManager currentCluter = null;
-            foreach(ClusterManager FirstUncompletedCluster in _clusterMangers)
+            ClusterManager currentCluster = null;
+            foreach(ClusterManager FirstUncompletedCluster in _clusterManagers)
             {
                 // find out if all clusters are completed (means the whole story is completed)
                 
@@ -58,7 +58,7 @@ namespace SydaNex.Managers
                     allComplete = false;
                     first = false;
                     FirstUncompletedCluster.gameObject.SetActive(true);
-                    currentCluter = FirstUncompletedCluster;
+                    currentCluster = FirstUncompletedCluster;
 
 
                 } else
@@ -71,11 +71,11 @@ namespace SydaNex.Managers
                 }
             }
 
-            if (currentCluter != null)
+            if (currentCluster != null)
             {
-                Printer.Info(this.gameObject, "starting cluster " + currentCluter.gameObject.name);
-                CurrentStoryCluster = currentCluter;
-                currentCluter.Step();
+                Printer.Info(this.gameObject, "starting cluster " + currentCluster.gameObject.name);
+                CurrentStoryCluster = currentCluster;
+                currentCluster.Step();
             }
 
 
@@ -83,15 +83,15 @@ namespace SydaNex.Managers
 
             Completed = allComplete;
 
-            bool firstTIme = Completed && !before;
+            bool firstTime = Completed && !before;
 
 
             if (Completed)
 
             {
-                Printer.Info(this.gameObject, "FINISHED STORY MODE, first time: " + firstTIme);
+                Printer.Info(this.gameObject, "FINISHED STORY MODE, first time: " + firstTime);
                
-                EventOnStoryDirectorCompleted?.Invoke(this, GameObject.FindAnyObjectByType<WorldManager>(), firstTIme);
+                EventOnStoryDirectorCompleted?.Invoke(this, GameObject.FindAnyObjectByType<WorldManager>(), firstTime);
             }
             
        
@@ -116,7 +116,7 @@ namespace SydaNex.Managers
         {
 
             Singleton<SaveLoadManager>.Instance.EventAfterLoad += OnLoad;
-            _clusterMangers.ToList().ForEach(cl => cl.EventOnClusterManagerCompleted += OnClusterManagerComplete);
+            _clusterManagers.ToList().ForEach(cl => cl.EventOnClusterManagerCompleted += OnClusterManagerComplete);
 
         }
 
@@ -125,7 +125,7 @@ namespace SydaNex.Managers
             if (Singleton<SaveLoadManager>.Instance == null)
                 return;
             Singleton<SaveLoadManager>.Instance.EventAfterLoad -= OnLoad;
-            _clusterMangers.ToList().ForEach(cl => cl.EventOnClusterManagerCompleted -= OnClusterManagerComplete);
+            _clusterManagers.ToList().ForEach(cl => cl.EventOnClusterManagerCompleted -= OnClusterManagerComplete);
         }
 
 

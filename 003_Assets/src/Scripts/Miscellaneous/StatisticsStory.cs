@@ -141,13 +141,13 @@ namespace SydaNex.Statistics
 
             FunFactProp.EventAnyFunFactFirstTimeConsumed += OnFunFactFirstTimeConsumed;
 
-            Singleton<PropConsumePump>.Instance.EventOnCollecableConsumed += OnCollectableConsumed;
+            Singleton<PropConsumePump>.Instance.EventOnCollectableConsumed += OnCollectableConsumed;
             Singleton<PropConsumePump>.Instance.EventOnCraftableConsumed += OnCraftableConsumed;
             Singleton<PropConsumePump>.Instance.EventOnDestroyableConsumed += OnDestroyableConsumed;
 
 
             DialogueManager.EventOnAnyEssentialDialogueManagerCompleted += OnEssentialDialogueManagerCompleted;
-            ClusterManager.EventOnAnyClusterManagerCompleted += OnClusterManagerCompeleted;
+            ClusterManager.EventOnAnyClusterManagerCompleted += OnClusterManagerCompleted;
             StoryDirector.EventOnStoryDirectorCompleted += OnStoryDirectorCompleted;
 
             if (_journal != null)
@@ -171,13 +171,13 @@ namespace SydaNex.Statistics
 
             if (Singleton<PropConsumePump>.Instance != null)
             {
-                Singleton<PropConsumePump>.Instance.EventOnCollecableConsumed -= OnCollectableConsumed;
+                Singleton<PropConsumePump>.Instance.EventOnCollectableConsumed -= OnCollectableConsumed;
                 Singleton<PropConsumePump>.Instance.EventOnCraftableConsumed -= OnCraftableConsumed;
                 Singleton<PropConsumePump>.Instance.EventOnDestroyableConsumed -= OnDestroyableConsumed;
             }
 
             DialogueManager.EventOnAnyEssentialDialogueManagerCompleted -= OnEssentialDialogueManagerCompleted;
-            ClusterManager.EventOnAnyClusterManagerCompleted -= OnClusterManagerCompeleted;
+            ClusterManager.EventOnAnyClusterManagerCompleted -= OnClusterManagerCompleted;
             StoryDirector.EventOnStoryDirectorCompleted -= OnStoryDirectorCompleted;
 
 
@@ -204,12 +204,12 @@ namespace SydaNex.Statistics
             }
 
             Printer.Info($"Saving progress at {currentPlayer.SaveSlot}, player: {currentPlayer.Name}");
-            var storydId = _descriptor == null ? -1 : _descriptor.Id;
+            var storyId = _descriptor == null ? -1 : _descriptor.Id;
 
             var value = _traits.RuntimeAttributes.Get(_worldAttribute.ID).Value;
             var maxValue = _traits.RuntimeAttributes.Get(_worldAttribute.ID).MaxValue;
             var percentage = maxValue == 0 ? 0 : value / maxValue;
-            currentPlayer.StatisticsData.PublishWorldProgress(storydId, (float)percentage);
+            currentPlayer.StatisticsData.PublishWorldProgress(storyId, (float)percentage);
             await Singleton<SaveLoadManager>.Instance.Save(currentPlayer.SaveSlot);
         }
 
@@ -263,7 +263,7 @@ namespace SydaNex.Statistics
             savePump.AddLast(Save);
         }
 
-        private void OnClusterManagerCompeleted(ClusterManager manager)
+        private void OnClusterManagerCompleted(ClusterManager manager)
         {
             savePump.AddLast(Save);
         }

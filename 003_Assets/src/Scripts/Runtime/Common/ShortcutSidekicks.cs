@@ -87,11 +87,11 @@ namespace SydaNex.Runtime.Common
                 var sidekick = !Sidekicks.IsNullOrEmpty() ? Sidekicks.GetRandomElement() : null;
                 if (sidekick == null) return false;
                 
-                var effectsManger = EffectsManager.Shortcut;
+                var effectsManager = EffectsManager.Shortcut;
                 var isWorldPropBonusTime = Random.value <= 0.25;
-                if (isWorldPropBonusTime && effectsManger != null)
+                if (isWorldPropBonusTime && effectsManager != null)
                 {
-                    shouldTeachOnFunFact = !effectsManger.Fire();
+                    shouldTeachOnFunFact = !effectsManager.Fire();
                 }
                 
                 if (shouldTeachOnFunFact) {

@@ -39,9 +39,9 @@ namespace SydaNex.POI
             SetPOIAvailability(_poiAvailable);
         }
 
-        public void SetPOIAvailability(bool avaiability)
+        public void SetPOIAvailability(bool availability)
         {
-            _poiAvailable = avaiability;
+            _poiAvailable = availability;
             if(_poiAvailable) 
                 EventOnPOIAvailable?.Invoke(this);
         }

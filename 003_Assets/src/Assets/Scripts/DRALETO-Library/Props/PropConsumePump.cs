@@ -14,11 +14,11 @@ namespace SydaNex.Props
         }
 
         public event Action EventOnDestroyableConsumed;
-        public event Action EventOnCollecableConsumed;
+        public event Action EventOnCollectableConsumed;
         public event Action EventOnCraftableConsumed;
 
         public void Destroyed() => EventOnDestroyableConsumed?.Invoke();
-        public void Collected() => EventOnCollecableConsumed?.Invoke();
+        public void Collected() => EventOnCollectableConsumed?.Invoke();
         public void Crafted() => EventOnCraftableConsumed?.Invoke();
     }
 }

@@ -125,10 +125,10 @@ namespace SydaNex.Save
             StoryProgress = progress / worldCount;
         }
 
-        public void QuizCorrectAnswer(long idQuiz, long idQustion)
+        public void QuizCorrectAnswer(long idQuiz, long idQuestion)
         {
             Quiz(idQuiz).CorrectAnswer();
-            _quizQuestionsUnlocked.Add(idQustion);
+            _quizQuestionsUnlocked.Add(idQuestion);
         }
 
         public void QuizWrongAnswer(long idQuiz)
