@@ -42,10 +42,10 @@ namespace SydaNex.UI
         private void PopulatePanel(List<QuizDescriptor> descriptors)
         {
             _panel.RemoveAllChildrenExcept(_backButton.gameObject);
-            var statisticsDataDict = Singleton<GameManager>.Instance.GlobalData.LastCeprkanPlayer.StatisticsData.QuizQuestionsUnlocked;
+            var unlockedQuestionIds = Singleton<GameManager>.Instance.GlobalData.LastCeprkanPlayer.StatisticsData.QuizQuestionsUnlocked;
 
             var unlockedQuestions = descriptors.SelectMany(d => d.QuestionDescriptors)
-                    .Where(q => statisticsDataDict.Contains(q.Id))
+                    .Where(q => unlockedQuestionIds.Contains(q.Id))
                     .OrderBy(d => d.Topic).ToList();
 
             MenuButton firstChild = null;

@@ -637,10 +637,10 @@ public class DialogueManager : MonoBehaviour, IdProvider
 
             var target = newActorGO;
 
-            var anim = newActorGO.GetComponent<Character>();
-            if (anim != null)
+            var character = newActorGO.GetComponent<Character>();
+            if (character != null)
             {
-                var animator = anim.Animim.Animator;
+                var animator = character.Animim.Animator;
                 if (animator != null)
                 {
                     var head = animator.GetBoneTransform(HumanBodyBones.Head);

@@ -49,8 +49,8 @@ namespace SydaNex.AR.UI
             Roll = Mathf.Atan2(horizontalVector.y, new Vector2(horizontalVector.x, horizontalVector.z).magnitude) * Mathf.Rad2Deg;
 
             // Calculate pitch from the nose relative to the point between the ears
-            var pointAfterLookingDown = (_leftEar + _rightEar) / 2;
-            Vector3 forwardVector = _nose - pointAfterLookingDown; // Forward vector
+            var midpointBetweenEars = (_leftEar + _rightEar) / 2;
+            Vector3 forwardVector = _nose - midpointBetweenEars; // Forward vector
             Pitch = Mathf.Atan2(forwardVector.y, new Vector2(forwardVector.x, forwardVector.z).magnitude) * Mathf.Rad2Deg;
             
             // The Pitch, Roll, and Yaw values can now be used to control the rotation of your 3D head model

@@ -46,27 +46,27 @@ namespace SydaNex.Managers
 
             bool first = true;
             ClusterManager currentCluster = null;
-            foreach(ClusterManager FirstUncompletedCluster in _clusterManagers)
+            foreach(ClusterManager cluster in _clusterManagers)
             {
                 // find out if all clusters are completed (means the whole story is completed)
                 
                 // find the first uncompleted cluster and set it to the current one
 
-                if (!FirstUncompletedCluster.Completed & first)
+                if (!cluster.Completed & first)
                 {
 
                     allComplete = false;
                     first = false;
-                    FirstUncompletedCluster.gameObject.SetActive(true);
-                    currentCluster = FirstUncompletedCluster;
+                    cluster.gameObject.SetActive(true);
+                    currentCluster = cluster;
 
 
                 } else
                 {
                     // change the state of all the clusters which are not first to reflect if they are defined as zero cluster or not
-                    bool isZero = FirstUncompletedCluster.IsZeroCluster();
+                    bool isZero = cluster.IsZeroCluster();
                     // if the cluster is zero cluster (something basic like intro), then set it active
-                    FirstUncompletedCluster.gameObject.SetActive(isZero);
+                    cluster.gameObject.SetActive(isZero);
                     
                 }
             }

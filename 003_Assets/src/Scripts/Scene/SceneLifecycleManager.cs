@@ -142,20 +142,20 @@ namespace SydaNex.Scene
         }
         static void OnActiveSceneChanged(UnityEngine.SceneManagement.Scene oldScene, UnityEngine.SceneManagement.Scene newScene)
         {
-            string oldPath = oldScene.name;
-            string newPath = newScene.name;
-            Printer.Info("NEW ACTIVE SCENE: " + oldPath + " -> " + newPath);
+            string oldSceneName = oldScene.name;
+            string newSceneName = newScene.name;
+            Printer.Info("NEW ACTIVE SCENE: " + oldSceneName + " -> " + newSceneName);
 
 
-            if (!oldPath.IsNullOrEmpty())
+            if (!oldSceneName.IsNullOrEmpty())
             {
                 float currentTime = Time.realtimeSinceStartup;
-                float oldTime = Time.realtimeSinceStartup - _dictSceneTimestamps.GetValueOrDefault(oldPath);
-                _dictSceneTimestamps[newPath] = currentTime;
+                float oldTime = Time.realtimeSinceStartup - _dictSceneTimestamps.GetValueOrDefault(oldSceneName);
+                _dictSceneTimestamps[newSceneName] = currentTime;
 
 
-                EventOnSceneStarted?.Invoke(newPath);
-                EventOnSceneFinished?.Invoke(oldPath, oldTime);
+                EventOnSceneStarted?.Invoke(newSceneName);
+                EventOnSceneFinished?.Invoke(oldSceneName, oldTime);
             }
 
 
@@ -182,8 +182,8 @@ namespace SydaNex.Scene
 
             string profileScenePath = gameDescriptor.UIDescriptor.ProfileScene.ToLower();
             string splashScenePath = gameDescriptor.UIDescriptor.SplashScene.ToLower();
-            string mainSceneSceneName = gameDescriptor.UIDescriptor.MainScene.ToLower();
-            string tocSceneName = gameDescriptor.UIDescriptor.TOCScene.ToLower();
+            string mainScenePath = gameDescriptor.UIDescriptor.MainScene.ToLower();
+            string tocScenePath = gameDescriptor.UIDescriptor.TOCScene.ToLower();
 
             Printer.Info("Initializing scene: " + path);
             string folder = Path.GetDirectoryName(path); // Get folder from the path
@@ -197,11 +197,11 @@ namespace SydaNex.Scene
             {
                 listToPlay = audioDesc.BGMSplash;
             }
-            else if (path.Equals(mainSceneSceneName) || path.Equals(profileScenePath) || name.Contains("main") || name.Contains("profile"))
+            else if (path.Equals(mainScenePath) || path.Equals(profileScenePath) || name.Contains("main") || name.Contains("profile"))
             {
                 listToPlay = audioDesc.BGMMenu;
             }
-            else if (Singleton<Managers.GameManager>.Instance.GameDescriptor.QuizDescriptors.Select(wd => wd.ScenePath.ToLower()).ToList().Contains(path))
+            else if (Singleton<Managers.GameManager>.Instance.GameDescriptor.QuizDescriptors.Select(quiz => quiz.ScenePath.ToLower()).ToList().Contains(path))
             {
                 listToPlay = audioDesc.BGMQuiz;
             }
@@ -221,14 +221,14 @@ namespace SydaNex.Scene
 
                return InitPlayerScene();
             }
-             if (Singleton<Managers.GameManager>.Instance.GameDescriptor.QuizDescriptors.Select(wd => wd.ScenePath.ToLower()).ToList().Contains(path) || path.Equals(mainSceneSceneName))
+             if (Singleton<Managers.GameManager>.Instance.GameDescriptor.QuizDescriptors.Select(quiz => quiz.ScenePath.ToLower()).ToList().Contains(path) || path.Equals(mainScenePath))
             {
                 // check player
                 // its a player scene and quiz scene
                 return InitPlayerScene(false);
 
             }
-            else if (path.Equals(profileScenePath) || path.Equals(splashScenePath) || path.Equals(tocSceneName))
+            else if (path.Equals(profileScenePath) || path.Equals(splashScenePath) || path.Equals(tocScenePath))
             {
                 // this is a profile scene - no need to check player
                InitGlobalScene();

@@ -145,7 +145,7 @@ public class ScrollToSelection : MonoBehaviour
         target.GetWorldCorners(targetCorners);
 
         // Get the difference between the viewport height and the content height
-        float scrollableHeight = content.rect.height;  // Scrollable content height
+        float contentHeight = content.rect.height;  // Scrollable content height
 
         // Calculate the scaled viewport height (based on content scale)
         float scaledViewportHeight = viewportHeight / content.localScale.y;
@@ -171,7 +171,7 @@ public class ScrollToSelection : MonoBehaviour
         currentScrollOffset = Mathf.Clamp(
             currentScrollOffset,
             0,                       // Minimum offset
-            scrollableHeight - scaledViewportHeight // Maximum offset
+            contentHeight - scaledViewportHeight // Maximum offset
         );
 
         // Apply the final scroll position directly to the content

@@ -90,14 +90,14 @@ namespace SydaNex.Save
 
         private void UpdateQuizProgress()
         {
-            var wd = GameManager.Instance.GameDescriptor;
-            if (wd == null)
+            var gameDescriptor = GameManager.Instance.GameDescriptor;
+            if (gameDescriptor == null)
             {
                 Printer.Error("Should not happen, world descriptor should be available!");
                 return;
             }
 
-            var quizDescriptors = wd.QuizDescriptors;
+            var quizDescriptors = gameDescriptor.QuizDescriptors;
             int quizCount = quizDescriptors.IsNullOrEmpty() ? 1 : quizDescriptors.Length;
             QuizProgress = (float)_quizzesCompleted.Count / quizCount;
         }
@@ -112,14 +112,14 @@ namespace SydaNex.Save
 
         private void UpdateStoryProgress()
         {
-            var wd = GameManager.Instance.GameDescriptor;
-            if (wd == null)
+            var gameDescriptor = GameManager.Instance.GameDescriptor;
+            if (gameDescriptor == null)
             {
                 Printer.Error("Should not happen, world descriptor should be available!");
                 return;
             }
 
-            var worldDescriptors = wd.WorldDescriptors;
+            var worldDescriptors = gameDescriptor.WorldDescriptors;
             int worldCount = worldDescriptors.IsNullOrEmpty() ? 1 : worldDescriptors.Length;
             float progress = _storyWorldProgresses.Values.Sum();
             StoryProgress = progress / worldCount;

@@ -204,10 +204,10 @@ namespace SydaNex.Util
             return array[index];
         }
 
-        public static T TryParseOrReturnMe<T>(this T type, string text) where T : struct
+        public static T TryParseOrReturnMe<T>(this T fallback, string text) where T : struct
         {
-            T t = type;
-            if (!Enum.TryParse<T>(text, out t)) t = type;
+            T t = fallback;
+            if (!Enum.TryParse<T>(text, out t)) t = fallback;
             return t;
         }
 

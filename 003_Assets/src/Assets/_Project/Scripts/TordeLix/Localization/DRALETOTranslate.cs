@@ -16,7 +16,7 @@ namespace TordeLix.Localization
         public int Priority;
     
         private TypewriterCore _typewriter;
-        private string _text;
+        private string _translationKey;
 
         private void Awake()
         {
@@ -24,19 +24,19 @@ namespace TordeLix.Localization
             _typewriter = GetComponent<TypewriterCore>();
             if (TryGetComponent(out LocalizeStringEvent localizeStringEvent))
             {
-                _text = localizeStringEvent.StringReference.TableEntryReference.Key;
+                _translationKey = localizeStringEvent.StringReference.TableEntryReference.Key;
             }
             else
             {
-                _text = _typewriter != null ? Key(_typewriter.TextAnimator.textFull) : null;
+                _translationKey = _typewriter != null ? Key(_typewriter.TextAnimator.textFull) : null;
             }
         }
 
         public void OnEnable()
         {
-            if (_typewriter != null && _text != null)
+            if (_typewriter != null && _translationKey != null)
             {
-                EventOnEnable?.Invoke(_typewriter, _text, Priority, Cooldown);
+                EventOnEnable?.Invoke(_typewriter, _translationKey, Priority, Cooldown);
             }
         }
 

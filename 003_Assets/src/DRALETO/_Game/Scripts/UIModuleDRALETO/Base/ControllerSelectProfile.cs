@@ -110,12 +110,12 @@ namespace SydaNex.UI
             double quizProgress = System.Math.Round(player.StatisticsData.QuizProgress * 100, 0);
 
 
-            var uid = GameManager.Instance.GameDescriptor?.UIDescriptor;
+            var uiDescriptor = GameManager.Instance.GameDescriptor?.UIDescriptor;
             var progress = storyProgress > 0 ? storyProgress : quizProgress;
 
-            var progressText = uid == null ? "" : uid.TextProgress;
-            var storyText = uid == null ? "" : uid.TextStory;
-            var quizText = uid == null ? "" : uid.TextQuiz;
+            var progressText = uiDescriptor == null ? "" : uiDescriptor.TextProgress;
+            var storyText = uiDescriptor == null ? "" : uiDescriptor.TextStory;
+            var quizText = uiDescriptor == null ? "" : uiDescriptor.TextQuiz;
 
             return $"{progressText}: {progress}%";
 

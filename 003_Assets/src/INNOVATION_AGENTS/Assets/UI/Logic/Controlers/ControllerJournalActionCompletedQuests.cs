@@ -47,7 +47,7 @@ namespace SydaNex.UI
 
 
 
-            var journals = ObtainJournalsAsync();
+            var journals = ObtainJournals();
             PresentJournals(journals);
         }
 
@@ -148,14 +148,14 @@ namespace SydaNex.UI
             button.Initialize(topic, tooltip, narration);
         }
 
-        private Dictionary<WorldDescriptor, Journal> ObtainJournalsAsync()
+        private Dictionary<WorldDescriptor, Journal> ObtainJournals()
         {
             Dictionary<WorldDescriptor, Journal> ret = new Dictionary<WorldDescriptor, Journal>();
 
-            WorldManager wd = GameObject.FindAnyObjectByType<WorldManager>();
-            if (wd != null)
+            WorldManager worldManager = GameObject.FindAnyObjectByType<WorldManager>();
+            if (worldManager != null)
             {
-                ret.Add(wd.WorldDescriptor, ShortcutPlayer.Get<Journal>());
+                ret.Add(worldManager.WorldDescriptor, ShortcutPlayer.Get<Journal>());
             }
 
             return ret;

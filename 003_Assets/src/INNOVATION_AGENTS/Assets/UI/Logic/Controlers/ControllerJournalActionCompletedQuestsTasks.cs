@@ -39,17 +39,17 @@ namespace SydaNex.UI
                 return;
             }
 
-            var quest = Singleton<UIMenuManager>.Instance.SelectedQuest;
+            var questSelection = Singleton<UIMenuManager>.Instance.SelectedQuest;
 
-            if (quest == null)
+            if (questSelection == null)
             {
                 Printer.Info("No selected quest, should not happen!");
                 return;
             }
 
-            _title.text = quest.quest.GetTitle(Args.EMPTY);
+            _title.text = questSelection.quest.GetTitle(Args.EMPTY);
 
-            PresentTasks(quest);
+            PresentTasks(questSelection);
         }
 
         private void PresentTasks(UIMenuManager.QuestSelection questSelection)

@@ -44,7 +44,7 @@ namespace SydaNex.UI
 
 
 
-            var funfacts = ObtainFunFactsAsync();
+            var funfacts = ObtainFunFacts();
             PresentFunFacts(funfacts);
         }
 
@@ -100,7 +100,7 @@ namespace SydaNex.UI
             button.Initialize(topic, tooltip, narration);
         }
 
-        private List<FunFact> ObtainFunFactsAsync()
+        private List<FunFact> ObtainFunFacts()
         {
             List<FunFact> ret = new List<FunFact>();
 

@@ -80,7 +80,7 @@ namespace SydaNex.UI
         /// <summary>
         /// Time at which the MenuScreen was last opened
         /// </summary>
-        private float _timeSinceLastOpen;
+        private float _lastOpenTime;
 
         private MenuManager _mainMenuManager;
 
@@ -98,7 +98,7 @@ namespace SydaNex.UI
                 _backNavigationScreen = screenWhoOpened;
             }
 
-            _timeSinceLastOpen = Time.realtimeSinceStartup;
+            _lastOpenTime = Time.realtimeSinceStartup;
             gameObject.SetActive(true);
         }
 
@@ -124,7 +124,7 @@ namespace SydaNex.UI
     
                 float currentTime = Time.realtimeSinceStartup;
 
-                float timeDifference = currentTime - _timeSinceLastOpen;
+                float timeDifference = currentTime - _lastOpenTime;
 
     
             }
