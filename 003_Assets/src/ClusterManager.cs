@@ -97,17 +97,17 @@ namespace SydaNex.Managers
 
         private bool IsCompleted()
         {
-            bool everyd = true;
+            bool allCompleted = true;
             foreach (DialogueManager dialogueManager in _essentialDialogueManagers)
             {
                 if (dialogueManager.Completed == false)
                 {
-                    everyd = false;
+                    allCompleted = false;
                     break;
                 }
             }
 
-            return everyd == true;
+            return allCompleted == true;
         }
 
         void Update()

@@ -60,14 +60,14 @@ namespace SydaNex.UI
             for (int i = 0; i < worldDescriptors.Length; i++)
             {
                 WorldDescriptor world = worldDescriptors[i];
-                var buttonRier = Instantiate(_buttonPrefab);
-                MenuButton buttonMB = buttonRier.GetOrAddComponent<MenuButton>();
+                var buttonObject = Instantiate(_buttonPrefab);
+                MenuButton buttonMB = buttonObject.GetOrAddComponent<MenuButton>();
                 buttonMB.transform.SetParent(_contentPanel.transform, false);
                 buttonMB.transform.SetSiblingIndex(i);
 
                 if (firstChild == null)
                 {
-                    firstChild = buttonRier;
+                    firstChild = buttonObject;
                     _menuScreen.RuntimeInitialNavigationElement = buttonMB;
                     buttonMB.ForceSelect();
                 }

@@ -46,10 +46,10 @@ namespace SydaNex.UI
         private void OnEnable()
         {
             var globalData = Singleton<GameManager>.Instance.GlobalData;
-            var Id = globalData.SettingsData.Id;
+            var installId = globalData.SettingsData.Id;
             var localId = globalData.LastCeprkanPlayer.ID;
 
-            _installIDText.SetText($"Install ID: {Id}");
+            _installIDText.SetText($"Install ID: {installId}");
             _localIDText.SetText($"Local profile ID: {localId}");
         }
     }

@@ -30,7 +30,7 @@ namespace SydaNex.Managers
         }
 
 
-        private void BeforeSave(int obj)
+        private void BeforeSave(int slot)
         {
             // do the animation
             _saveIcon.SetActive(true);

@@ -142,19 +142,19 @@ namespace SydaNex.AR
             return Quaternion.Euler(x, y, z);
         }
 
-        private float GetRotation(HolisticLandmarkHeadData he, Options option, bool inverted)
+        private float GetRotation(HolisticLandmarkHeadData headData, Options option, bool inverted)
         {
             float val = 0;
             switch (option)
             {
                 case Options.Pitch:
-                    val = he.Pitch;
+                    val = headData.Pitch;
                     break;
                 case Options.Yaw:
-                    val = he.Yaw;
+                    val = headData.Yaw;
                     break;
                 case Options.Roll:
-                    val = he.Roll;
+                    val = headData.Roll;
                     break;
             }
 

@@ -189,7 +189,7 @@ namespace SydaNex.Statistics
             }
         }
 
-        private void OnLoad(int obj)
+        private void OnLoad(int slot)
         {
             InitMaxes();
         }
@@ -320,8 +320,8 @@ namespace SydaNex.Statistics
 
         private void Update()
         {
-            var m = Singleton<SaveLoadManager>.Instance;
-            var readSafety = !m.IsLoading && !m.IsDeleting && !m.IsSaving;
+            var saveLoadManager = Singleton<SaveLoadManager>.Instance;
+            var readSafety = !saveLoadManager.IsLoading && !saveLoadManager.IsDeleting && !saveLoadManager.IsSaving;
             if (savePump.Count > 0 && readSafety)
             {
                 Printer.Info("Save in queue: " + savePump.Count);

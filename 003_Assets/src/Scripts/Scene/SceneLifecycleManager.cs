@@ -353,17 +353,17 @@ namespace SydaNex.Scene
        
         public static void LoadLanguage(SettingsManager.Level level)
         {
-            UnityEngine.Localization.Locale l = SettingsManager.GetCurrentLanguageLocale(level);
-            Printer.Info($"Setting the {level} language to: " + l.LocaleName);
+            UnityEngine.Localization.Locale locale = SettingsManager.GetCurrentLanguageLocale(level);
+            Printer.Info($"Setting the {level} language to: " + locale.LocaleName);
             if (!SettingsManager.IsLanguageSet(level))
             {
-                Printer.Info("Initial language save: " + l.LocaleName);
-                SettingsManager.SetLanguageLocale(l, level);
+                Printer.Info("Initial language save: " + locale.LocaleName);
+                SettingsManager.SetLanguageLocale(locale, level);
 
             }
             else
             {
-                SettingsManager.SetLocale(l);
+                SettingsManager.SetLocale(locale);
             }
             
         }

@@ -9,7 +9,7 @@ public class TaskManager : MonoBehaviour
     [SerializeField]
     PropTaskScene[] _taskScenes;
 
-    Dictionary<long, PropTaskScene> dict;
+    Dictionary<long, PropTaskScene> taskScenesById;
 
     Journal _journal;
 
@@ -21,10 +21,10 @@ public class TaskManager : MonoBehaviour
     void Awake()
     {
         // Populate the lookup dictionary.
-        dict = new Dictionary<long, PropTaskScene>();
+        taskScenesById = new Dictionary<long, PropTaskScene>();
         foreach (var taskScene in _taskScenes)
         {
-            dict.TryAdd(taskScene.Id, taskScene);
+            taskScenesById.TryAdd(taskScene.Id, taskScene);
         }
 
         _journal = ShortcutPlayer.Get<Journal>();
@@ -72,7 +72,7 @@ public class TaskManager : MonoBehaviour
     {
         if (quest.GetTask(taskId) is BaseTask task)
         {
-            return dict.GetValueOrDefault(task.Id);
+            return taskScenesById.GetValueOrDefault(task.Id);
         }
         else
         {

@@ -18,7 +18,7 @@ namespace SydaNex.Audio
 {
     public class AudioManagerDRALETO : Singleton<AudioManagerDRALETO>
     {
-        Dictionary<TypewriterCore, UnityAction> _dict = new Dictionary<TypewriterCore, UnityAction>();
+        Dictionary<TypewriterCore, UnityAction> _narrationListeners = new Dictionary<TypewriterCore, UnityAction>();
         private AudioClip[] _playList = default;
         private AudioSource _backgroundMusic;
         private AudioSource _narration;
@@ -136,7 +136,7 @@ namespace SydaNex.Audio
             
             
             core.onTypewriterStart.AddListener(action);
-            _dict[core] = action;
+            _narrationListeners[core] = action;
         }
         
         public float PlayNarration(string translationKey, int priority = 0, float cooldown = 0)
@@ -212,11 +212,11 @@ namespace SydaNex.Audio
 
         private void OnTypewriterDisabled(TypewriterCore core)
         { 
-            if(core != null && _dict.ContainsKey(core))
+            if(core != null && _narrationListeners.ContainsKey(core))
             {
-                var action = _dict[core];
+                var action = _narrationListeners[core];
                 core.onTypewriterStart.RemoveListener(action);
-                _dict.Remove(core);
+                _narrationListeners.Remove(core);
             }
         }
 

@@ -31,7 +31,7 @@ namespace SydaNex.Behavior
             BARK, DIALOGUE, ANY
         }
 
-        private Dictionary<EmotionType, StateAnimation> _dict;
+        private Dictionary<EmotionType, StateAnimation> _moodStates;
         private TypewriterByCharacter _barkTextTypewriter;
         private const int MOOD_LAYER = 2;
         private const int TALKING_LAYER = 3;
@@ -58,12 +58,12 @@ namespace SydaNex.Behavior
 
         void Start()
         {
-            _dict = new Dictionary<EmotionType, StateAnimation>();
+            _moodStates = new Dictionary<EmotionType, StateAnimation>();
             
             foreach (var state in _moods)
             {
                 var key = EmotionType.Neutral.TryParseOrReturnMe(state.name);
-                _dict.TryAdd(key, state);
+                _moodStates.TryAdd(key, state);
             }
 
             _character = GetComponent<Character>();
@@ -211,7 +211,7 @@ namespace SydaNex.Behavior
 
         public void Feel(EmotionType emotionType)
         {
-            var state = _dict.GetValueOrDefault(emotionType);
+            var state = _moodStates.GetValueOrDefault(emotionType);
             ExecuteState(state, layer: MOOD_LAYER);
         }
 

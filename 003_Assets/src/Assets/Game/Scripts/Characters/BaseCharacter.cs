@@ -91,13 +91,13 @@ namespace TordeLix.Characters {
 
         protected virtual void Update() {
             if (m_Character == null) return;
-            var st = m_Character.Driver.WorldMoveDirection;
-            st.x = Math.Abs(st.x);
-            st.y = Math.Abs(st.y);
-            st.z = Math.Abs(st.z);
+            var moveDirection = m_Character.Driver.WorldMoveDirection;
+            moveDirection.x = Math.Abs(moveDirection.x);
+            moveDirection.y = Math.Abs(moveDirection.y);
+            moveDirection.z = Math.Abs(moveDirection.z);
             var prevIsStill = _isStill;
-            _isStill = Mathf.Abs(st.x) <= _stillThreshold.x && Mathf.Abs(st.y) <= _stillThreshold.y &&
-                       Mathf.Abs(st.z) <= _stillThreshold.z;
+            _isStill = Mathf.Abs(moveDirection.x) <= _stillThreshold.x && Mathf.Abs(moveDirection.y) <= _stillThreshold.y &&
+                       Mathf.Abs(moveDirection.z) <= _stillThreshold.z;
             if (prevIsStill == _isStill) return;
             if (_isStill) {
                 EventOnBecomingStill?.Invoke();

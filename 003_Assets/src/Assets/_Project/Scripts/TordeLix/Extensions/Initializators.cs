@@ -15,18 +15,18 @@ namespace TordeLix.Extensions
             return spot;
         }
 
-        public static InstructionQuestTaskValue Initialize(this InstructionQuestTaskValue instruction, PickTask p, float value, string operation = "Add")
+        public static InstructionQuestTaskValue Initialize(this InstructionQuestTaskValue instruction, PickTask pickTask, float value, string operation = "Add")
         {
-            Reflector.Start(instruction, null).Field("m_Task", (object)p);
+            Reflector.Start(instruction, null).Field("m_Task", (object)pickTask);
             (Reflector.Start(instruction, null).Field("m_Value") as ChangeDecimal).Initialize(value, operation);
             return instruction;
         }
 
-        public static PickTask Initialize(this PickTask p, Quest quest, int taskId)
+        public static PickTask Initialize(this PickTask pickTask, Quest quest, int taskId)
         {
-            Reflector.Start(p, null).Field("m_Quest", (object)quest);
-            Reflector.Start(p, null).Field("m_TaskId", (object)taskId);
-            return p;
+            Reflector.Start(pickTask, null).Field("m_Quest", (object)quest);
+            Reflector.Start(pickTask, null).Field("m_TaskId", (object)taskId);
+            return pickTask;
         }
 
         public static ChangeDecimal Initialize(this ChangeDecimal changeDecimal, float value, string operation = "Add")
@@ -36,17 +36,17 @@ namespace TordeLix.Extensions
             return changeDecimal;
         }
 
-        public static InstructionGameObjectSetActive Initialize(this InstructionGameObjectSetActive i, GameObject go, bool active)
+        public static InstructionGameObjectSetActive Initialize(this InstructionGameObjectSetActive instruction, GameObject go, bool active)
         {
-            Reflector.Start(i, null).Field("m_Active", (object)GetBoolValue.Create(active));
-            Reflector.Start(i, null).Field("m_GameObject", (object)GetGameObjectInstance.Create(go));
-            return i;
+            Reflector.Start(instruction, null).Field("m_Active", (object)GetBoolValue.Create(active));
+            Reflector.Start(instruction, null).Field("m_GameObject", (object)GetGameObjectInstance.Create(go));
+            return instruction;
         }
 
-        public static TEventOnTask Initialize(this TEventOnTask e, PickTask pickTask)
+        public static TEventOnTask Initialize(this TEventOnTask eventOnTask, PickTask pickTask)
         {
-            Reflector.Start(e, null).Field("m_Task", (object)pickTask);
-            return e;
+            Reflector.Start(eventOnTask, null).Field("m_Task", (object)pickTask);
+            return eventOnTask;
         }
 
         public static Branch Initialize(this Branch branch, ConditionList conditionList, InstructionList instructionList)

@@ -21,14 +21,14 @@ namespace SydaNex.UI
             Emotion.EventOnBarkFinished += OnBarkFinished;
         }
 
-        private void OnBarkFinished(string obj) {
-            if (Remove(obj)) {
+        private void OnBarkFinished(string bark) {
+            if (Remove(bark)) {
                 Refresh();
             }
         }
 
-        private bool Remove(string obj) {
-            return strings.Remove(obj);
+        private bool Remove(string bark) {
+            return strings.Remove(bark);
         }
 
         private void Update() {
@@ -40,8 +40,8 @@ namespace SydaNex.UI
             }
         }
 
-        private void OnBark(string obj, float eta) {
-            strings.Add(obj);
+        private void OnBark(string bark, float eta) {
+            strings.Add(bark);
             timer += eta;
             Refresh();
         }

@@ -29,12 +29,12 @@ namespace SydaNex.UI
 
             _buttonPlay?.onClick.AddListener(() => 
             {
-                GameDescriptor gdb = GameManager.Instance.GameDescriptor;
-                if(gdb == null)
+                GameDescriptor gameDescriptor = GameManager.Instance.GameDescriptor;
+                if(gameDescriptor == null)
                 {
                     return;
                 }
-                SceneTransitionManager.LoadSceneWithLoadingScreen(gdb, gdb.UIDescriptor.MainScene);
+                SceneTransitionManager.LoadSceneWithLoadingScreen(gameDescriptor, gameDescriptor.UIDescriptor.MainScene);
             });
             _buttonRename?.onClick.AddListener(() => 
             {

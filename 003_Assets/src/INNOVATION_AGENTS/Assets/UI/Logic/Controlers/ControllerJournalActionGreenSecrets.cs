@@ -104,9 +104,9 @@ namespace SydaNex.UI
         {
             List<FunFact> ret = new List<FunFact>();
 
-            FunFactProp[] fuf = FindObjectsOfType<FunFactProp>(true);
+            FunFactProp[] funFactProps = FindObjectsOfType<FunFactProp>(true);
 
-            foreach (FunFactProp ff in fuf)
+            foreach (FunFactProp ff in funFactProps)
             {
                 if (ff.Completed)
                 {

@@ -164,7 +164,7 @@ namespace SydaNex.UI
         }
 
 
-        private void AfterLoad(int obj)
+        private void AfterLoad(int slot)
         {
             Printer.Info("Force select after load");
             RuntimeInitialNavigationElement?.ForceSelect();

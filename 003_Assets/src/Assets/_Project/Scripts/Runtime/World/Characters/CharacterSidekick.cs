@@ -399,9 +399,9 @@ namespace TordeLix.Characters
                 }
                 Verbalize(Callouts.CalloutType.FunFact);
 
-                Character.Motion.MoveToMarker(prop.Marker, prop.Marker.StopDistance, async (Character character, bool boolean) =>
+                Character.Motion.MoveToMarker(prop.Marker, prop.Marker.StopDistance, async (Character character, bool success) =>
                 {
-                    if (!boolean)
+                    if (!success)
                     {
                         return;
                     }
@@ -432,9 +432,9 @@ namespace TordeLix.Characters
                 var closest = gameObject.transform.GetClosest(set);
                 prop = closest.GetComponent<Prop>();
 
-                Character.Motion.MoveToMarker(prop.Marker, prop.Marker.StopDistance, async (Character character, bool boolean) =>
+                Character.Motion.MoveToMarker(prop.Marker, prop.Marker.StopDistance, async (Character character, bool success) =>
                 {
-                    if (!boolean)
+                    if (!success)
                     {
                         return;
                     }
