@@ -601,7 +601,6 @@ public class DialogueManager : MonoBehaviour, IdProvider
             return;
         }
 
-        var originalActorGO = newActorGO;
 
         oldActorGO = currentActorGO;
         currentActorGO = newActorGO;
@@ -631,7 +630,7 @@ public class DialogueManager : MonoBehaviour, IdProvider
             if (newActorGO != null && oldActorGO != null && newActorGO != oldActorGO)
             {
                 var orthogonalPoint =
-                    Extensions.CalculateOrthogonalProjection(new[] { originalActorGO.transform, oldActorGO.transform });
+                    Extensions.CalculateOrthogonalProjection(new[] { newActorGO.transform, oldActorGO.transform });
                 tennisUmpireShot.gameObject.transform.position = orthogonalPoint;
             }
 

@@ -112,8 +112,7 @@ namespace SydaNex.AR
 
             // Convert screen space position to world space
             Vector3 worldPosition = uiCamera.ScreenToWorldPoint(normalizedPosition);
-            Vector3 beenOffset = targetRotation * Vector3.up * nabijanjeOcalica * scaleFactor;
-            worldPosition += beenOffset;
+            worldPosition += targetRotation * Vector3.up * nabijanjeOcalica * scaleFactor;
             headModel.position = Vector3.Lerp(headModel.position, worldPosition, Time.deltaTime * smoothSpeed);
             
             Vector3 scaleVector = Vector3.one * scaleFactor;

@@ -30,8 +30,7 @@ namespace GameCreator.Runtime.VisualScripting
 
 		protected override bool Run(Args args)
 		{
-            InputActionMap umm = this.m_Input.InputMap;
-			return umm.enabled;
+			return this.m_Input.InputMap.enabled;
         }
 	}
 }

@@ -91,9 +91,7 @@ namespace SydaNex.Statistics
                 {
                     var attribute = item.Key;
                     var multiplier = item.Value;
-                    var value_ =
-                        _traits.RuntimeAttributes.Get(attribute.ID);
-                    value += value_.MaxValue * multiplier;
+                    value += _traits.RuntimeAttributes.Get(attribute.ID).MaxValue * multiplier;
                 }
 
                 _traits.RuntimeStats.Get(_worldStat.ID).Base = value;

@@ -34,11 +34,9 @@ namespace TordeLix.ScriptableObjects {
         public void Import(Dictionary<CalloutType, List<LocalizedString>> newBank) {
             Clear();
             foreach (var callout in newBank) {
-                var val = callout.Value;
-                var key = callout.Key;
                 var calloutRecord = new CalloutList();
-                calloutRecord.Callout = key;
-                calloutRecord.Entries = val;
+                calloutRecord.Callout = callout.Key;
+                calloutRecord.Entries = callout.Value;
                 _callouts.Add(calloutRecord);
             }
         }

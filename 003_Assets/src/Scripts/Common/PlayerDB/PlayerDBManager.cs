@@ -164,8 +164,7 @@ public class PlayerDBManagerCopy : MonoBehaviour
 
     public static void AddPlayerKeyToCommaSeparatedPlayers(string playerKey)
     {
-        var t = GetCommaSeparatedPlayerKeys();
-        SetCommaSeparatedPlayerKeys(new[] { t, playerKey });
+        SetCommaSeparatedPlayerKeys(new[] { GetCommaSeparatedPlayerKeys(), playerKey });
     }
 
     public static void SetCommaSeparatedPlayerKeys(string[] playerKeys)

@@ -168,8 +168,7 @@ namespace TordeLix.Characters {
 
             var callout = Callouts.GetRandomCallout(calloutType);
             if (callout is not null) {
-                LocalizedString[] arr = { callout };
-                _emotion.Talk(arr, 0.5f);
+                _emotion.Talk(new[] { callout }, 0.5f);
             }
         }
     }

@@ -54,7 +54,7 @@ namespace SydaNex.Analytics {
                 pendingEvents.Where(e => !ShouldIgnoreEvent(e.eventName)).ToList().ForEach(e => _dispatcher.Enqueue(e));
             }
 
-            AnalyticsDRALETOService analytics = Singleton<AnalyticsDRALETOService>.Instance;
+            _ = Singleton<AnalyticsDRALETOService>.Instance;
         }
 
         private static Settings LoadRemoteSettings(NetworkServiceDRALETO.SettingsElement remoteSettings) {

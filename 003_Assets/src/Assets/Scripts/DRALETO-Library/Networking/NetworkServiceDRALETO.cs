@@ -81,8 +81,7 @@ namespace SydaNex.Networking
                     Debug.Log("Received JSON: " + jsonResponse);
 
                     FeedbackArrayWrapper wrapper = JsonUtility.FromJson<FeedbackArrayWrapper>(jsonResponse);
-                    FeedbackElement[] fe = wrapper.elements;
-                    EventFeedbackElementsReceived?.Invoke(fe);
+                    EventFeedbackElementsReceived?.Invoke(wrapper.elements);
                 }
             }
         }

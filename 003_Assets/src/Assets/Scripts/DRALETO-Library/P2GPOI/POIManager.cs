@@ -54,8 +54,7 @@ namespace SydaNex.POI
         public void EnablePOI()
         {
             if (!PoiAvailable) return;
-            var fxs=GameManager.Instance.GameDescriptor.AudioDescriptor.FXPOIReveal;
-            AudioManagerDRALETO.Instance.PlayFx(fxs);
+            AudioManagerDRALETO.Instance.PlayFx(GameManager.Instance.GameDescriptor.AudioDescriptor.FXPOIReveal);
             SetEnabledPOI(true);
         }
 

@@ -39,8 +39,7 @@ namespace GameCreator.Runtime.VisualScripting
 
             if (dir != Vector3.zero)
             {
-                var rot = Quaternion.LookRotation(dir);
-                t.rotation = rot;
+                t.rotation = Quaternion.LookRotation(dir);
             }
 
             return DefaultResult;

@@ -17,42 +17,42 @@ namespace TordeLix.Extensions
 
         public static InstructionQuestTaskValue Initialize(this InstructionQuestTaskValue instruction, PickTask pickTask, float value, string operation = "Add")
         {
-            Reflector.Start(instruction, null).Field("m_Task", (object)pickTask);
+            Reflector.Start(instruction, null).Field("m_Task", pickTask);
             (Reflector.Start(instruction, null).Field("m_Value") as ChangeDecimal).Initialize(value, operation);
             return instruction;
         }
 
         public static PickTask Initialize(this PickTask pickTask, Quest quest, int taskId)
         {
-            Reflector.Start(pickTask, null).Field("m_Quest", (object)quest);
-            Reflector.Start(pickTask, null).Field("m_TaskId", (object)taskId);
+            Reflector.Start(pickTask, null).Field("m_Quest", quest);
+            Reflector.Start(pickTask, null).Field("m_TaskId", taskId);
             return pickTask;
         }
 
         public static ChangeDecimal Initialize(this ChangeDecimal changeDecimal, float value, string operation = "Add")
         {
-            Reflector.Start(changeDecimal, null).Field("m_Value", (object)GetDecimalDecimal.Create(value));
+            Reflector.Start(changeDecimal, null).Field("m_Value", GetDecimalDecimal.Create(value));
             Reflector.Start(changeDecimal, null).FieldPrivateEnum("m_Operation", "Operation", operation);
             return changeDecimal;
         }
 
         public static InstructionGameObjectSetActive Initialize(this InstructionGameObjectSetActive instruction, GameObject go, bool active)
         {
-            Reflector.Start(instruction, null).Field("m_Active", (object)GetBoolValue.Create(active));
-            Reflector.Start(instruction, null).Field("m_GameObject", (object)GetGameObjectInstance.Create(go));
+            Reflector.Start(instruction, null).Field("m_Active", GetBoolValue.Create(active));
+            Reflector.Start(instruction, null).Field("m_GameObject", GetGameObjectInstance.Create(go));
             return instruction;
         }
 
         public static TEventOnTask Initialize(this TEventOnTask eventOnTask, PickTask pickTask)
         {
-            Reflector.Start(eventOnTask, null).Field("m_Task", (object)pickTask);
+            Reflector.Start(eventOnTask, null).Field("m_Task", pickTask);
             return eventOnTask;
         }
 
         public static Branch Initialize(this Branch branch, ConditionList conditionList, InstructionList instructionList)
         {
-            Reflector.Start(branch, null).Field("m_ConditionList", (object)conditionList);
-            Reflector.Start(branch, null).Field("m_InstructionList", (object)instructionList);
+            Reflector.Start(branch, null).Field("m_ConditionList", conditionList);
+            Reflector.Start(branch, null).Field("m_InstructionList", instructionList);
             return branch;
         }
 

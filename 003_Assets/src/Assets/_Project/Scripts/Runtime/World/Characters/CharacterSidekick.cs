@@ -421,7 +421,6 @@ namespace TordeLix.Characters
 
         private void HelpTask(PropTask propTask)
         {         
-            var taskType = propTask.TaskType;
             Verbalize(Callouts.CalloutType.HeroHelp);
 
             EventSidekickHelp?.Invoke(SidekickHelpType.PropTaskPractical, propTask.IdOriginal, null);
