@@ -84,7 +84,7 @@ namespace SydaNex.Save
                 {
                     CurrentSaveSlot = _lastCeprkanPlayer.SaveSlot;
                 } else {
-                    CurrentSaveSlot = 1;
+                    CurrentSaveSlot = SaveManagerDRALETO.FIRST_AVAILABLE_SLOT;
                 }
                 
                 if (current != _lastCeprkanPlayer)

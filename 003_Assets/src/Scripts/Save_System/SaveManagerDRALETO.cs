@@ -201,7 +201,7 @@ namespace SydaNex.Save
 
             if (type == typeof(PlayerDescriptor))
             {
-                return "PLAYER_DESCRIPTOR";
+                return PlayerDescriptor.SaveKey;
             }
 
             if (type == typeof(GlobalData))
@@ -211,12 +211,12 @@ namespace SydaNex.Save
 
             if (type == typeof(SettingsData))
             {
-                return "SettingsData";
+                return SettingsData.SaveKey;
             }
 
             if (type == typeof(StatisticsData))
             {
-                return "StatisticsData";
+                return StatisticsData.SaveKey;
             }
 
             Printer.Error($"Unknown type, please fix!: {typeof(T)}");
