@@ -11,7 +11,7 @@ using Xunit;
 public class BootTests
 {
     [Fact]
-    public void J1_BootLoadsTheDescriptorTakesTheServersAnalyticsSettingsAndGivesEachSceneItsMusicAndLanguage()
+    public void BootLoadsTheDescriptorTakesTheServersAnalyticsSettingsAndGivesEachSceneItsMusicAndLanguage()
     {
         Play.Server();
         Application.systemLanguage = SystemLanguage.Slovenian;

@@ -58,7 +58,7 @@ public class MenuTests
     [InlineData("AcceptFull", true, false, "OnTOCAcceptFull")]
     [InlineData("AcceptLimited", false, true, "OnTOCAcceptLimited")]
     [InlineData("Quit", false, false, null)]
-    public void J2_TermsOfUseSaveConsentAndLeave(string button, bool full, bool limited, string analytics)
+    public void TermsOfUseSaveConsentAndLeave(string button, bool full, bool limited, string analytics)
     {
         Play.Server();
         Play.Boot();
@@ -76,7 +76,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J3_ProfilesDeleteLastGivesDefaultThenCreateAndRenameInOwnSlot()
+    public void ProfilesDeleteLastGivesDefaultThenCreateAndRenameInOwnSlot()
     {
         Play.Server();
         ToProfiles();
@@ -97,7 +97,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J23_ALongProfileListScrollsToTheSelectedEntry()
+    public void ALongProfileListScrollsToTheSelectedEntry()
     {
         ToProfiles();
         foreach (string name in new[] { "Ana", "Bo", "Cid", "Dan", "Eve" })
@@ -118,7 +118,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J4_MainMenuOpensOneScreenAtATimeLinksAndQuit()
+    public void MainMenuOpensOneScreenAtATimeLinksAndQuit()
     {
         Play.Server();
         Play.ToMainMenu();
@@ -144,7 +144,7 @@ public class MenuTests
     [InlineData("ExitProfiles", "Profile")]
     [InlineData("ExitTOC", "TOC")]
     [InlineData("QuitGame;click QuitYes", null)]
-    public void J4_ExitMenuLeavesTheMainScene(string choice, string scene)
+    public void ExitMenuLeavesTheMainScene(string choice, string scene)
     {
         Play.ToMainMenu();
         Play.Do(("click Exit;click " + choice + ";wait 5").Split(';'));
@@ -167,7 +167,7 @@ public class MenuTests
     [Theory]
     [InlineData("click Levels", "The Green Valley", "The Blue Coast", "", "World1")]
     [InlineData("click Settings;click LanguageSettings;pick PlayerLanguage 1;click LanguageMenuBack;click SettingsMenuBack;click Play;click QuizMode", "Kviz o naravi", "Kviz o morju", "click QuizStart", "Quiz1")]
-    public void J5_PublishedWorldsAndQuizzesListedAndLoadedThroughLoading(string open, string listed, string unpublished, string start, string scene)
+    public void PublishedWorldsAndQuizzesListedAndLoadedThroughLoading(string open, string listed, string unpublished, string start, string scene)
     {
         Start("Main", open);
         Assert.Throws<Commands.CommandException>(() => Commands.Find(unpublished));
@@ -178,7 +178,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J6_SettingsSavedForThePlayerAppliedAndReset()
+    public void SettingsSavedForThePlayerAppliedAndReset()
     {
         Play.Server();
         Play.ToMainMenu();
@@ -214,7 +214,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J7_GlobalAndSlotDataPersistAcrossQuitAndNewStart()
+    public void GlobalAndSlotDataPersistAcrossQuitAndNewStart()
     {
         string save = ToProfiles();
         Play.Do("click OpenProfiles", "click ProfilesBack", "click NewProfile", "type NewName Ana", "click CreateConfirm", "click ProfilesBack",

@@ -39,7 +39,7 @@ public class QuizArDressTests
     }
 
     [Fact]
-    public void J10_QuizWinWritesStatisticsAndUnlocksAnsweredQuestionsByTopic()
+    public void QuizWinWritesStatisticsAndUnlocksAnsweredQuestionsByTopic()
     {
         Play.ToMainMenu();
         Play.Do(ToQuiz);
@@ -61,7 +61,7 @@ public class QuizArDressTests
     }
 
     [Fact]
-    public void J17_QuizPauseFreezesTimeAndRefusesAnswersUntilContinue()
+    public void QuizPauseFreezesTimeAndRefusesAnswersUntilContinue()
     {
         Play.ToMainMenu();
         Play.Do(ToQuiz);
@@ -106,7 +106,7 @@ public class QuizArDressTests
     }
 
     [Fact]
-    public void J20_HeadTrackingTurnsMovesAndScalesTheHeadModel()
+    public void HeadTrackingTurnsMovesAndScalesTheHeadModel()
     {
         HolisticLandmarkHeadData data = Head("30 0 0 0.7 0.2 0.32");
         Transform head = GameObject.Find(BodyTracker.ROOT_HEAD_NAME).transform.Find("Head");
@@ -131,7 +131,7 @@ public class QuizArDressTests
     }
 
     [Fact]
-    public void J21_DressingRoomChangesPartsColoursCameraAndCharacter()
+    public void DressingRoomChangesPartsColoursCameraAndCharacter()
     {
         TTDressingRoom room = DressingRoom();
         Vector3 hairShot = room.campositions[0].position;

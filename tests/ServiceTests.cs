@@ -45,7 +45,7 @@ public class ServiceTests
     static void Track(string name) => AnalyticsDRALETO.TrackEvent(name, SettingsManager.Level.Global);
 
     [Fact]
-    public void J8_EventsReachTheServerWithSessionEnvironmentAndPlayer()
+    public void EventsReachTheServerWithSessionEnvironmentAndPlayer()
     {
         Play.Server();
         string save = Play.ToMainMenu();
@@ -66,7 +66,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void J9_FeedbackListsThePlayersLanguageAndOpensTheUrlWithThePlayerId()
+    public void FeedbackListsThePlayersLanguageAndOpensTheUrlWithThePlayerId()
     {
         Play.Server();
         Play.ToMainMenu();
@@ -80,7 +80,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void J16_MusicFollowsSceneKindAndPlayerVolumesAndPauseFreezesAudio()
+    public void MusicFollowsSceneKindAndPlayerVolumesAndPauseFreezesAudio()
     {
         Play.ToMainMenu();
         AudioDescriptor audio = Game.GameDescriptor.AudioDescriptor;
@@ -117,7 +117,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void J22_OptimiserPicksQualityForTheGpuAndManualGraphicsSettingsApply()
+    public void OptimiserPicksQualityForTheGpuAndManualGraphicsSettingsApply()
     {
         SystemInfo.graphicsDeviceName = "Intel(R) UHD Graphics 620";
         try
@@ -157,7 +157,7 @@ public class ServiceTests
 
     // A terrain placed away from the world origin: its heights are read where it lies.
     [Fact]
-    public void J23_GroundHolderReadsTheHeightOfATerrainAwayFromTheOrigin()
+    public void GroundHolderReadsTheHeightOfATerrainAwayFromTheOrigin()
     {
         Play.Boot();
         GameObject hill = new GameObject("Hill");
@@ -168,7 +168,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void J23_CreditsShowTheVersionAndHoveringASettingSelectsIt()
+    public void CreditsShowTheVersionAndHoveringASettingSelectsIt()
     {
         Play.ToMainMenu();
         Play.Do("click Credits");
@@ -179,7 +179,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void J24_LegacyRecordsCreateAPlayerInTheFirstFreeSlotAndKeepTheLastOne()
+    public void LegacyRecordsCreateAPlayerInTheFirstFreeSlotAndKeepTheLastOne()
     {
         string save = Play.Boot();
         Assert.True(PlayerDBManagerCopy.CreatePlayer("Ana", new List<PlayerDescriptor> { new PlayerDescriptor("Bo", 1), new PlayerDescriptor("Cy", 3) }));
@@ -205,7 +205,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void J25_ImportedContentIsReadFromTheStringTable()
+    public void ImportedContentIsReadFromTheStringTable()
     {
         Play.Boot();
         FunFact fact = ScriptableObject.CreateInstance<FunFact>();
@@ -223,7 +223,7 @@ public class ServiceTests
 
     // Utils: a list is cleared of every child but the one kept.
     [Fact]
-    public void J25_RemoveAllChildrenExceptKeepsOnlyTheGivenChild()
+    public void RemoveAllChildrenExceptKeepsOnlyTheGivenChild()
     {
         Play.Boot();
         GameObject list = new GameObject("List");

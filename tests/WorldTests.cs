@@ -50,7 +50,7 @@ public class WorldTests
         .Where(b => b.name == "JournalEntry(Clone)").Select(b => b.GetComponentInChildren<TextMeshProUGUI>().text).ToArray();
 
     [Fact]
-    public void J11_StoryRunsToTheEndOpensWarpZonesAndSavesWorldProgress()
+    public void StoryRunsToTheEndOpensWarpZonesAndSavesWorldProgress()
     {
         string save = World(Story);
 
@@ -66,7 +66,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void J12_JournalScreensShowCountsGreenSecretsAndCompletedTasks()
+    public void JournalScreensShowCountsGreenSecretsAndCompletedTasks()
     {
         World(Quest + ";" + Bottles + ";interact \"Old Well\";wait 1;interact Crate;interact Birdhouse;interact Elder;wait 20;press Pause;click Journal;click JournalStatistics");
 
@@ -80,7 +80,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void J13_SidekickTellsTipsThenRevealsBottlesThenPicksOneUp()
+    public void SidekickTellsTipsThenRevealsBottlesThenPicksOneUp()
     {
         World(Quest);
         List<Help> helps = new List<Help>();
@@ -104,7 +104,7 @@ public class WorldTests
 
     // A missing entry of the sidekick list is passed over; the sidekick after it helps.
     [Fact]
-    public void J13_SidekickHelpsPastAnEmptyEntryOfTheSidekickList()
+    public void SidekickHelpsPastAnEmptyEntryOfTheSidekickList()
     {
         World(Quest);
         SydaNex.Runtime.Common.ShortcutSidekicks.Instance.Import(new[] { null, Play.Find<CharacterSidekick>("Buddy") });
@@ -119,7 +119,7 @@ public class WorldTests
 
     // The sidekick says its callout once when a task of its quest completes; a character's barks keep the wait between them.
     [Fact]
-    public void J13_SidekickCallsOutOnceOnATaskAndBarksKeepTheirWait()
+    public void SidekickCallsOutOnceOnATaskAndBarksKeepTheirWait()
     {
         World(Quest);
         List<(string text, float time)> barks = new List<(string, float)>();
@@ -146,7 +146,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void J13_WithoutQuestSidekickRevealsThenStartsTheUpcomingEssentialDialogue()
+    public void WithoutQuestSidekickRevealsThenStartsTheUpcomingEssentialDialogue()
     {
         World("help");
         bool revealed = Play.Find<POIManager>("Meadow Dialogue").PoiEnabled;
@@ -157,7 +157,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void J13_SidekickGivesNoHelpWhenThePlayerTurnedItOff()
+    public void SidekickGivesNoHelpWhenThePlayerTurnedItOff()
     {
         World("press Pause;click Settings;toggle SidekickHelp off;click SettingsMenuBack;click Continue;help");
 
@@ -165,7 +165,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void J13_AfterTheStorySidekickRevealsGreenSecretsThenFindsOne()
+    public void AfterTheStorySidekickRevealsGreenSecretsThenFindsOne()
     {
         World(Story + ";help");
 
@@ -175,7 +175,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void J14_TaskSceneSpawnsConfiguredBottlesThatCountTheTaskUp()
+    public void TaskSceneSpawnsConfiguredBottlesThatCountTheTaskUp()
     {
         World();
         Assert.Null(GameObject.Find("Task Scene Bottles"));
@@ -192,7 +192,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void J15_DialogueLinesShowTextTalkingAndShotsThenRevert()
+    public void DialogueLinesShowTextTalkingAndShotsThenRevert()
     {
         World(wait: "wait 6");
         Character elder = Play.Find<Character>("Elder");
@@ -210,7 +210,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void J17_PauseFreezesTimeAndSwapsInputMapsUntilContinue()
+    public void PauseFreezesTimeAndSwapsInputMapsUntilContinue()
     {
         World("press Pause");
 
@@ -226,7 +226,7 @@ public class WorldTests
     [Theory]
     [InlineData("Exit", "ExitYes", "Main")]
     [InlineData("Restart", "RestartYes", "World1")]
-    public void J17_ConfirmationsLoadTheirScene(string button, string yes, string scene)
+    public void ConfirmationsLoadTheirScene(string button, string yes, string scene)
     {
         World("press Pause;click " + button);
         StoryDirector before = Director;
@@ -238,7 +238,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void J18_HintAtTheSignpostAndNoGameplayInputDuringStaticDialogue()
+    public void HintAtTheSignpostAndNoGameplayInputDuringStaticDialogue()
     {
         World(wait: "wait 6");
         Assert.False(Enabled("Gameplay"));
@@ -256,7 +256,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void J18_DeviceSwitcherReportsTheDeviceInUse()
+    public void DeviceSwitcherReportsTheDeviceInUse()
     {
         World();
         List<string> changes = new List<string>();
@@ -279,7 +279,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void J22_CompassSetsUpTheWorldCameraForUrp()
+    public void CompassSetsUpTheWorldCameraForUrp()
     {
         World();
 
@@ -287,7 +287,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void J19_MemoriesRestoreCompletionAndRandomChildOnANewBoot()
+    public void MemoriesRestoreCompletionAndRandomChildOnANewBoot()
     {
         string save = Play.ToMainMenu();
         Play.Do("click Levels");
@@ -313,7 +313,7 @@ public class WorldTests
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void J19_NavMeshMoveStopsAtItsStopDistanceOnTheNavMeshDriver(bool waitToArrive)
+    public void NavMeshMoveStopsAtItsStopDistanceOnTheNavMeshDriver(bool waitToArrive)
     {
         World();
         Character player = Play.Find<Character>("Player");
@@ -335,7 +335,7 @@ public class WorldTests
 
     // On Start Any Dialogue runs each time a dialogue starts, the same one played again too.
     [Fact]
-    public void J19_DialogueStartEventRunsAgainWhenTheSameDialogueReplays()
+    public void DialogueStartEventRunsAgainWhenTheSameDialogueReplays()
     {
         World(Quest);
         int started = 0;

@@ -1,4 +1,4 @@
-// Stand-in for GameCreator's Melee: the types the game's code names (Skill assets, the skill property, the melee skill instruction); no job runs them.
+// Stand-in for GameCreator's Melee: the types the game's code names (Skill assets, the skill property, the melee skill instruction); nothing here runs them.
 using UnityEngine;
 
 namespace GameCreator.Runtime.Melee
