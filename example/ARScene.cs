@@ -62,7 +62,7 @@ public static class ARScene
 
         // The head model that BodyTracker looks for: a descendant of ROOT whose name contains "head".
         GameObject root = Layout.Object(BodyTracker.ROOT_HEAD_NAME);
-        GameObject head = Layout.Object("Head", root.transform);
+        Layout.Object("Head", root.transform);
 
         GameObject tracker = Layout.Object("BodyTracker");
         Layout.Add<BodyTracker>(tracker);
@@ -85,7 +85,7 @@ public static class ARScene
 
     // The face in front of the camera: a head of the given size at (x, y) of the image, turned by yaw (around the vertical),
     // pitch (nodding, positive looks down) and roll (tilting). Image axes: x right, y down, z away from the camera.
-    static void Landmarks(string[] a)
+    static void Landmarks(string[] args)
     {
         HolisticLandmarkerRunner device = UnityEngine.Object.FindObjectOfType<HolisticLandmarkerRunner>();
         if (device == null)
@@ -93,20 +93,20 @@ public static class ARScene
             throw new Commands.CommandException("no tracking device in this scene");
         }
         float yaw, pitch, roll, x = 0.5f, y = 0.5f, size = 0.16f;
-        if (Poses.TryGetValue(a[0], out var pose))
+        if (Poses.TryGetValue(args[0], out var pose))
         {
             (yaw, pitch, roll) = pose;
         }
         else
         {
-            yaw = Number(a[0]);
-            pitch = Number(a[1]);
-            roll = Number(a[2]);
-            if (a.Length > 3)
+            yaw = Number(args[0]);
+            pitch = Number(args[1]);
+            roll = Number(args[2]);
+            if (args.Length > 3)
             {
-                x = Number(a[3]);
-                y = Number(a[4]);
-                size = Number(a[5]);
+                x = Number(args[3]);
+                y = Number(args[4]);
+                size = Number(args[5]);
             }
         }
 

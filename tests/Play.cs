@@ -13,7 +13,7 @@ public static class Play
 {
     public static readonly string Data = FindData();
     static bool _registered;
-    static bool _server;
+    static bool _serverStarted;
 
     // A fresh start of the game (a new process in Unity's terms) on the given save folder, or on a new empty one; on the game's data unless given other data.
     public static string Boot(string save = null, string data = null)
@@ -61,10 +61,10 @@ public static class Play
     // The game's server replacement, on the port the Game Descriptor names.
     public static void Server()
     {
-        if (!_server)
+        if (!_serverStarted)
         {
             GameServer.Start(5080, Path.Combine(Data, "..", "..", "stubs", "server", "data"));
-            _server = true;
+            _serverStarted = true;
         }
     }
 

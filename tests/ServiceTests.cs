@@ -301,7 +301,7 @@ public class ServiceTests
     {
         Play.Server();
         Play.Boot();
-        Dispatcher dispatcher = new Dispatcher(rightKey ? Game.GameDescriptor.ApiKey : "wrong", url, "/analytics", null);
+        Dispatcher dispatcher = new Dispatcher(rightKey ? Game.GameDescriptor.ApiKey : "wrong", url, GameServer.AnalyticsPath, null);
         dispatcher.Enqueue(new SydaNex.Analytics.Event { eventName = "OnManualClick", sessionId = "dispatcher-test" });
 
         dispatcher.Flush();

@@ -64,8 +64,8 @@ namespace UnityEngine
 
         internal static void ResetState()
         {
-            Resolution largest = _resolutions[_resolutions.Length - 2];
-            SetResolution(largest.width, largest.height, FullScreenMode.FullScreenWindow);
+            Resolution startResolution = _resolutions[_resolutions.Length - 2];
+            SetResolution(startResolution.width, startResolution.height, FullScreenMode.FullScreenWindow);
         }
     }
 

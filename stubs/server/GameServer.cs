@@ -17,7 +17,7 @@ public static class GameServer
     private const string SETTINGS_FILE = "settings.json";
     private const string ANALYTICS_SETTINGS_FILE = "analytics-settings.json";
     private const string FEEDBACK_FILE = "feedback.json";
-    private const string DEFAULT_EVENTS_FILE = "game-server-events.jsonl";
+    private const string EVENTS_FILE = "game-server-events.jsonl";
 
     private static readonly object _lock = new object();
     private static HttpListener _listener;
@@ -39,9 +39,8 @@ public static class GameServer
             _dataDir = Path.GetFullPath(dataDir);
             using (var settings = JsonDocument.Parse(File.ReadAllText(Path.Combine(_dataDir, SETTINGS_FILE))))
             {
-                var root = settings.RootElement;
-                _apiKey = root.GetProperty("api_key").GetString();
-                EventsPath = Path.Combine(Path.GetTempPath(), DEFAULT_EVENTS_FILE);
+                _apiKey = settings.RootElement.GetProperty("api_key").GetString();
+                EventsPath = Path.Combine(Path.GetTempPath(), EVENTS_FILE);
             }
 
             var listener = new HttpListener();
